@@ -1,0 +1,40 @@
+using DDTool.Application.Common.Interface;
+using DDTool.Domain.model.Entities;
+using DDTool.UI.Abstractions.Services;
+using DDTool.UI.Common;
+using DDTool.UI.Common.Interface;
+using DDTool.UI.MainNavigation.GlobalStatusServices;
+using DDTool.UI.Services.GlobalStatusServices;
+using ScottPlot.Plottables;
+using System.ComponentModel.Design;
+using System.Text.Json;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace DDTool.UI.Settings.BasicSettings
+{
+    /// <summary>
+    /// Interaction logic for SettingSensorView.xaml
+    /// </summary>
+    public partial class SettingSensorView : UserControl
+    {
+        SettingSensorViewModel viewModel;
+        public SettingSensorView()
+        {
+            
+            InitializeComponent();
+          
+        }
+
+        private void SettingSensorView_Loaded(object sender, RoutedEventArgs e)
+        {
+            viewModel = DataContext as SettingSensorViewModel;
+
+            if (viewModel != null)
+            {
+                viewModel.Onloaded();
+            }
+        }
+    }
+}

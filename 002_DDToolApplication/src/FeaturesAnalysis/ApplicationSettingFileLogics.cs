@@ -1,0 +1,8 @@
+namespace DDTool.Application.FeaturesAnalysis
+{
+    public enum ApplicationSettingFileLogics
+    {
+        percent,
+        sigma,
+    }
+}

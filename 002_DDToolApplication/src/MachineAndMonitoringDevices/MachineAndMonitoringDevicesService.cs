@@ -1,0 +1,170 @@
+using DDTool.Application.Common.Interface;
+using DDTool.Application.Machine;
+using DDTool.Application.Project;
+using DDTool.Domain.MonitoringDevice;
+using System.Net;
+
+namespace DDTool.Application.MachineAndMonitoringDevices
+{
+	public class MachineAndMonitoringDevicesService : IMachineAndMonitoringDevicesService, IApplicationService
+	{
+		bool IApplicationService.CanOperate => CanOperate();
+
+		private readonly IProjectService projectService;
+		private readonly IMachineService machineService;
+
+		public event EventHandler ItemChanged;
+
+		public MachineAndMonitoringDevicesService(
+			IProjectService projectService,
+			IMachineService machineService)
+		{
+			this.projectService = projectService;
+			this.machineService = machineService;
+		}
+
+		List<MachineAndMonitoringDevice> IMachineAndMonitoringDevicesService.GetItemsCopy()
+		{
+			return new List<MachineAndMonitoringDevice>(projectService.Project.MachineAndMonitoringDevices.Items);
+		}
+
+		Guid IMachineAndMonitoringDevicesService.GetMachineAndMonitoringDeviceId(Guid abnormalId)
+		{
+			foreach (var item in projectService.Project.MachineAndMonitoringDevices.Items)
+			{
+				foreach (var condition in item.Machine.AbnormalConditions.Items)
+				{
+					if (condition.Id == abnormalId)
+					{
+						return item.Id;
+					}
+				}
+			}
+
+			return default;
+		}
+
+		IEnumerable<int> IMachineAndMonitoringDevicesService.GetValidSlaveAddresses(IModbusRtuSlave modbusRtuSlave)
+		{
+			return GetValidSlaveAddresses(modbusRtuSlave);
+		}
+
+		bool IMachineAndMonitoringDevicesService.CanAddItem(string machineName)
+		{
+			return CanAddItem(machineName);
+		}
+
+		void IMachineAndMonitoringDevicesService.AddNewItem(
+			string newMachineName,
+			IMonitoringDevice monitoringDevice)
+		{
+			if (CanAddItem(newMachineName) == false)
+			{
+				return;
+			}
+
+			var machineAndMonitoringDevice = new MachineAndMonitoringDevice(
+				newMachineName,
+				monitoringDevice);
+
+			// MachineAndMonitoringDevice生成時に自由なスレーブアドレスを設定する
+			if (machineAndMonitoringDevice.MonitoringDevice is IModbusRtuSlave modbusRtuSlave)
+			{
+				ResolveModbusSlaveAddress(modbusRtuSlave);
+			}
+
+			projectService.Project.MachineAndMonitoringDevices.ItemsSource.Add(machineAndMonitoringDevice);
+
+			machineService.AddDefaultAbnormalCondition(machineAndMonitoringDevice.Machine.Id);
+
+			ItemChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		bool IMachineAndMonitoringDevicesService.CanDeleteItem()
+		{
+			return CanOperate();
+		}
+
+		void IMachineAndMonitoringDevicesService.DeleteItem(Guid machineAndMonitoringDeviceId)
+		{
+			if (CanOperate() == false)
+			{
+				return;
+			}
+
+			var item = projectService.Project.MachineAndMonitoringDevices.Items
+				.FirstOrDefault(item => item.Id == machineAndMonitoringDeviceId);
+
+			if (item != null)
+			{
+				projectService.Project.MachineAndMonitoringDevices.ItemsSource.Remove(item);
+
+				var directoryPath = projectService.Project.GetMachineFolderPath(item.Machine.Id);
+				if (Directory.Exists(directoryPath))
+				{
+					Microsoft.VisualBasic.FileIO.FileSystem.DeleteDirectory(
+						directoryPath,
+						Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs,
+						Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+				}
+
+				ItemChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		private bool CanOperate()
+		{
+			return true;
+		}
+
+		private bool CanAddItem(string machineName)
+		{
+			return
+				string.IsNullOrWhiteSpace(machineName) == false &&
+				projectService.Project.MachineAndMonitoringDevices.ExistsSameNameMachine(machineName) == false &&
+				CanOperate();
+		}
+
+		public bool IsMaxDevice()
+		{
+			return false;
+		}
+
+		private void ResolveModbusSlaveAddress(IModbusRtuSlave modbusRtuSlave)
+		{
+			var validSlaveAddresses = GetValidSlaveAddresses(modbusRtuSlave);
+			if (validSlaveAddresses.Any() == false)
+			{
+				return;
+			}
+
+			modbusRtuSlave.SlaveAddress.SetValue(validSlaveAddresses.FirstOrDefault());
+		}
+
+		private IEnumerable<int> GetValidSlaveAddresses(IModbusRtuSlave modbusRtuSlave)
+		{
+			var usedAddress = new List<int>();
+			IPAddress? ipAddress = default(IPAddress);
+			if (modbusRtuSlave is IMonitoringDevice targetMonitoringDevice)
+			{
+				ipAddress = targetMonitoringDevice.IpAddress;
+			}
+
+			foreach (var item in projectService.Project.MachineAndMonitoringDevices.Items)
+			{
+				if (item.MonitoringDevice != modbusRtuSlave &&
+					ipAddress != null &&
+					item.MonitoringDevice.IpAddress.Equals(ipAddress))
+				{
+					if (item.MonitoringDevice is IModbusRtuSlave itemModbusRtuSlave)
+					{
+						usedAddress.Add(itemModbusRtuSlave.SlaveAddress.Value);
+					}
+				}
+			}
+
+			return Enumerable.Range(modbusRtuSlave.SlaveAddress.MinValue, modbusRtuSlave.SlaveAddress.MaxValue)
+				.Where(x => usedAddress.Contains(x) == false);
+		}
+	}
+}

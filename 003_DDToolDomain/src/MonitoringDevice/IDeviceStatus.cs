@@ -1,0 +1,6 @@
+namespace DDTool.Domain.MonitoringDevice;
+
+public interface IDeviceStatus
+{
+    string GetErrorText();
+}

@@ -1,0 +1,7 @@
+namespace DDTool.Domain.MonitoringDevice;
+
+public interface IModbusRtuSlave
+{
+    /// <summary> Slave Address </summary> 
+    QuantityParameter SlaveAddress { get; }
+}

@@ -1,0 +1,19 @@
+using DDTool.Domain.Common;
+using DDTool.Domain.Properties;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+
+namespace DDTool.Domain.MonitoringDevice.KM.Settings
+{
+    /// <summary>
+    /// 回路ON/OFF値を表すクラス。
+    /// </summary>
+    [TypeConverter(typeof(EnumDisplayTypeConverter))]    
+    public enum CircuitOnOff
+    {
+        [Display(Name = nameof(Resources.Off), ResourceType = typeof(Resources))]
+        Off = 0x0000,   // 0x0000:OFFに設定
+        [Display(Name = nameof(Resources.On), ResourceType = typeof(Resources))]
+        On = 0x0001,    // 0x0001:ONに設定
+    }
+}
