@@ -1,3 +1,4 @@
+using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using System.Net;
 
@@ -19,7 +20,7 @@ namespace DDTool.Domain.Communication
         /// <summary>
         /// デバイス通信チェックを実行する。
         /// </summary>
-        Task<CommunicationResults<(K6cmModels? deviceKindResult, uint? ReceivedAddress, uint? ReceivedNetworkMask)>> CommunicationTest(IPAddress iPAddress,
+        Task<CommunicationResults<(K6cmModels? model, uint? firmMajorVersion, uint? firmMinorVersion)>> CommunicationTest(IPAddress iPAddress,
             MonitoringDevice.IDeviceAddress DeviceAddress,
             K6cm k6cm,
             Guid cancelId);
@@ -80,6 +81,6 @@ namespace DDTool.Domain.Communication
         /// <summary>
         /// 温度最大最小値メモリの読み込み
         /// </summary>
-        Task<CommunicationResults<(List<double>? maxValues, List<double>? minValues)>> ReadMaxMinValues(K6cmStatusTypes iPAddress, K6cm k6cm, Guid cancelId);
+        Task<CommunicationResults<(List<double>? maxValues, List<double>? minValues)>> ReadMaxMinValues(IPAddress iPAddress, K6cm k6cm, Guid cancelId);
     }
 }

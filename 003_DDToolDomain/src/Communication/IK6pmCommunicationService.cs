@@ -21,7 +21,7 @@ namespace DDTool.Domain.Communication
         /// <summary>
         /// デバイス通信チェックを実行する。
         /// </summary>
-        Task<CommunicationResults<(K6pmModels? deviceKindResult, uint? ReceivedAddress, uint? ReceivedNetworkMask)>> CommunicationTest(IPAddress iPAddress,
+        Task<CommunicationResults<(K6pmModels? modelInfo, uint? firmVersionInfoMain, uint? firmVersionInfoSub)>> CommunicationTest(IPAddress iPAddress,
             IDeviceAddress deviceAddress,
             Guid cancelId);
 

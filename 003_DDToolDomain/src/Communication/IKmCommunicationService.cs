@@ -9,7 +9,7 @@ public interface IKmCommunicationService
 
     bool IsInCommunicationProcess { get; }
 
-    Task<CommunicationResults<(bool, bool)>> CommunicationTest(IPAddress ipAddress, Km km, Guid cancelId);
+    Task<CommunicationResults<(bool isConnectionCutOff, bool isNotKm)>> CommunicationTest(IPAddress ipAddress, Km km, Guid cancelId);
 
     Task<CommunicationResults> WriteCommunicationAddressesWithoutConnectionOpen(
         IPAddress targetIPAddress,
@@ -26,7 +26,7 @@ public interface IKmCommunicationService
 
     Task<CommunicationResults<KmStatus>> ReadStatus(Km km, Guid cancelId);
 
-    Task<CommunicationResults<(KmMonitoringMeasurements, KmStatus)?>> ReadMeasurementsAndStatusKeepingConnection(IPAddress ipAddress,
+    Task<CommunicationResults<(KmMonitoringMeasurements measurementsSource, KmStatus status)?>> ReadMeasurementsAndStatusKeepingConnection(IPAddress ipAddress,
                                                                                                                  IReadOnlyList<KmMeasurements> measurementsSource,
                                                                                                                  Guid cancelId);
     Task<CommunicationResults> OrderToSoftwareReset(IPAddress ipAddress, Guid cancelId);

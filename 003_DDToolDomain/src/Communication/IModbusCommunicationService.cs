@@ -12,34 +12,34 @@ public interface IModbusCommunicationService
 
     Task<CommunicationResults<ushort[]>> ReadValuesAsync(IPAddress iPAddress,
                                                         byte unitId,
-                                                        ushort dataAddress,
-                                                        ushort numberOfElement,
+                                                        ushort address,
+                                                        ushort wordNum,
                                                         Guid cancelId);
 
     Task<CommunicationResults> WriteValuesAsync(IPAddress iPAddress,
                                                 byte unitId,
-                                                ushort dataAddress,
-                                                ushort numberOfElement,
+                                                ushort address,
+                                                ushort wordNum,
                                                 ushort[] data,
                                                 Guid cancelId);
         
     Task<CommunicationResults> WriteValuesAsync(IPAddress iPAddress,
                                                 byte unitId,
-                                                ushort dataAddress,
-                                                byte numberOfElement,
+                                                ushort address,
+                                                byte wordNum,
                                                 byte[] data,
                                                 Guid cancelId);
 
     Task<CommunicationResults> WriteShortValuesAsync(IPAddress iPAddress,
                                                     byte unitId,
-                                                    ushort dataAddress,
-                                                    ushort numberOfElement,
+                                                    ushort address,
+                                                    ushort wordNum,
                                                     short[] data,
                                                     Guid cancelId);
 
     Task<CommunicationResults> OrderAsync(IPAddress iPAddress,
                                             byte unitId,
-                                            ushort dataAddress,
+                                            ushort address,
                                             ushort data,
                                             Guid cancelId);
 
@@ -47,27 +47,27 @@ public interface IModbusCommunicationService
 
     Task<CommunicationResults<ushort[]>> ReadValuesAsyncKeepingConnection(IPAddress iPAddress,
                                                                         byte unitId,
-                                                                        ushort dataAddress,
-                                                                        ushort numberOfElement,
+                                                                        ushort address,
+                                                                        ushort wordNum,
                                                                         Guid cancelId);
 
     Task<CommunicationResults> WriteValuesAsyncKeepingConnection(IPAddress iPAddress,
                                                                 byte unitId,
-                                                                ushort dataAddress,
-                                                                ushort numberOfElement,
+                                                                ushort address,
+                                                                ushort wordNum,
                                                                 ushort[] data,
                                                                 Guid cancelId);
 
     Task<CommunicationResults> WriteValuesAsyncKeepingConnection(IPAddress iPAddress,
                                                                 byte unitId,
-                                                                ushort dataAddress,
-                                                                byte numberOfElement,
+                                                                ushort address,
+                                                                byte wordNum,
                                                                 byte[] data,
                                                                 Guid cancelId);
 
     Task<CommunicationResults> OrderAsyncKeepingConnection(IPAddress iPAddress,
                                                             byte unitId,
-                                                            ushort dataAddress,
+                                                            ushort address,
                                                             ushort data,
                                                             Guid cancelId);
 

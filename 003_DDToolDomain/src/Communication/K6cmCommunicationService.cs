@@ -6,7 +6,8 @@ using System.Threading.Tasks;
 using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
-using static DDTool.Domain.MonitoringDevice.K6CM.Settings;
+using DDTool.Domain.MonitoringDevice.K7DD;
+using DDTool.Domain.MonitoringDevice.K6CM.Settings;
 
 namespace DDTool.Domain.Communication
 {
@@ -168,7 +169,7 @@ namespace DDTool.Domain.Communication
                         writingList.Add(K6cmDataRange.Setting.Trigger.MovingAverageTimesFailureCritical, (ushort)k6cm.CurrentDegradationLevel2MovingAverageTimes);
                         writingList.Add(K6cmDataRange. Setting.Trigger.DelayMeasureCount, (ushort)k6cm.DelayCount.Value);
 
-                        if (k6cm.CurrentTriggerModeRange != TriggerModeRange.OutputOff)
+                        if (k6cm.CurrentTriggerModeRange != TriggerModeRange.FreeRun)
                         {
                             writingList.Add(K6cmDataRange.Setting.Trigger.TriggerType, (ushort)k6cm.CurrentTriggerTypeRange);
 
@@ -202,7 +203,7 @@ namespace DDTool.Domain.Communication
                         writingList.Add(K6cmDataRange.Setting.Trigger.TriggerMode, (ushort)k6cm.CurrentTriggerModeRange);
                         writingList.Add(K6cmDataRange.Setting.Trigger.DelayMeasureCount, (ushort)k6cm.DelayCount.Value);
                         writingList.Add(40967, (ushort)k6cm.CurrentMovingAverageTimesRange);
-                        if (k6cm.CurrentTriggerModeRange != TriggerModeRange.OutputOff)
+                        if (k6cm.CurrentTriggerModeRange != TriggerModeRange.FreeRun)
                         {
                             writingList.Add(K6cmDataRange.Setting.Trigger.TriggerType, (ushort)k6cm.CurrentTriggerTypeRange);
 
@@ -769,5 +770,41 @@ namespace DDTool.Domain.Communication
 
             return new CommunicationResults<StatusBase>(results, null);
         }
+    
+        #region 機器ログ取得（この機種には機器ログ取得機能がありません）
+        async Task<bool> ICommunicationService.ConnectAsync(IPAddress iPAddress, Guid cancelId)
+        {
+            return await this.modbusCommunicationService.ConnectAsync(iPAddress, cancelId);
+        }
+
+        bool ICommunicationService.Disconnect(IPAddress iPAddress, Guid cancelId)
+        {
+            return this.modbusCommunicationService.Disconnect(iPAddress, cancelId);
+        }
+
+        Task<CommunicationResults> ICommunicationService.PrepareForLogCapture(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.StartDeviceLog(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.StopDeviceLog(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults<(bool, StatusBase? triggerResponse)>> ICommunicationService.WaitLogBufferFull(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+        void ICommunicationService.FinishWaitLogProcess() => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.ReadMachineConditionData(SequentialReadModel model, IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        bool ICommunicationService.CanRepeatReadingDeviceLog(CommunicationResults results, SequentialReadModel sequentialReadModel) => false;
+
+        /// <summary>
+        /// 最大値・最小値を読み込む。この機種は読み出せる最大値・最小値を記憶していないため、空の一覧を返す。
+        /// </summary>
+        async Task<CommunicationResults<(List<double>? maxValues, List<double>? minValues)>> IK6cmCommunicationService.ReadMaxMinValues(IPAddress iPAddress, K6cm k6cm, Guid cancelId)
+        {
+            await Task.CompletedTask;
+            return new(true, false, false, false, (new List<double>(), new List<double>()));
+        }
+
+        #endregion
     }
 }

@@ -2,6 +2,7 @@ using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.Communication.K6PM;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6PM;
+using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K6PM.Settings;
 using System.Net;
 
@@ -829,5 +830,50 @@ public class K6pmCommunicationService : IK6pmCommunicationService
 
         return new CommunicationResults<SensorCautionThreshold>(results, threshold);
     }
+    #endregion
+
+    #region 機器ログ取得（この機種には機器ログ取得機能がありません）
+    async Task<bool> ICommunicationService.ConnectAsync(IPAddress iPAddress, Guid cancelId)
+    {
+        return await this.modbusCommunicationService.ConnectAsync(iPAddress, cancelId);
+    }
+
+    bool ICommunicationService.Disconnect(IPAddress iPAddress, Guid cancelId)
+    {
+        return this.modbusCommunicationService.Disconnect(iPAddress, cancelId);
+    }
+
+    Task<CommunicationResults> ICommunicationService.PrepareForLogCapture(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+    Task<CommunicationResults> ICommunicationService.StartDeviceLog(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+    Task<CommunicationResults> ICommunicationService.StopDeviceLog(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+    Task<CommunicationResults<(bool, StatusBase? triggerResponse)>> ICommunicationService.WaitLogBufferFull(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+    void ICommunicationService.FinishWaitLogProcess() => throw new NotSupportedException();
+
+    Task<CommunicationResults> ICommunicationService.ReadMachineConditionData(SequentialReadModel model, IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+    bool ICommunicationService.CanRepeatReadingDeviceLog(CommunicationResults results, SequentialReadModel sequentialReadModel) => false;
+
+    /// <summary>
+    /// 警報設定の読み込み。K6PMの警報しきい値はセンサごとに ReadThreshold で読み込むため、ここで読み込む値はない。
+    /// </summary>
+    async Task<CommunicationResults> IK6pmCommunicationService.ReadAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId)
+    {
+        await Task.CompletedTask;
+        return new CommunicationResults(true, false, false, false);
+    }
+
+    /// <summary>
+    /// 警報設定の反映。K6PMの警報しきい値はセンサごとに WriteThreshold で反映するため、ここで書き込む値はない。
+    /// </summary>
+    async Task<CommunicationResults> IK6pmCommunicationService.WriteAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId)
+    {
+        await Task.CompletedTask;
+        return new CommunicationResults(true, false, false, false);
+    }
+
     #endregion
 }

@@ -1,7 +1,10 @@
-using DDTool.Domain.Calculating;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7GE;
+using DeviceStatus = DDTool.Domain.MonitoringDevice.K7GE.DeviceStatus;
+using MeasureStatus = DDTool.Domain.MonitoringDevice.K7GE.MeasureStatus;
+using Settings = DDTool.Domain.MonitoringDevice.K7GE.Settings;
+using System.Net;
 
 namespace DDTool.Domain.Communication
 {
@@ -380,7 +383,7 @@ namespace DDTool.Domain.Communication
             }
             else if (statusType == StatusTypes.Measure)
             {
-                var statusload = new CommunicationResults<StatusBase>(measureStatusResults, new MeasureStatus(statusCode));
+                var statusload = new CommunicationResults<StatusBase>(measureStatusResults, new MeasureStatus(statusCode, 0));
 
                 return statusload;
             }
@@ -413,6 +416,40 @@ namespace DDTool.Domain.Communication
         {
             modbusCommunicationService.Cancel(cancelId);
         }
+        #endregion
+    
+        #region 機器ログ取得（この機種には機器ログ取得機能がありません）
+        async Task<bool> ICommunicationService.ConnectAsync(IPAddress iPAddress, Guid cancelId)
+        {
+            return await this.modbusCommunicationService.ConnectAsync(iPAddress, cancelId);
+        }
+
+        bool ICommunicationService.Disconnect(IPAddress iPAddress, Guid cancelId)
+        {
+            return this.modbusCommunicationService.Disconnect(iPAddress, cancelId);
+        }
+
+        Task<CommunicationResults> ICommunicationService.PrepareForLogCapture(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.StartDeviceLog(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.StopDeviceLog(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults<(bool, StatusBase? triggerResponse)>> ICommunicationService.WaitLogBufferFull(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
+        void ICommunicationService.FinishWaitLogProcess() => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.ReadMachineConditionData(SequentialReadModel model, IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        /// <summary>
+        /// 最大値・最小値を読み込む。この機種は読み出せる最大値・最小値を記憶していないため、空の一覧を返す。
+        /// </summary>
+        async Task<CommunicationResults<(List<double>? maxValues, List<double>? minValues)>> IK7geCommunicationService.ReadMaxMinValues(IPAddress iPAddress, byte unitId, K7ge k7ge, Guid cancelId)
+        {
+            await Task.CompletedTask;
+            return new(true, false, false, false, (new List<double>(), new List<double>()));
+        }
+
         #endregion
     }
 }

@@ -2,6 +2,7 @@ using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7TM;
+using K7TM = DDTool.Domain.MonitoringDevice.K7TM;
 using System.Net;
 
 namespace DDTool.Domain.Communication
@@ -88,6 +89,10 @@ namespace DDTool.Domain.Communication
             throw new NotImplementedException();
         }
 
+        Task<CommunicationResults> ICommunicationService.StartDeviceLog(IPAddress iPAddress, byte unitId, LogTypes logType, Guid cancelId) => throw new NotSupportedException();
+
+        Task<CommunicationResults> ICommunicationService.StopDeviceLog(IPAddress iPAddress, byte unitId, Guid cancelId) => throw new NotSupportedException();
+
         /// <summary>
         /// データバッファ満了を待つ
         /// </summary>
@@ -95,7 +100,7 @@ namespace DDTool.Domain.Communication
         /// <param name="unitId"></param>
         /// <param name="cancelId"></param>
         /// <returns>満タンになった時デバイスの状態が返る</returns>
-        async Task<CommunicationResults<(bool isFull, StatusBase deviceStatus)>> ICommunicationService.WaitLogBufferFull(IPAddress iPAddress, byte unitId, Guid cancelId)
+        async Task<CommunicationResults<(bool, StatusBase? triggerResponse)>> ICommunicationService.WaitLogBufferFull(IPAddress iPAddress, byte unitId, Guid cancelId)
         {
             IsInCommunicationProcess = true;
             isRepetitionFinishRequested = false;

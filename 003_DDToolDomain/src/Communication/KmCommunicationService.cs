@@ -1,5 +1,6 @@
 using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.MonitoringDevice.KM;
+using Settings = DDTool.Domain.MonitoringDevice.KM.Settings;
 using DDTool.Domain.Properties;
 using System.Net;
 
@@ -189,7 +190,7 @@ namespace DDTool.Domain.Communication
                 var voltageSelectedEnabled = Km.VoltageSelectedEnabled(currentPhaseAndWireType);
                 for (int i = 0; i < validUnitIds.Count; i++)
                 {
-                    if (validUnitIds[i].isExist && validUnitIds[i].circuitUnitId is byte circuitUnitId)
+                    if (validUnitIds[i].isValid && validUnitIds[i].number is byte circuitUnitId)
                     {
                         if ((i is 1 && currentCircuitBOnOff is Settings.CircuitOnOff.Off) ||
                             (i is 2 && currentCircuitCOnOff is Settings.CircuitOnOff.Off) ||
@@ -296,7 +297,7 @@ namespace DDTool.Domain.Communication
                 var validUnitIds = Km.GetValidCircuitInfos(km.PhaseAndWireType);
                 for (int i = 1; i < validUnitIds.Count; i++)
                 {
-                    if (validUnitIds[i].isExist)
+                    if (validUnitIds[i].isValid)
                     {
                         Settings.CircuitOnOff circuitOnOff = Settings.CircuitOnOff.Off;
                         ushort address = 0;
@@ -375,7 +376,7 @@ namespace DDTool.Domain.Communication
 
                 for (int i = 0; i < validUnitIds.Count; i++)
                 {
-                    if (validUnitIds[i].isExist && validUnitIds[i].circuitUnitId is byte targetUnitId)
+                    if (validUnitIds[i].isValid && validUnitIds[i].number is byte targetUnitId)
                     {
                         if (circuitOnOffs[i])   //  If circuit is off, this field is used as default value (temporarily).
                         {

@@ -30,14 +30,14 @@ public class QuantityParameter
     [DataMember]
     public int DecimalPlace { get; internal set; }
 
-    public QuantityParameter(string name, int value, int minValue, int maxValue, int decimalPlace)
+    public QuantityParameter(string name, int InitialValue, int MinimumValue, int MaximumValue, int DecimalPlace = 0)
     {
-        this.InitialValue = value;
+        this.InitialValue = InitialValue;
         this.Name = name;
-        this.Value = value;
-        this.MinValue = minValue;
-        this.MaxValue = maxValue;
-        this.DecimalPlace = decimalPlace;
+        this.Value = InitialValue;
+        this.MinValue = MinimumValue;
+        this.MaxValue = MaximumValue;
+        this.DecimalPlace = DecimalPlace;
     }
 
     public void Initialize()

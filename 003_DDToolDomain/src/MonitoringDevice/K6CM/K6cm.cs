@@ -6,6 +6,9 @@ using DDTool.Domain.Common;
 using DDTool.Domain.Communication.K6PM;
 using DDTool.Domain.MonitoringDevice.K6CM.Settings;
 using DDTool.Domain.MonitoringDevice.K6PM.Settings;
+using AlarmLatchRange = DDTool.Domain.MonitoringDevice.K6CM.Settings.AlarmLatchRange;
+using TemperatureUnitRange = DDTool.Domain.MonitoringDevice.K6CM.Settings.TemperatureUnitRange;
+using UseRunningTimeRange = DDTool.Domain.MonitoringDevice.K6CM.Settings.UseRunningTimeRange;
 using DDTool.Domain.Properties;
 
 namespace DDTool.Domain.MonitoringDevice.K6CM

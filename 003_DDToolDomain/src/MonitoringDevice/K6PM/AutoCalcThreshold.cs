@@ -100,7 +100,7 @@ namespace DDTool.Domain.MonitoringDevice.K6PM
 
             public Const(TemperatureUnitRange kind)
             {
-                if (kind == TemperatureUnitRange.Centigrade)
+                if (kind == TemperatureUnitRange.Celcius)
                 {
                     Tws = TWS_UNIT_C;
                     Tcs = TCS_UNIT_C;

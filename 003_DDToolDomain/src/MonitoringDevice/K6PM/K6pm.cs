@@ -6,25 +6,11 @@ using DDTool.Domain.AlarmSettings;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Common;
 using DDTool.Domain.Communication.K6PM;
-using DDTool.Domain.ConnectSettings;
-using DDTool.Domain.LoggingSettings;
 using DDTool.Domain.MonitoringDevice.K6PM.Settings;
 using DDTool.Domain.Properties;
-using DDTool.Domain.SerialCommunication;
-using DDTool.Domain.SerialCommunication.K6PM;
 
 namespace DDTool.Domain.MonitoringDevice.K6PM
 {
-    #region 機種
-    /// <summary>
-    /// <para>K6PM-THの機種の種類を定義します。</para>
-    /// Enum of K6pm-TH Models
-    /// </summary>
-    public enum K6pmModels
-    {
-        TH = 0,
-    }
-    #endregion
 
     #region 型
     /// <summary>
@@ -551,6 +537,14 @@ namespace DDTool.Domain.MonitoringDevice.K6PM
             this.DevIpAddress.SetValue(IPAddress.Any, IPAddress.Any.GetAddressBytes(), IPAddress.Any.GetAddressBytes(), IpSettingMethod.STATIC_IP);
 
             return isChanged;
+        }
+
+        /// <summary>
+        /// K6PMにはトリガ設定がないため、既定値に戻す値はない。
+        /// </summary>
+        public bool SetDefaultValuesToTriggerSettings()
+        {
+            return false;
         }
 
         public bool SetDefaultValuesToInitialSettings()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using DDTool.Domain.Common.Extension;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Properties;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DDTool.Domain.Data;
 using DDTool.Domain.Properties;
 
 namespace DDTool.Domain.MonitoringDevice.K7DD;

@@ -1,7 +1,6 @@
 using DDTool.Domain.AlarmSettings;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Common;
-using DDTool.Domain.Logging;
 using DDTool.Domain.Measurement;
 using DDTool.Domain.MonitoringDevice.K7DD.Settings;
 using DDTool.Domain.Properties;

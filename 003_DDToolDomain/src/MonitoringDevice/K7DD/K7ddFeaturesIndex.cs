@@ -69,15 +69,12 @@ public static class K7ddFeaturesIndex
 
     public static IReadOnlyDictionary<int, int> GetTriggerFeaturesChannelIndexes(WiringMethods wiringMethod)
     {
-        Dictionary<int, int> channelIndexes =
-        [
-            new(-1, 1),
-        ];
-        if (wiringMethod is WiringMethods.Nix3P4W or WiringMethods._3P4W)
+        Dictionary<int, int> channelIndexes = new() { [-1] = 1 };
+        if (wiringMethod is WiringMethods._3P3W2M or WiringMethods._3P4W)
         {
             channelIndexes.Add(0, 3);
         }
-        if (wiringMethod is WiringMethods.Nix3P4W or WiringMethods._3P4W)
+        if (wiringMethod is WiringMethods._3P3W2M or WiringMethods._3P4W)
         {
             channelIndexes.Add(6, 3);
         }
@@ -85,7 +82,7 @@ public static class K7ddFeaturesIndex
         {
             channelIndexes.Add(6, 1);
         }
-        if (wiringMethod is WiringMethods.Nix3P4W or WiringMethods._3P4W)
+        if (wiringMethod is WiringMethods._3P3W2M or WiringMethods._3P4W)
         {
             channelIndexes.Add(137, 1);
             channelIndexes.Add(140, 1);

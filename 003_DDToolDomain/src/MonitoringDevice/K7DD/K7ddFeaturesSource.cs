@@ -76,33 +76,33 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
             var index3 = GetCurrentFeaturesIndexText(wiringMethod, 3);
             var list = new List<K7ddFeatures>();
             list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, index1, 1), 6));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, index2, 2), 6));
                 list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, index3, 3), 6));
             }
             list.Add(new K7ddFeatures(FeaturesResources.I_PeakPlus, new FeatureSymbol(Current, PeakPlus, index1, 1), 7));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_PeakPlus, new FeatureSymbol(Current, PeakPlus, index2, 2), 7));
                 list.Add(new K7ddFeatures(FeaturesResources.I_PeakPlus, new FeatureSymbol(Current, PeakPlus, index3, 3), 7));
             }
             list.Add(new K7ddFeatures(FeaturesResources.I_PeakMinus, new FeatureSymbol(Current, PeakMinus, index1, 1), 8));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_PeakMinus, new FeatureSymbol(Current, PeakMinus, index2, 2), 8));
                 list.Add(new K7ddFeatures(FeaturesResources.I_PeakMinus, new FeatureSymbol(Current, PeakMinus, index3, 3), 8));
             }
             list.Add(new K7ddFeatures(FeaturesResources.I_Unb, new FeatureSymbol(Current, Unbalance, null, 1), 9));
             list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, index1, 1), 10));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, index2, 2), 10));
                 list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, index3, 3), 10));
             }
             list.AddRange(GetHarmonicCurrentFeatureSymbols(index1, index2, index3));
             list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, index1, 1), 136));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, index2, 2), 136));
                 list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, index3, 3), 136));
@@ -118,7 +118,7 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
         public static List<K7ddFeatures> GetOtherFeatures(WiringMethods wiringMethod)
         {
             var list = new List<K7ddFeatures>();
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.P_Act, new FeatureSymbol(Power, Active, null, 1), 137));
                 list.Add(new K7ddFeatures(FeaturesResources.P_React, new FeatureSymbol(Power, Reactive, null,1), 138));
@@ -281,7 +281,7 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
             var i2 = GetVolategeFeaturesIndexText(wiringMethod, 2);
             var i3 = GetVolategeFeaturesIndexText(wiringMethod, 3);
 
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod== WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod== WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.V_RMS, new FeatureSymbol(Voltage, RMS, i1, 1), 0));
                 list.Add(new K7ddFeatures(FeaturesResources.V_RMS, new FeatureSymbol(Voltage, RMS, i2, 2), 0));
@@ -300,25 +300,25 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
             i3 = GetCurrentFeaturesIndexText(wiringMethod, 3);
 
             list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, i1, 1), 6));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, i2, 2), 6));
                 list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, i3, 3), 6));
             }
             list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, i1, 1), 10));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, i2, 2), 10));
                 list.Add(new K7ddFeatures(FeaturesResources.I_Fnd, new FeatureSymbol(Current, Fundamental, i3, 3), 10));
             }
 
             list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, i1, 1), 136));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, i2, 2), 136));
                 list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, i3, 3), 136));
             }
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.P_Act, new FeatureSymbol(Power, Active, null, 1), 137));
                 list.Add(new K7ddFeatures(FeaturesResources.PF, new FeatureSymbol(PowerFactor, null, null, 1), 140));
@@ -336,14 +336,14 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
         {
             var list = new List<K7ddFeatures>();
             var i1 = GetVolategeFeaturesIndexText(wiringMethod, 1);
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.V_RMS, new FeatureSymbol(Voltage, RMS, i1, 1), 0));
             }
             i1 = GetCurrentFeaturesIndexText(wiringMethod, 1);
             list.Add(new K7ddFeatures(FeaturesResources.I_RMS, new FeatureSymbol(Current, RMS, i1, 1), 6));
             list.Add(new K7ddFeatures(FeaturesResources.I_THD, new FeatureSymbol(Current, THD, i1, 1), 136));
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 list.Add(new K7ddFeatures(FeaturesResources.P_Act, new FeatureSymbol(Power, Active, null, 1), 137));
             }
@@ -364,7 +364,7 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
         /// <returns>末尾2桁に使われるインデックス文字列</returns>
         private static string GetVolategeFeaturesIndexText(WiringMethods wiringMethod, int index)
         {
-            if (wiringMethod == WiringMethods._3P3W)
+            if (wiringMethod == WiringMethods._3P3W2M)
             {
                 if (index == 1)
                 {
@@ -406,7 +406,7 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
         /// <returns>末尾2桁に使われるインデックス文字列</returns>
         private static string GetCurrentFeaturesIndexText(WiringMethods wiringMethod, int index)
         {
-            if (wiringMethod == WiringMethods._3P3W || wiringMethod == WiringMethods._3P4W)
+            if (wiringMethod == WiringMethods._3P3W2M || wiringMethod == WiringMethods._3P4W)
             {
                 if (index == 1)
                 {

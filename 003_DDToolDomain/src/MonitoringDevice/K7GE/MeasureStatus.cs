@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using DDTool.Domain.Data;
 using DDTool.Domain.Properties;
 
 namespace DDTool.Domain.MonitoringDevice.K7GE;

@@ -1,8 +1,6 @@
 using DDTool.Domain.AlarmSettings;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Common;
-using DDTool.Domain.Helpers;
-using DDTool.Domain.MonitoringDevice.K7TM.Analysis;
 using DDTool.Domain.MonitoringDevice.K7TM.Settings;
 using System;
 using System.Collections.Generic;

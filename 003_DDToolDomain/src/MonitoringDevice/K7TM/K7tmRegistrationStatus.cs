@@ -1,7 +1,6 @@
 using DDTool.Domain.Common;
 using DDTool.Domain.Properties;
 using System.ComponentModel;
-using Display = System.ComponentModel.DataAnnotations.DisplayAttribute;
 using System.ComponentModel.DataAnnotations;
 
 namespace DDTool.Domain.MonitoringDevice.K7TM

@@ -1,7 +1,7 @@
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Properties;
 using static DDTool.Domain.MonitoringDevice.KM.KmFeaturesSource;
-using static DDTool.Domain.MonitoringDevice.KM.Settings;
+using DDTool.Domain.MonitoringDevice.KM.Settings;
 using KmValueProps = DDTool.Domain.Properties.KmMeasurementValuesResources;
 
 namespace DDTool.Domain.MonitoringDevice.KM;
@@ -70,19 +70,19 @@ public static class KmFeaturesSource {
                 circuitName = Resources.CircuitA;
             }
             else if (info.Item1 == "B") {
-                if (circuitBOnOff == CircuitOnOff.OFF) {
+                if (circuitBOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitB;
             }
             else if (info.Item1 == "C") {
-                if (circuitCOnOff == CircuitOnOff.OFF) {
+                if (circuitCOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitC;
             }
             else if (info.Item1 == "D") {
-                if (circuitDOnOff == CircuitOnOff.OFF) {
+                if (circuitDOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitD;
@@ -130,19 +130,19 @@ public static class KmFeaturesSource {
                 circuitName = Resources.CircuitA;
             }
             else if (info.Item1 == "B") {
-                if (circuitBOnOff == CircuitOnOff.OFF) {
+                if (circuitBOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitB;
             }
             else if (info.Item1 == "C") {
-                if (circuitCOnOff == CircuitOnOff.OFF) {
+                if (circuitCOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitC;
             }
             else if (info.Item1 == "D") {
-                if (circuitDOnOff == CircuitOnOff.OFF) {
+                if (circuitDOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitD;
@@ -212,19 +212,19 @@ public static class KmFeaturesSource {
                 circuitName = Resources.CircuitA;
             }
             else if (info.Item1 == "B") {
-                if (circuitBOnOff == CircuitOnOff.OFF) {
+                if (circuitBOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitB;
             }
             else if (info.Item1 == "C") {
-                if (circuitCOnOff == CircuitOnOff.OFF) {
+                if (circuitCOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitC;
             }
             else if (info.Item1 == "D") {
-                if (circuitDOnOff == CircuitOnOff.OFF) {
+                if (circuitDOnOff == CircuitOnOff.Off) {
                     continue;
                 }
                 circuitName = Resources.CircuitD;

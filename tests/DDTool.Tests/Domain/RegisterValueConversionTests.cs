@@ -1,0 +1,47 @@
+using DDTool.Domain.Common.ExtensionMethod;
+using DDTool.Domain.MonitoringDevice;
+using DDTool.Domain.MonitoringDevice.K7TM;
+using Xunit;
+
+namespace DDTool.Tests.Domain;
+
+public class RegisterValueConversionTests
+{
+    [Theory]
+    [InlineData((short)1234, 1, 123.4)]
+    [InlineData((short)-1234, 2, -12.34)]
+    [InlineData((short)5, 3, 0.005)]
+    [InlineData((short)42, 0, 42)]
+    public void RegisterValueIsScaledByDecimalPlace(short register, int decimalPlace, double expected)
+    {
+        Assert.Equal(expected, register.ToDecimalValue(decimalPlace), 6);
+    }
+
+    [Fact]
+    public void QuantityParameterRoundsToItsDecimalPlaceAndIgnoresOutOfRange()
+    {
+        var parameter = new QuantityParameter("P", InitialValue: 100, MinimumValue: 0, MaximumValue: 1000, DecimalPlace: 1);
+
+        parameter.SetValue(12.34);
+        Assert.Equal(123, parameter.Value);
+        Assert.Equal(12.3, parameter.ValueAsDecimal, 6);
+
+        parameter.SetValue(1001);
+        parameter.SetValue(double.NaN);
+        Assert.Equal(123, parameter.Value);
+    }
+
+    [Fact]
+    public void K7tmChannelFeaturesReadTheChannelsRegistersWithTheirDecimalPlaces()
+    {
+        var k7tm = new K7tm();
+
+        var channel2 = k7tm.ChannelParameters[1];
+
+        Assert.All(channel2.AllEvaluationFeaturesInfo, f => Assert.Equal(2, f.Symbol.ChannelIndex));
+        Assert.Equal((int)K7tmFeaturesIndexes.TEMPERATURE, channel2.AllEvaluationFeaturesInfo.Single(f => f.Symbol.Body == "TEMPERATURE").Id);
+        Assert.Equal(1, k7tm.GetFeaturesDecimalPlace("RRVCR", 2));
+        Assert.Equal(0, k7tm.GetFeaturesDecimalPlace("TEMPERATURE", 1));
+        Assert.Equal(600, new K7tmChannelParameter(1) { VoltageInput = DDTool.Domain.MonitoringDevice.K7TM.Settings.VoltageInputRange._600V }.GetVoltageInputRangeValue());
+    }
+}
