@@ -1,8 +1,8 @@
-using DDTool.Application.Functional.InputFile;
+//TMP using DDTool.Application.Functional.InputFile;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Domain.MonitoringDevice.K7GE;
-using DDTool.Domain.MonitoringDevice.K701;
+//TMP using DDTool.Domain.MonitoringDevice.K701;
 using DDTool.Application.Common.Interface;
 using System.Linq.Expressions;
 

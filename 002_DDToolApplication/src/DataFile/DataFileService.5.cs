@@ -1,5 +1,5 @@
 using DDTool.Application.FeaturesAnalysis;
-using DDTool.Application.ManualMaintenanceLog;
+//TMP using DDTool.Application.ManualMaintenanceLog;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Common;
 using DDTool.Domain.MonitoringDevice.K6CM;
@@ -19,8 +19,8 @@ using System.Globalization;
 using DDTool.Application.Common.Interface;
 using DDTool.Application.Properties;
 using DDTool.Application.MachineConditionData;
-using DDTool.Application.MonitoringDeviceData;
-using DDTool.Application.VersionUp;
+//TMP using DDTool.Application.MonitoringDeviceData;
+//TMP using DDTool.Application.VersionUp;
 using DDTool.Application.DigitalMaintenanceLog;
 using DDTool.Domain.DigitalMaintenanceLog;
 

@@ -14,7 +14,7 @@ using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7GE;
 using DDTool.Domain.MonitoringDevice.K7TM;
 using DDTool.Domain.MonitoringDevice.KM;
-using DDTool.Foundation;
+//TMP using DDTool.Foundation;
 
 /// <summary>
 /// データファイル機能を提供する機能です。

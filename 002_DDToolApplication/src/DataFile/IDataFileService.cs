@@ -30,7 +30,7 @@ namespace DDTool.Application.DataFile
         /// </summary>
         /// <param name="filePath">トリガー特徴量データファイルのファイルパス</param>
         /// <returns>トリガー期間設定条件で指定する日時分の特徴量値一覧</returns>
-        internal (DateTime hostAdjustedCaptureDateTime, List<int> outerTriggerSignal, List<List<double>> featuresValues) ImportTriggerFeatureValues(string filePath);
+        internal (DateTime CaptureDateTime, List<int> Channels, List<List<double>> Features) ImportTriggerFeatureValues(string filePath);
 
         /// <summary>
         /// 指定のパスに配置されているファイル(CSVファイル)を読み込んでトリガー特徴量期間設定で指定する日時分の特徴量値一覧に変換して返却する
@@ -46,7 +46,7 @@ namespace DDTool.Application.DataFile
         /// </summary>
         /// <param name="filePath">機械異常データファイル(通常)</param>
         /// <returns>それぞれ特徴量数分のトリガー信号と値のリスト</returns>
-        internal (List<int> outerTriggerSignal, List<List<double>> featuresValues) LoadTriggerFeaturesValues(string filePath);
+        internal (List<int> Channels, List<List<double>> Features) LoadTriggerFeaturesValues(string filePath);
 
         /// <summary>
         /// トリガー特徴量のファイルを削除する
@@ -59,7 +59,7 @@ namespace DDTool.Application.DataFile
         /// </summary>
         /// <param name="filePath">機械異常データファイル</param>
         /// <returns>特徴量値リスト</returns>
-        internal (DateTime hostAdjustedCaptureDateTime, List<List<double>> featuresValues) ImportFeatureValues(string filePath);
+        internal (DateTime CaptureDateTime, List<List<double>> Features) ImportFeatureValues(string filePath);
 
         /// <summary>
         /// 機械異常データファイルを作成する
@@ -90,7 +90,7 @@ namespace DDTool.Application.DataFile
         /// </summary>
         /// <param name="fileLocation">作業領域の機械と計測器のフォルダ群で相対する機械(状態監視機)の異常フォルダ(GUID)の絶対パス</param>
         /// <returns>特徴量毎の最小値と最大値のデータ一覧</returns>
-        internal (List<double>,List<double>) LoadMinMaxValuesFile(string fileLocation);
+        internal (List<double> MinValues, List<double> MaxValues) LoadMinMaxValuesFile(string fileLocation);
 
         /// <summary>
         /// 最小値最大値ファイルを削除する
@@ -317,7 +317,7 @@ namespace DDTool.Application.DataFile
         /// <param name="filePath">機械異常データの保存先</param>
         /// <param name="numberOfFeatures">特徴量数</param>
         /// <returns>それぞれのデータについて、ミリ秒単位で記録された時刻のリスト</returns>
-        internal (List<DateTime> timeStamps, List<List<int>> crcs, List<List<double>> featuresValues) ImportMillisecondsOrderTimeStampsAndValues(string filePath, int numberOfFeatures);
+        internal (List<DateTime> timeStamps, List<List<int>> indexesList, List<List<double>> valuesList) ImportMillisecondsOrderTimeStampsAndValues(string filePath, int numberOfFeatures);
 
         /// <summary>
         /// 指定のパスに配置されているファイルを削除する

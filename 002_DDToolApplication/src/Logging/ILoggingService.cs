@@ -15,7 +15,7 @@ namespace DDTool.Application.Logging
         /// ロギング出力の結果
         /// スレッドにより非同期処理されているので、UI側から強制終了を指示する
         /// </summary>
-        (IMonitoringDevice, bool)? CanContinue { get; set; }
+        (IMonitoringDevice device, bool isCanceled)? CanContinue { get; set; }
 
         /// <summary>
         /// 状態監視器(K7DD)でmdbファイルの更新が行われた後に発生するイベント

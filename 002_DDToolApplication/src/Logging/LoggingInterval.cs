@@ -125,5 +125,27 @@ namespace DDTool.Application.Logging
 
 			return new TimeSpan(0, 0, 0, 0);
 		}
+	
+		internal static TimeSpan ToTimeSpan(this KmLoggingIntervals loggingInterval)
+		{
+			if (loggingInterval == KmLoggingIntervals._5Seconds)
+			{
+				return new TimeSpan(0, 0, 0, 5);
+			}
+			else if (loggingInterval == KmLoggingIntervals._10Seconds)
+			{
+				return new TimeSpan(0, 0, 0, 10);
+			}
+			else if (loggingInterval == KmLoggingIntervals._30Seconds)
+			{
+				return new TimeSpan(0, 0, 0, 30);
+			}
+			else if (loggingInterval == KmLoggingIntervals._1Minutes)
+			{
+				return new TimeSpan(0, 0, 1, 0);
+			}
+
+			return new TimeSpan(0, 0, 0, 0);
+		}
 	}
 }

@@ -476,6 +476,26 @@ namespace DDTool.Application.Logging
         /// </summary>
         void ILoggingService.StopLogging() => this.StopLogging();
 
+        /// <summary>
+        /// 1分より短いロギング間隔には注意が必要です。
+        /// </summary>
+        bool ILoggingService.NeedLoggingIntervalPrecaution<T>(T interval)
+        {
+            TimeSpan timeSpan = interval switch
+            {
+                TimeSpan span => span,
+                K7ddLoggingIntervals k7ddInterval => k7ddInterval.ToTimeSpan(),
+                K6pmLoggingIntervals k6pmInterval => k6pmInterval.ToTimeSpan(),
+                K7geLoggingIntervals k7geInterval => k7geInterval.ToTimeSpan(),
+                K7tmLoggingIntervals k7tmInterval => k7tmInterval.ToTimeSpan(),
+                K6cmLoggingIntervals k6cmInterval => k6cmInterval.ToTimeSpan(),
+                KmLoggingIntervals kmInterval => kmInterval.ToTimeSpan(),
+                _ => TimeSpan.Zero,
+            };
+
+            return timeSpan > TimeSpan.Zero && timeSpan < TimeSpan.FromMinutes(1);
+        }
+
         #region IApplicationService
 
         /// <summary>

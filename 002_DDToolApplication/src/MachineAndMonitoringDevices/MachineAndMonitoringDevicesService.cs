@@ -3,6 +3,9 @@ using DDTool.Application.Machine;
 using DDTool.Application.Project;
 using DDTool.Domain.MonitoringDevice;
 using System.Net;
+using System.Runtime.Serialization;
+using System.Xml.Linq;
+using DDTool.Domain.Common;
 
 namespace DDTool.Application.MachineAndMonitoringDevices
 {
@@ -78,6 +81,29 @@ namespace DDTool.Application.MachineAndMonitoringDevices
 			machineService.AddDefaultAbnormalCondition(machineAndMonitoringDevice.Machine.Id);
 
 			ItemChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		void IMachineAndMonitoringDevicesService.DuplicateAndAddNewItem(Guid machineAndMonitoringDeviceId, string newMachineName)
+		{
+			var source = projectService.Project.MachineAndMonitoringDevices.GetItem(machineAndMonitoringDeviceId);
+			if (source == null || CanAddItem(newMachineName) == false)
+			{
+				return;
+			}
+
+			// 計測器の設定をDataContractのXMLで複写し、複写した計測器には新しいIDを付ける
+			var serializer = new DataContractSerializer(source.MonitoringDevice.GetType());
+			var document = new XDocument();
+			using (var writer = document.CreateWriter())
+			{
+				serializer.WriteObject(writer, source.MonitoringDevice);
+			}
+
+			document.Root!.Elements().First(element => element.Name.LocalName == nameof(Entity.Id)).Value = Guid.NewGuid().ToString();
+			using var reader = document.CreateReader();
+			var monitoringDevice = (IMonitoringDevice)serializer.ReadObject(reader)!;
+
+			((IMachineAndMonitoringDevicesService)this).AddNewItem(newMachineName, monitoringDevice);
 		}
 
 		bool IMachineAndMonitoringDevicesService.CanDeleteItem()

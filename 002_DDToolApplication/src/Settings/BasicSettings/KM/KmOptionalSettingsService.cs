@@ -1,6 +1,6 @@
 using DDTool.Application.Common.Command;
 using DDTool.Application.Communication;
-using DDTool.Application.IpAddressAssignment.IpAddressSetting;
+//TMP using DDTool.Application.IpAddressAssignment.IpAddressSetting;
 using DDTool.Application.MonitoringDevices;
 using DDTool.Application.SecureCommunication;
 using DDTool.Application.UserInteraction;
