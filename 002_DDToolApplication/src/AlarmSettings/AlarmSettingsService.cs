@@ -123,7 +123,7 @@ namespace DDTool.Application.AlarmSettings
                 }
             }
 
-            if (baseInfo.AlarmClassification == Domain.MonitoringDevice.AlarmClassifications.Max)
+            if (baseInfo.AlarmClassification == Domain.MonitoringDevice.AlarmClassifications.Upper)
             {
                 var warningLevel = (warningLevels.Any()) ? warningLevels.Min() : default;
                 var criticalLevel = (criticalLevels.Any()) ? criticalLevels.Min() : default;
@@ -160,7 +160,7 @@ namespace DDTool.Application.AlarmSettings
                 k7dd.AlarmInfos.Add(new AlarmInfo(
                     feature,
                     k7dd.GetDecimalPlace(feature),
-                    Domain.MonitoringDevice.AlarmClassifications.Max,
+                    Domain.MonitoringDevice.AlarmClassifications.Upper,
                     K7dd.DefaultAlarmThreshold,
                     K7dd.DefaultAlarmThreshold,
                     K7dd.MinimumAlarmThreshold,

@@ -328,7 +328,7 @@ namespace DDTool.Application.DataFile
                         parameter.Values?.AddRange(parsedData.Value.Item2.ElementAtOrDefault(i) ?? []);
                     }
 
-                    if (model == K6cmModels.Type1)
+                    if (model == K6cmModels.CI2)
                     {
                         for (int i = 0; i < numericalData.Count; i++)
                         {
@@ -385,7 +385,7 @@ namespace DDTool.Application.DataFile
                             );
                         }
                     }
-                    else if (model == K6cmModels.Type2)
+                    else if (model == K6cmModels.VB)
                     {
                         for (int i = 0; i < numericalData.Count; i++)
                         {
@@ -455,7 +455,7 @@ namespace DDTool.Application.DataFile
                             );
                         }
                     }
-                    else if (model == K6cmModels.Type3)
+                    else if (model == K6cmModels.IS)
                     {
                         for (int i = 0; i < numericalData.Count; i++)
                         {

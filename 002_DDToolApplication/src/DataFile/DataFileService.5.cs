@@ -185,21 +185,21 @@ namespace DDTool.Application.DataFile
             // ヘッダ情報
             var commonLoggingDataHeadersArray = new string[] { timeStampHeader };
 
-            if (k6cm.Model == K6cmModels.K6cm_42)
+            if (k6cm.Model == K6cmModels.CI2)
             {
                 // K6cm-42
                 output.Add(string.Join(csvSeparator, commonLoggingDataHeadersArray
                     .Concat(parameters.Select(p => p.Features.Name))
                     .Concat(CIStatuses.GetStatusDetailNames())));
             }
-            else if (k6cm.Model == K6cmModels.K6cm_52)
+            else if (k6cm.Model == K6cmModels.VB)
             {
                 // K6cm-52
                 output.Add(string.Join(csvSeparator, commonLoggingDataHeadersArray
                     .Concat(parameters.Select(p => p.Features.Name))
                     .Concat(VBStatuses.GetStatusDetailNames())));
             }
-            else if (k6cm.Model == K6cmModels.K6cm_63)
+            else if (k6cm.Model == K6cmModels.IS)
             {
                 // K6cm-63
                 output.Add(string.Join(csvSeparator, commonLoggingDataHeadersArray

@@ -176,7 +176,7 @@ namespace DDTool.Application.DataFile
                 oneLine.Add(k6cmStatuses.MainBodyStatuses[i].Tr2 ? "1" : "0");
                 oneLine.Add(k6cmStatuses.MainBodyStatuses[i].Tr3 ? "1" : "0");
 
-                if(k6cm.Model == K6cmModels.RotationMachine)
+                if(k6cm.Model == K6cmModels.CI2)
                 {
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.CurrentStatuses[i]).PresentValueUnmeasuredState ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.CurrentStatuses[i]).PresentValueInputError ? "1" : "0");
@@ -202,7 +202,7 @@ namespace DDTool.Application.DataFile
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.DegradationLevel2Statuses[i]).MinimumValueInputError ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.DegradationLevel2Statuses[i]).IndividualAlarmResultWarning ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.DegradationLevel2Statuses[i]).IndividualAlarmResultCritical ? "1" : "0");
-                }else if(k6cm.Model == K6cmModels.BearingMonitoring)
+                }else if(k6cm.Model == K6cmModels.VB)
                 {
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.AccelerationStatuses[i]).PresentValueUnmeasuredState ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.AccelerationStatuses[i]).PresentValueInputError ? "1" : "0");
@@ -237,7 +237,7 @@ namespace DDTool.Application.DataFile
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.TemperatureGapStatuses[i]).IndividualAlarmResultWarning ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.TemperatureGapStatuses[i]).IndividualAlarmResultCritical ? "1" : "0");
 
-                }else if(k6cm.Model == K6cmModels.InsulationMonitoring)
+                }else if(k6cm.Model == K6cmModels.IS)
                 {
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.InsulationResistanceStatuses[i]).PresentValueUnmeasuredState ? "1" : "0");
                     oneLine.Add(((MeasurementStatus)k6cmStatuses.InsulationResistanceStatuses[i]).PresentValueInputError ? "1" : "0");

@@ -33,7 +33,7 @@ public class FeaturesAnalysisResults {
         }
     }
 
-    private AlarmTimings alarmTiming = AlarmTimings.Monitoring;
+    private AlarmTimings alarmTiming = AlarmTimings.Middle;
 
     /// <summary>
     /// データ取得工程が完了しているか

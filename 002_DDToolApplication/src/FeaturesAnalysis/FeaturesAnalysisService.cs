@@ -27,7 +27,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
     #region プロパティ
 
     public static readonly double StandardChangeRate = 0.01;
-    public static readonly AlarmTimings AlarmTiming = AlarmTimings.Standard;
+    public static readonly AlarmTimings AlarmTiming = AlarmTimings.Middle;
     bool IApplicationService.CanOperate => CanOperate();
 
     #endregion
@@ -304,7 +304,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
                     switch (abnormal.AbnormalDataClassification)
                     {
-                        case AbnormalDataClassifications.StateMonitoringTerminalData:
+                        case AbnormalDataClassifications.MachineConditionData:
 
                             if (abnormal.Data == null || !abnormal.Data.Data.Any()) return;
                             break;
@@ -343,7 +343,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
         foreach (var result in results)
         {
-            if (result.AlarmClassification == AlarmClassifications.LessAbnormalData)
+            if (result.AlarmClassification == AlarmClassifications.Lower)
             {
                 double differBetweenNormalAndAbnormalData = Math.Abs(Math.Abs(result.AbnormalDataMin) - Math.Abs(result.NormalDataMin));
 
@@ -400,10 +400,10 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
             double criticalValue = abnormalCondition.ApplicationSettingFileData.CriticalValues.ElementAtOrDefault(applicationSettingFileIndex);
             AlarmClassifications alarmClassification = abnormalCondition.ApplicationSettingFileData.AlarmClassifications.ElementAtOrDefault(applicationSettingFileIndex);
 
-            if (logic == ApplicationSettingFileLogics.Ratio)
+            if (logic == ApplicationSettingFileLogics.percent)
             {    // 比率
 
-                if (alarmClassification == AlarmClassifications.MoreAbnormalData)
+                if (alarmClassification == AlarmClassifications.Upper)
                 {   // 大
 
                     result.CalculatedAlarmThresholds.WarningLevel = average + Math.Abs(average * warningValue / 100.0);
@@ -421,7 +421,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
                 double standardDeviation = result.NormalData.ToStDevUnbiased();
 
-                if (alarmClassification == AlarmClassifications.MoreAbnormalData)
+                if (alarmClassification == AlarmClassifications.Upper)
                 {   // 大
 
                     result.CalculatedAlarmThresholds.WarningLevel = average + Math.Abs(warningValue * standardDeviation);
@@ -692,7 +692,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
         switch (abnormal.AbnormalDataClassification)
         {
-            case AbnormalDataClassifications.StateMonitoringTerminalData:
+            case AbnormalDataClassifications.MachineConditionData:
 
                 if (abnormal?.Data == null || abnormal.Data.Data.Count != machine.NormalMachineConditionData?.Data.Count)
                     return analyzeTarget;
@@ -734,7 +734,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
             }
 
             // 異常データ
-            if (abnormalDataClassification == AbnormalDataClassifications.StateMonitoringTerminalData)
+            if (abnormalDataClassification == AbnormalDataClassifications.MachineConditionData)
             {
                 result.AbnormalData = new List<double>(abnormal?.Data?.Data[i].Values ?? new List<double>());
             }
@@ -805,12 +805,12 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
                 if (trend.LargerAmongBoth > 0 && (Larger / fractionalCapacityPerDecimalPlace) >= accuracyRatioCriteria)
                 {
                     result.Score = Larger / Math.Abs(result.NormalDataMax);
-                    result.AlarmClassification = AlarmClassifications.MoreAbnormalData;
+                    result.AlarmClassification = AlarmClassifications.Upper;
                 }
                 else if (trend.LargerAmongBoth < 0 && (Larger / fractionalCapacityPerDecimalPlace) >= accuracyRatioCriteria)
                 {
                     result.Score = Larger / Math.Abs(result.NormalDataMin);
-                    result.AlarmClassification = AlarmClassifications.LessAbnormalData;
+                    result.AlarmClassification = AlarmClassifications.Lower;
                 }
             }
             else if (trend.IsMoreTrend && !trend.IsLessTrend)
@@ -823,7 +823,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
                     result.Score = differBetweenNormalAndAbnormal / Math.Abs(result.NormalDataMax);
                 }
 
-                result.AlarmClassification = AlarmClassifications.MoreAbnormalData;
+                result.AlarmClassification = AlarmClassifications.Upper;
             }
             else if (!trend.IsMoreTrend && trend.IsLessTrend)
             {
@@ -835,7 +835,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
                     result.Score = differBetweenNormalAndAbnormal / Math.Abs(result.NormalDataMin);
                 }
 
-                result.AlarmClassification = AlarmClassifications.LessAbnormalData;
+                result.AlarmClassification = AlarmClassifications.Lower;
             }
         }
     }
@@ -853,11 +853,11 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
     private static (double WarningRatio, double CriticalRatio) GetAlarmRatios(AlarmTimings alarmTiming)
     {
-        if (alarmTiming == AlarmTimings.TooEarly)
+        if (alarmTiming == AlarmTimings.Early)
         {
             return (0.3, 0.5);
         }
-        else if (alarmTiming == AlarmTimings.Standard)
+        else if (alarmTiming == AlarmTimings.Middle)
         {
             return (0.5, 0.7);
         }

@@ -6,19 +6,19 @@ namespace DDTool.Application.Logging
 	{
 		internal static TimeSpan ToTimeSpan(this K7ddLoggingIntervals loggingInterval)
 		{
-			if (loggingInterval == K7ddLoggingIntervals._5Sec)
+			if (loggingInterval == K7ddLoggingIntervals._5Seconds)
 			{
 				return new TimeSpan(0, 0, 0, 5);
 			}
-			else if (loggingInterval == K7ddLoggingIntervals._10Sec)
+			else if (loggingInterval == K7ddLoggingIntervals._10Seconds)
 			{
 				return new TimeSpan(0, 0, 0, 10);
 			}
-			else if (loggingInterval == K7ddLoggingIntervals._30Sec)
+			else if (loggingInterval == K7ddLoggingIntervals._30Seconds)
 			{
 				return new TimeSpan(0, 0, 0, 30);
 			}
-			else if (loggingInterval == K7ddLoggingIntervals._60Sec)
+			else if (loggingInterval == K7ddLoggingIntervals._1Minutes)
 			{
 				return new TimeSpan(0, 0, 1, 0);
 			}
@@ -28,23 +28,23 @@ namespace DDTool.Application.Logging
 
 		internal static TimeSpan ToTimeSpan(this K6pmLoggingIntervals loggingInterval)
 		{
-			if (loggingInterval == K6pmLoggingIntervals._1Minute)
+			if (loggingInterval == K6pmLoggingIntervals._1Minutes)
 			{
 				return new TimeSpan(0, 0, 1, 0);
 			}
-			else if (loggingInterval == K6pmLoggingIntervals._10Minute)
+			else if (loggingInterval == K6pmLoggingIntervals._10Minutes)
 			{
 				return new TimeSpan(0, 0, 10, 0);
 			}
-			else if (loggingInterval == K6pmLoggingIntervals._30Minute)
+			else if (loggingInterval == K6pmLoggingIntervals._30Minutes)
 			{
 				return new TimeSpan(0, 0, 30, 0);
 			}
-			else if (loggingInterval == K6pmLoggingIntervals._1Hour)
+			else if (loggingInterval == K6pmLoggingIntervals._1Hours)
 			{
 				return new TimeSpan(0, 1, 0, 0);
 			}
-			else if (loggingInterval == K6pmLoggingIntervals._6Hour)
+			else if (loggingInterval == K6pmLoggingIntervals._6Hours)
 			{
 				return new TimeSpan(0, 6, 0, 0);
 			}
@@ -54,23 +54,23 @@ namespace DDTool.Application.Logging
 
 		internal static TimeSpan ToTimeSpan(this K7geLoggingIntervals loggingInterval)
 		{
-			if (loggingInterval == K7geLoggingIntervals._1Minute)
+			if (loggingInterval == K7geLoggingIntervals._1Minutes)
 			{
 				return new TimeSpan(0, 0, 1, 0);
 			}
-			else if (loggingInterval == K7geLoggingIntervals._10Minute)
+			else if (loggingInterval == K7geLoggingIntervals._10Minutes)
 			{
 				return new TimeSpan(0, 0, 10, 0);
 			}
-			else if (loggingInterval == K7geLoggingIntervals._30Minute)
+			else if (loggingInterval == K7geLoggingIntervals._30Minutes)
 			{
 				return new TimeSpan(0, 0, 30, 0);
 			}
-			else if (loggingInterval == K7geLoggingIntervals._1Hour)
+			else if (loggingInterval == K7geLoggingIntervals._1Hours)
 			{
 				return new TimeSpan(0, 1, 0, 0);
 			}
-			else if (loggingInterval == K7geLoggingIntervals._6Hour)
+			else if (loggingInterval == K7geLoggingIntervals._6Hours)
 			{
 				return new TimeSpan(0, 6, 0, 0);
 			}
@@ -80,23 +80,23 @@ namespace DDTool.Application.Logging
 
 		internal static TimeSpan ToTimeSpan(this K7tmLoggingIntervals loggingInterval)
 		{
-			if (loggingInterval == K7tmLoggingIntervals._5Sec)
+			if (loggingInterval == K7tmLoggingIntervals._5Seconds)
 			{
 				return new TimeSpan(0, 0, 0, 5);
 			}
-			else if (loggingInterval == K7tmLoggingIntervals._1Minute)
+			else if (loggingInterval == K7tmLoggingIntervals._1Minutes)
 			{
 				return new TimeSpan(0, 0, 1, 0);
 			}
-			else if (loggingInterval == K7tmLoggingIntervals._10Minute)
+			else if (loggingInterval == K7tmLoggingIntervals._10Minutes)
 			{
 				return new TimeSpan(0, 0, 10, 0);
 			}
-			else if (loggingInterval == K7tmLoggingIntervals._30Minute)
+			else if (loggingInterval == K7tmLoggingIntervals._30Minutes)
 			{
 				return new TimeSpan(0, 0, 30, 0);
 			}
-			else if (loggingInterval == K7tmLoggingIntervals._1Hour)
+			else if (loggingInterval == K7tmLoggingIntervals._1Hours)
 			{
 				return new TimeSpan(0, 1, 0, 0);
 			}
@@ -106,19 +106,19 @@ namespace DDTool.Application.Logging
 
 		internal static TimeSpan ToTimeSpan(this K6cmLoggingIntervals loggingInterval)
 		{
-			if (loggingInterval == K6cmLoggingIntervals._5Sec)
+			if (loggingInterval == K6cmLoggingIntervals._5Seconds)
 			{
 				return new TimeSpan(0, 0, 0, 5);
 			}
-			else if (loggingInterval == K6cmLoggingIntervals._1Minute)
+			else if (loggingInterval == K6cmLoggingIntervals._1Minutes)
 			{
 				return new TimeSpan(0, 0, 1, 0);
 			}
-			else if (loggingInterval == K6cmLoggingIntervals._10Minute)
+			else if (loggingInterval == K6cmLoggingIntervals._10Minutes)
 			{
 				return new TimeSpan(0, 0, 10, 0);
 			}
-			else if (loggingInterval == K6cmLoggingIntervals._1Hour)
+			else if (loggingInterval == K6cmLoggingIntervals._1Hours)
 			{
 				return new TimeSpan(0, 1, 0, 0);
 			}

@@ -803,7 +803,7 @@ namespace DDTool.Application.Logging
                 return new CommunicationResults<bool>(mainBodyStatusResults, false);
             }
 
-            if (k6cm.Model == K6cmModels.RexCI2)
+            if (k6cm.Model == K6cmModels.CI2)
             {
                 // RexCI2
                 var currentStatusResults = await this.ReadK6cmCurrentInputStatusCurrentValue(k6cm, cancelId);
@@ -1148,7 +1148,7 @@ namespace DDTool.Application.Logging
             }
 
             // 測定ステータス情報取得
-            var measureStatusResults = await this.ReadK7tmStatusCurrentValue(device, cancelId, K7tmStatusTypes.Measurement);
+            var measureStatusResults = await this.ReadK7tmStatusCurrentValue(device, cancelId, K7tmStatusTypes.Measure);
             if (measureStatusResults.IsAnyErrorOccured || measureStatusResults.Option == null || measureStatusResults.Option.Count == 0)
             {
                 return new CommunicationResults<bool>(measureStatusResults, false);
@@ -1467,7 +1467,7 @@ namespace DDTool.Application.Logging
                                     device.AlarmInfos.Add(new AlarmInfo(
                                         l == null ? new Features(string.Empty, new FeatureSymbol(string.Empty, string.Empty, string.Empty, 11)) : l.Features,
                                         device.GetDecimalPlace(l?.Features),
-                                        AlarmClassifications.Caution,
+                                        AlarmClassifications.Upper,
                                         cautionThreshold.Warning,
                                         cautionThreshold.Caution,
                                         K6pm.MinimumAlarmThreshold,
@@ -1498,7 +1498,7 @@ namespace DDTool.Application.Logging
                                         device.AlarmInfos.Add(new AlarmInfo(
                                         l == null ? new Features(string.Empty, new FeatureSymbol(string.Empty, string.Empty, string.Empty, 11)) : l.Features,
                                         device.GetDecimalPlace(l?.Features),
-                                        AlarmClassifications.Caution,
+                                        AlarmClassifications.Upper,
                                         downLimit.Warning,
                                         downLimit.Caution,
                                         K6pm.MinimumAlarmThreshold,
@@ -1893,7 +1893,7 @@ namespace DDTool.Application.Logging
                 }
 
                 // TimeStampを除く各ステータスの取得数をTimeStampに合わせて補正
-                if (k7tm.MaxNumOfChannels == DDTool.Domain.MonitoringDevice.K7TM.Settings.MaxNumOfChannelRange.Ch1)
+                if (k7tm.MaxNumOfChannels == DDTool.Domain.MonitoringDevice.K7TM.Settings.MaxNumOfChannelRange._1CH)
                 {
                     if (k7tm.TimeStamps?.Count > k7tm.Statuses.DeviceStatuses.Count &&
                         k7tm.TimeStamps?.Count > k7tm.Statuses.MeasureStatuses[0].Count &&
@@ -1936,7 +1936,7 @@ namespace DDTool.Application.Logging
                     }
                 }
 
-                if (k7tm.MaxNumOfChannels == DDTool.Domain.MonitoringDevice.K7TM.Settings.MaxNumOfChannelRange.Ch2)
+                if (k7tm.MaxNumOfChannels == DDTool.Domain.MonitoringDevice.K7TM.Settings.MaxNumOfChannelRange._2CH)
                 {
                     if (k7tm.TimeStamps?.Count > k7tm.Statuses.DeviceStatuses.Count &&
                         k7tm.TimeStamps?.Count > k7tm.Statuses.MeasureStatuses[0].Count &&
@@ -2432,7 +2432,7 @@ namespace DDTool.Application.Logging
                 case K7tmStatusTypes.Device:
                     channels.Add(1);
                     break;
-                case K7tmStatusTypes.Measurement:
+                case K7tmStatusTypes.Measure:
                 case K7tmStatusTypes.Monitoring:
                 case K7tmStatusTypes.Alarm: 
                     for (var ch = 1; ch <= (int)device.MaxNumOfChannels; ch++)
@@ -2493,7 +2493,7 @@ namespace DDTool.Application.Logging
 
             for (int chStatus = 1; chStatus <= (int)k7ge.MaximumCH; chStatus++)
             {
-                var results = await this.k7geCommunicationService.ReadStatusKeepingConnection(k7ge.IpAddress, (byte)k7ge.SlaveAddress.Value, StatusTypes.Measurement, cancelId, channelIndex);
+                var results = await this.k7geCommunicationService.ReadStatusKeepingConnection(k7ge.IpAddress, (byte)k7ge.SlaveAddress.Value, StatusTypes.Measure, cancelId, channelIndex);
                 if (results.IsAnyErrorOccured)
                 {
                     return new CommunicationResults<List<DDTool.Domain.MonitoringDevice.K7GE.MeasureStatus>>(results, null);
@@ -2529,7 +2529,7 @@ namespace DDTool.Application.Logging
                 return new CommunicationResults<DDTool.Domain.MonitoringDevice.K7DD.MeasureStatus>(false, true, false, false, null);
             }
 
-            var results = await this.k7ddCommunicationService.ReadStatusKeepingConnection(k7dd.IpAddress, (byte)k7dd.SlaveAddress.Value, StatusTypes.Measurement, cancelId, 1);
+            var results = await this.k7ddCommunicationService.ReadStatusKeepingConnection(k7dd.IpAddress, (byte)k7dd.SlaveAddress.Value, StatusTypes.Measure, cancelId, 1);
             return new CommunicationResults<DDTool.Domain.MonitoringDevice.K7DD.MeasureStatus>(results, results.Option as DDTool.Domain.MonitoringDevice.K7DD.MeasureStatus);
         }
 
@@ -2646,7 +2646,7 @@ namespace DDTool.Application.Logging
                 return new CommunicationResults<List<CurrentStatus>>(false, true, false, false, new List<CurrentStatus>());
             }
 
-            var results = await this.k6cmCommunicationService.ReadStatusKeepingConnection(k6cm.IpAddress, k6cm.Model, K6cmStatusTypes.CurrentInput, cancelId, 1);
+            var results = await this.k6cmCommunicationService.ReadStatusKeepingConnection(k6cm.IpAddress, k6cm.Model, K6cmStatusTypes.Current, cancelId, 1);
 
             if (results.Option is CurrentStatus result)
             {

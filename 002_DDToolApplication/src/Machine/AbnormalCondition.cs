@@ -44,7 +44,7 @@ public class AbnormalCondition : Entity
     {
         switch (AbnormalDataClassification)
         {
-            case AbnormalDataClassifications.PerFixedNumberOfCycles:
+            case AbnormalDataClassifications.MachineConditionData:
                 return Data is not null;
             case AbnormalDataClassifications.ValuesMemorizedInMonitoringDevice:
                 return null != MaxValues && MaxValues.Any()

@@ -157,7 +157,7 @@ namespace DDTool.Application.Machine
             {
                 foreach (AbnormalCondition abnormal in target.Machine.AbnormalConditions.Items)
                 {
-                    abnormal.ModelsType = Models.None;
+                    abnormal.ModelsType = Models.NONE;
                 }
             }
         }

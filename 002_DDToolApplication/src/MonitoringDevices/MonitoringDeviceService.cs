@@ -16,13 +16,13 @@ public class MonitoringDeviceService : IMonitoringDeviceService, IApplicationSer
     public static readonly IReadOnlyDictionary<Enum, string> MonitoringDevicesDictionary
         = new Dictionary<Enum, string>
         {
-            { K6cmModels.CI2MSensor, Properties.Resources.K6CM_CI2M_DEST ?? "" },
-            { K6cmModels.ISMSensor, Properties.Resources.K6CM_ISM_DEST ?? ""},
-            { K6cmModels.VBMSensor, Properties.Resources.K6CM_VBM_DEST ?? "" },
-            { K6pmModels.THRES, Properties.Resources.K6PM_TH_DEST ?? "" },
-            { K7ddModels.PQM, Properties.Resources.K7DD_PQ_DEST ?? "" },
+            { K6cmModels.CI2, Properties.Resources.K6CM_CI2M_DEST ?? "" },
+            { K6cmModels.IS, Properties.Resources.K6CM_ISM_DEST ?? ""},
+            { K6cmModels.VB, Properties.Resources.K6CM_VBM_DEST ?? "" },
+            { K6pmModels.TH, Properties.Resources.K6PM_TH_DEST ?? "" },
+            { K7ddModels.PQ, Properties.Resources.K7DD_PQ_DEST ?? "" },
             { K7geModels.MG, Properties.Resources.K7GE_MG_DEST ?? "" },
-            { K7tmModels.A2, Properties.Resources.K7TM_A2_DEST ?? "" },
+            { K7tmModels.TM, Properties.Resources.K7TM_A2_DEST ?? "" },
             { KmModels.PM, Properties.Resources.KM_PM_DEST ?? "" },
         };
 

@@ -50,7 +50,7 @@ namespace DDTool.Application.SecureCommunication
                 return;
             }
             //SecurityFunctionが無効の場合書き込み処理をそのまま実行
-            if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Disabled)
+            if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Disable)
             {
                 result = await ExecuteCommunicationWithUserInteraction(writeMethodWithoutConnectionOpen, cancelMethod, needCompleteNotification, okActionAfterFinalNotified);
 				if (result.IsCanceled)
@@ -334,7 +334,7 @@ namespace DDTool.Application.SecureCommunication
 
             
 	        //セキュリティ機能を無効にする方向で変更しようとしている場合
-	        if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Enabled)
+	        if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Enable)
 	        {
 		        var okActionForUnlock = OkActionOnPasswordInputForSecurityFunctionDisabling(passwordProtectableDeviceCommunicationService, ipAddress, unitId, device, isConnected,
 			        softwareResetMethodWithoutConnectionOpen, cancelId, cancelMethod, needCompleteNotification, okActionAfterFinalNotified);
@@ -406,7 +406,7 @@ namespace DDTool.Application.SecureCommunication
 			        }
 			        return;
 		        }
-		        var writeSecurityResult = await passwordProtectableDeviceCommunicationService.WriteSecurityFunctionEnabledKeepingConnection(ipAddress, unitId, device, SecurityFunctionEnabledDisabled.Disabled, cancelId);
+		        var writeSecurityResult = await passwordProtectableDeviceCommunicationService.WriteSecurityFunctionEnabledKeepingConnection(ipAddress, unitId, device, SecurityFunctionEnabledDisabled.Disable, cancelId);
 		        if (writeSecurityResult.IsAnyErrorOccured)
 		        {
 			        passwordProtectableDeviceCommunicationService.Disconnect(ipAddress, cancelId);
@@ -485,7 +485,7 @@ namespace DDTool.Application.SecureCommunication
                         }
                         return;
                     }
-                    var writeSecurityResult = await passwordProtectableDeviceCommunicationService.WriteSecurityFunctionEnabledKeepingConnection(ipAddress, unitId, device, SecurityFunctionEnabledDisabled.Enabled, cancelId);
+                    var writeSecurityResult = await passwordProtectableDeviceCommunicationService.WriteSecurityFunctionEnabledKeepingConnection(ipAddress, unitId, device, SecurityFunctionEnabledDisabled.Enable, cancelId);
                     if (writeSecurityResult.IsAnyErrorOccured)
                     {
                         passwordProtectableDeviceCommunicationService.Disconnect(ipAddress, cancelId);

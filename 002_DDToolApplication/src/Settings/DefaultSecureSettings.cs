@@ -41,7 +41,7 @@ public abstract class DefaultSecureSettings
 
         if (securityResult.IsAnyErrorOccured || !securityResult.IsSucceeded) return false;
 
-        if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Enabled)
+        if (device.SecurityFunctionEnabledDisabled == SecurityFunctionEnabledDisabled.Enable)
         {
             userInteractionService.Notify(Properties.Resources.Notification, Properties.Resources.MessageForSettingsCompletion, null);
             return true;
@@ -60,7 +60,7 @@ public abstract class DefaultSecureSettings
         preCompletionSucceeded = false;
         onPreCompletion = true;
         cancelId = Guid.NewGuid();
-        secureCommunicationService.ChangeSecurityFunctionEnabledDisabled(passwordProtectableDeviceCommunicationService, ipAddress, 1, device, softwareResetMethodWithoutConnectionOpen, SecurityFunctionEnabledDisabled.Enabled, cancelId, () => passwordProtectableDeviceCommunicationService.Cancel(cancelId), true, () => { }, false);
+        secureCommunicationService.ChangeSecurityFunctionEnabledDisabled(passwordProtectableDeviceCommunicationService, ipAddress, 1, device, softwareResetMethodWithoutConnectionOpen, SecurityFunctionEnabledDisabled.Enable, cancelId, () => passwordProtectableDeviceCommunicationService.Cancel(cancelId), true, () => { }, false);
         await WaitForPreCompletion();
         if (preCompletionSucceeded) userInteractionService.Notify(Properties.Resources.Notification, Properties.Resources.MessageForSettingsCompletion, null);
         return preCompletionSucceeded;

@@ -3,7 +3,7 @@ using DDTool.Domain.MonitoringDevice.KM;
 
 namespace DDTool.Domain.Communication;
 
-public interface IKmCommunicationService
+public interface IKmCommunicationService : IPasswordProtectableDeviceCommunicationService
 {
     event EventHandler OnIsInCommunicationProcessChanged;
 

@@ -9,4 +9,5 @@ public enum Models
     K7TM,
     K7GE,
     KM,
+    All,
 }

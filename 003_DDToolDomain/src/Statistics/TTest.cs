@@ -16,7 +16,7 @@ namespace DDTool.Domain.Statistics
         /// ウェルチのt検定。
         /// t検定結果Trueは統計的有為差有り。Falseは統計的有為差なし。
         /// </summary>
-        public static (bool, double) Test(IReadOnlyCollection<double> sample1, IReadOnlyCollection<double> sample2, double minimumChangeSize)
+        public static (bool IsStatisticallySignificant, double PValue) Test(IReadOnlyCollection<double> sample1, IReadOnlyCollection<double> sample2, double minimumChangeSize)
         {
             var n1 = sample1.Count;
             var n2 = sample2.Count;

@@ -133,7 +133,7 @@ public class SecuritySettingsService : ISecuritySettingsService
 
     private void ExecuteDefaultValuesSet()
     {
-        SecurityFunctionEnabledDisabled = SecurityFunctionEnabledDisabled.Disabled;
+        SecurityFunctionEnabledDisabled = SecurityFunctionEnabledDisabled.Disable;
         Updated?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -80,7 +80,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                     return;
                 }
 
-                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation(km, nameof(Km.PhaseAndWireType), value))
+                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation<Km>(km, nameof(Km.PhaseAndWireType), value))
                 {
                     AskCriticalSettingsChange(() => ModifySettings(nameof(Km.PhaseAndWireType), value));
                     return;
@@ -103,7 +103,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                     return;
                 }
 
-                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation(km, nameof(Km.CircuitBOnOff), value))
+                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation<Km>(km, nameof(Km.CircuitBOnOff), value))
                 {
                     AskCriticalSettingsChange(() => ModifySettings(nameof(Km.CircuitBOnOff), value));
                     return;
@@ -126,7 +126,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                     return;
                 }
 
-                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation(km, nameof(Km.CircuitCOnOff), value))
+                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation<Km>(km, nameof(Km.CircuitCOnOff), value))
                 {
                     AskCriticalSettingsChange(() => ModifySettings(nameof(Km.CircuitCOnOff), value));
                     return;
@@ -149,7 +149,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                     return;
                 }
 
-                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation(km, nameof(Km.CircuitDOnOff), value))
+                if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation<Km>(km, nameof(Km.CircuitDOnOff), value))
                 {
                     AskCriticalSettingsChange(() => ModifySettings(nameof(Km.CircuitDOnOff), value));
                     return;
@@ -291,7 +291,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
             {
                 ((IMonitoringDevice)km).IsInitialSettingsCompleted = false;
             }
-            else if (e == WriteProcessResults.Successed)
+            else if (e == WriteProcessResults.Succeeded)
             {
                 if (isFirstWriting)
                 {
@@ -318,7 +318,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
             var result = await communicationService.ExecuteCommunicationWithUserInteraction(kmCommunicationService.ReadInitialSettings(km, cancelId), () =>
             {
                 kmCommunicationService.Cancel(cancelId);
-            });
+            }, false);
 
             if (result.IsAnyErrorOccured)
             {
@@ -460,7 +460,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                 return;
             }
 
-            if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation(km, propertyName, value))
+            if (monitoringDeviceService.NeedInitialSettingsChangeConfirmation<Km>(km, propertyName, value))
             {
                 userInteractionService.Ask(Resources.SettingsChangeConfirmation, Resources.CautionForInitialSettingsChangeNotK7DD, () => ModifySettings(propertyName, value), () =>
                 {
@@ -480,7 +480,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
         /// <param name="value">設定値</param>
         private void ModifySettings(string propertyName, object value)
         {
-            monitoringDeviceService.ModifyInitialSettings(km, propertyName, value, machineAndDeviceId);
+            monitoringDeviceService.ModifyInitialSettings<Km>(km, propertyName, value, machineAndDeviceId);
 
             anyParametersIsNotChangedAfterCommunicationSucceeded = false;
 

@@ -109,7 +109,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
             anyParametersIsNotChangedAfterCommunicationSucceeded = false;
 
             var cancelId = Guid.NewGuid();
-            var results = await communicationService.ExecuteCommunicationWithUserInteraction(kmCommunicationService.ReadOptionalSettings(km, cancelId), () => { kmCommunicationService.Cancel(cancelId); });
+            var results = await communicationService.ExecuteCommunicationWithUserInteraction(kmCommunicationService.ReadOptionalSettings(km, cancelId), () => { kmCommunicationService.Cancel(cancelId); }, false);
             if (results.IsAnyErrorOccured)
             {
                 ((IMonitoringDevice)km).IsTriggerSettingsCompleted = false;
@@ -132,7 +132,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
             anyParametersIsNotChangedAfterCommunicationSucceeded = false;
 
             var cancelId = Guid.NewGuid();
-            _ = secureCommunicationService.WriteForPasswordProtectableDevice(kmCommunicationService, km.IpAddress, 1, km, () => kmCommunicationService.WriteOptionalSettingsWithoutConnectionOpen(km, cancelId), cancelId, () => kmCommunicationService.Cancel(cancelId));
+            secureCommunicationService.WriteForPasswordProtectableDevice(kmCommunicationService, km.IpAddress, 1, km, () => kmCommunicationService.WriteOptionalSettingsWithoutConnectionOpen(km, cancelId), cancelId, () => kmCommunicationService.Cancel(cancelId), true);
         }
 
         private void ExecuteDefaultValuesSet()
@@ -190,7 +190,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
                 return;
             }
 
-            if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmation(km, propertyName, value))
+            if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmation<Km>(km, propertyName, value))
             {
                 userInteractionService.Ask(Properties.Resources.SettingsChangeConfirmation, Properties.Resources.CautionForTriggerSettingsChangeNotK7DD, () => ModifySettings(propertyName, value), () => Updated?.Invoke(this, EventArgs.Empty));
             }
@@ -202,7 +202,7 @@ namespace DDTool.Application.Settings.BasicSettings.KM
 
         private void ModifySettings(string propertyName, object value)
         {
-            monitoringDeviceService.ModifyTriggerSettings(km, propertyName, value);
+            monitoringDeviceService.ModifyTriggerSettings<Km>(km, propertyName, value);
             anyParametersIsNotChangedAfterCommunicationSucceeded = false;
             Updated?.Invoke(this, EventArgs.Empty);
         }
