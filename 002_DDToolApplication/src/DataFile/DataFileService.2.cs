@@ -1,8 +1,7 @@
-//TMP using DDTool.Application.Functional.InputFile;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Domain.MonitoringDevice.K7GE;
-//TMP using DDTool.Domain.MonitoringDevice.K701;
+using DDTool.Domain.MonitoringDevice.K7GE.Settings;
 using DDTool.Application.Common.Interface;
 using System.Linq.Expressions;
 
@@ -30,10 +29,10 @@ namespace DDTool.Application.DataFile
                     continue;
                 }
 
-                List<DateTime> localLoggingTimeStamps = GetTimeStamps(lines, besidesSignCount: 0);
-                (List<List<int>>, List<List<double>>)? warningAlarmData = ParseLoggingValuesTexts(lines, besidesSignCount: 2, backNumber: 1, cHCount, timeStamps.Count);
+                List<DateTime> localLoggingTimeStamps = GetTimeStamps(lines, targetColumnIndex: 0);
+                (List<List<int>>, List<List<double>>)? warningAlarmData = ParseLoggingValuesTexts(lines, headerRow: 2, headerColumn: 1, cHCount, timeStamps.Count);
                 int lack = 8 - cHCount;
-                List<List<double>> localDeviceStatusData = ConvertToRowBaseData(GetNumericalData(lines, besidesSignCount: 2, backNumber: 1 + cHCount + lack, null));
+                List<List<double>> localDeviceStatusData = ConvertToRowBaseData(GetNumericalData(lines, headerRow: 2, headerColumn: 1 + cHCount + lack, null));
                 if (localLoggingTimeStamps.Count != localDeviceStatusData.Count() || !warningAlarmData.HasValue || warningAlarmData.Value.Item1.Count != cHCount || warningAlarmData.Value.Item2.Count != cHCount)
                 {
                     continue;
@@ -58,28 +57,28 @@ namespace DDTool.Application.DataFile
                     var rowData = localDeviceStatusData.ElementAt(iTimeStampLocalData);
 
                     k7geStatuses.DeviceStatuses.Add(new DeviceStatus(
-                        isExternalMeasurementEnabled: rowData[0] == 1,
-                        pipingDiagnosticsUnserviceable: rowData[1] == 1,
-                        isUsingMainLineCalibration: rowData[2] == 1,
-                        valveCheckOrCalibrationChecking: rowData[3] == 1,
-                        environmentHigh: rowData[4] == 1,
-                        isOutputtingK7geStable: rowData[5] == 1,
-                        isK7geStandby: rowData[6] == 1));
+                        rowData[0] == 1,
+                        rowData[1] == 1,
+                        rowData[2] == 1,
+                        rowData[3] == 1,
+                        rowData[4] == 1,
+                        rowData[5] == 1,
+                        rowData[6] == 1));
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.SingleCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH1)
                     {
                         var lastLog = k7geStatuses.CH1MeasureStatuses.LastOrDefault();
                         int ch1LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH1MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH1MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[7] == 1,
-                            isCarrierGasFlowRateLow: rowData[8] == 1,
-                            isDetectorFlowRateLow: rowData[9] == 1,
-                            isZeroCalibrationError: rowData[10] == 1,
-                            isLinearCheckError: rowData[11] == 1,
+                            rowData[7] == 1,
+                            rowData[8] == 1,
+                            rowData[9] == 1,
+                            rowData[10] == 1,
+                            rowData[11] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch1LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.DualCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH2)
                     {
                         if (double.NaN.CompareTo(rowData[12]) == 0)
                         {
@@ -89,15 +88,15 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH2MeasureStatuses.LastOrDefault();
                         int ch2LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH2MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH2MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[12] == 1,
-                            isCarrierGasFlowRateLow: rowData[13] == 1,
-                            isDetectorFlowRateLow: rowData[14] == 1,
-                            isZeroCalibrationError: rowData[15] == 1,
-                            isLinearCheckError: rowData[16] == 1,
+                            rowData[12] == 1,
+                            rowData[13] == 1,
+                            rowData[14] == 1,
+                            rowData[15] == 1,
+                            rowData[16] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch2LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.TripleCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH3)
                     {
                         if (double.NaN.CompareTo(rowData[17]) == 0)
                         {
@@ -107,15 +106,15 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH3MeasureStatuses.LastOrDefault();
                         int ch3LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH3MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH3MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[17] == 1,
-                            isCarrierGasFlowRateLow: rowData[18] == 1,
-                            isDetectorFlowRateLow: rowData[19] == 1,
-                            isZeroCalibrationError: rowData[20] == 1,
-                            isLinearCheckError: rowData[21] == 1,
+                            rowData[17] == 1,
+                            rowData[18] == 1,
+                            rowData[19] == 1,
+                            rowData[20] == 1,
+                            rowData[21] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch3LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.QuadCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH4)
                     {
                         if (double.NaN.CompareTo(rowData[22]) == 0)
                         {
@@ -125,15 +124,15 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH4MeasureStatuses.LastOrDefault();
                         int ch4LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH4MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH4MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[22] == 1,
-                            isCarrierGasFlowRateLow: rowData[23] == 1,
-                            isDetectorFlowRateLow: rowData[24] == 1,
-                            isZeroCalibrationError: rowData[25] == 1,
-                            isLinearCheckError: rowData[26] == 1,
+                            rowData[22] == 1,
+                            rowData[23] == 1,
+                            rowData[24] == 1,
+                            rowData[25] == 1,
+                            rowData[26] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch4LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.PentaCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH5)
                     {
                         if (double.NaN.CompareTo(rowData[27]) == 0)
                         {
@@ -143,15 +142,15 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH5MeasureStatuses.LastOrDefault();
                         int ch5LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH5MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH5MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[27] == 1,
-                            isCarrierGasFlowRateLow: rowData[28] == 1,
-                            isDetectorFlowRateLow: rowData[29] == 1,
-                            isZeroCalibrationError: rowData[30] == 1,
-                            isLinearCheckError: rowData[31] == 1,
+                            rowData[27] == 1,
+                            rowData[28] == 1,
+                            rowData[29] == 1,
+                            rowData[30] == 1,
+                            rowData[31] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch5LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.HexaCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH6)
                     {
                         if (double.NaN.CompareTo(rowData[32]) == 0)
                         {
@@ -161,15 +160,15 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH6MeasureStatuses.LastOrDefault();
                         int ch6LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH6MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH6MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[32] == 1,
-                            isCarrierGasFlowRateLow: rowData[33] == 1,
-                            isDetectorFlowRateLow: rowData[34] == 1,
-                            isZeroCalibrationError: rowData[35] == 1,
-                            isLinearCheckError: rowData[36] == 1,
+                            rowData[32] == 1,
+                            rowData[33] == 1,
+                            rowData[34] == 1,
+                            rowData[35] == 1,
+                            rowData[36] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch6LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.HeptaCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH7)
                     {
                         if (double.NaN.CompareTo(rowData[37]) == 0)
                         {
@@ -179,26 +178,26 @@ namespace DDTool.Application.DataFile
                         var lastLog = k7geStatuses.CH7MeasureStatuses.LastOrDefault();
                         int ch7LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH7MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                         k7geStatuses.CH7MeasureStatuses.Add(new MeasureStatus(
-                            isMeasureModuleAbnormal: rowData[37] == 1,
-                            isCarrierGasFlowRateLow: rowData[38] == 1,
-                            isDetectorFlowRateLow: rowData[39] == 1,
-                            isZeroCalibrationError: rowData[40] == 1,
-                            isLinearCheckError: rowData[41] == 1,
+                            rowData[37] == 1,
+                            rowData[38] == 1,
+                            rowData[39] == 1,
+                            rowData[40] == 1,
+                            rowData[41] == 1,
                             timeStampIndex: iTimeStampLocalData + (ch7LogFileNo * loggingFileMaxDataCount)));
                     }
 
-                    if (k7ge.MaximumCH >= K7GEMaximumCH.OctaCH)
+                    if (k7ge.MaximumCH >= MaximumCH.MaximumCH8)
                     {
                         if (double.NaN.CompareTo(rowData[42]) != 0)
                         {
                             var lastLog = k7geStatuses.CH8MeasureStatuses.LastOrDefault();
                             int ch8LogFileNo = lastLog == null ? 0 : (int)Math.Floor((double)(k7geStatuses.CH8MeasureStatuses.Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                             k7geStatuses.CH8MeasureStatuses.Add(new MeasureStatus(
-                                isMeasureModuleAbnormal: rowData[42] == 1,
-                                isCarrierGasFlowRateLow: rowData[43] == 1,
-                                isDetectorFlowRateLow: rowData[44] == 1,
-                                isZeroCalibrationError: rowData[45] == 1,
-                                isLinearCheckError: rowData[46] == 1,
+                                rowData[42] == 1,
+                                rowData[43] == 1,
+                                rowData[44] == 1,
+                                rowData[45] == 1,
+                                rowData[46] == 1,
                                 timeStampIndex: iTimeStampLocalData + (ch8LogFileNo * loggingFileMaxDataCount)));
                         }
                     }
@@ -402,7 +401,7 @@ namespace DDTool.Application.DataFile
 
             lines.Add(headerLine);
 
-            return csvWriter.WriteLines(lines, filePath, append: false);
+            return csvWriter.WriteLines(lines, filePath, isAppend: false);
         }
     }
 }

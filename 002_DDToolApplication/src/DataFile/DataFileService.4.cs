@@ -496,7 +496,7 @@ namespace DDTool.Application.DataFile
         /// <param name="headerColumn">数値のブロックより左にあるヘッダ情報の列数</param>
         /// <param name="takeColumnCount">取得する列数</param>
         /// <returns>数値の２次元配列</returns>
-        private static double[,] GetNumericalData(List<string> lines, int headerRow, int headerColumn, int? takeColumnCount = null)
+        private static double[,] GetNumericalData(List<string> lines, int headerRow, int headerColumn = 0, int? takeColumnCount = null)
         {
             // 何も行がなければ空配列を返す
             if (!lines.Any()) { return new double[0, 0]; }

@@ -1,5 +1,4 @@
 using DDTool.Application.FeaturesAnalysis;
-//TMP using DDTool.Application.ManualMaintenanceLog;
 using DDTool.Domain.Analysis;
 using DDTool.Domain.Common;
 using DDTool.Domain.MonitoringDevice.K6CM;
@@ -19,8 +18,6 @@ using System.Globalization;
 using DDTool.Application.Common.Interface;
 using DDTool.Application.Properties;
 using DDTool.Application.MachineConditionData;
-//TMP using DDTool.Application.MonitoringDeviceData;
-//TMP using DDTool.Application.VersionUp;
 using DDTool.Application.DigitalMaintenanceLog;
 using DDTool.Domain.DigitalMaintenanceLog;
 
@@ -477,7 +474,7 @@ namespace DDTool.Application.DataFile
             if (latestFile != null)
             {
                 var tmpIndex = separatedIndexes.First();
-                if (tmpIndex.start % loggingFileMaxDataCount == 0)
+                if (tmpIndex.startIndex % loggingFileMaxDataCount == 0)
                 {
                     // 新しいファイル名を作成
                     fileName = CreateLoggingDataFileName(DateTime.Now);
@@ -495,14 +492,14 @@ namespace DDTool.Application.DataFile
                     }
 
                     // 書き込み
-                    if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmpIndex.start, tmpIndex.end))
+                    if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmpIndex.startIndex, tmpIndex.count))
                     {
                         return null;
                     }
                 }
                 else
                 {
-                    if (!AppendK7ddLoggingDataToCsv(latestFile, timeStamps, loggingData, k7ddStatuses, tmpIndex.start, tmpIndex.end))
+                    if (!AppendK7ddLoggingDataToCsv(latestFile, timeStamps, loggingData, k7ddStatuses, tmpIndex.startIndex, tmpIndex.count))
                     {
                         return null;
                     }
@@ -529,7 +526,7 @@ namespace DDTool.Application.DataFile
                         }
 
                         // 書き込み
-                        if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmp.start, tmp.end))
+                        if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmp.startIndex, tmp.count))
                         {
                             return null;
                         }
@@ -559,7 +556,7 @@ namespace DDTool.Application.DataFile
                     }
 
                     // 書き込み
-                    if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmp.start, tmp.end))
+                    if (!AppendK7ddLoggingDataToCsv(newLogFile, timeStamps, loggingData, k7ddStatuses, tmp.startIndex, tmp.count))
                     {
                         return null;
                     }
@@ -596,7 +593,7 @@ namespace DDTool.Application.DataFile
             if (latestFile != null)
             {
                 var tmpIndex = separatedIndexes.First();
-                if (tmpIndex.start % loggingFileMaxDataCount == 0)
+                if (tmpIndex.startIndex % loggingFileMaxDataCount == 0)
                 {
                     // 新しいファイル名を作成
                     fileName = CreateLoggingDataFileName(DateTime.Now);
@@ -614,14 +611,14 @@ namespace DDTool.Application.DataFile
                     }
 
                     // 書き込み
-                    if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmpIndex.start, tmpIndex.end))
+                    if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmpIndex.startIndex, tmpIndex.count))
                     {
                         return null;
                     }
                 }
                 else
                 {
-                    if (!AppendLoggingDataK7geToCsv(latestFile, timeStamps, loggingData, k7geStatuses, tmpIndex.start, tmpIndex.end))
+                    if (!AppendLoggingDataK7geToCsv(latestFile, timeStamps, loggingData, k7geStatuses, tmpIndex.startIndex, tmpIndex.count))
                     {
                         return null;
                     }
@@ -648,7 +645,7 @@ namespace DDTool.Application.DataFile
                         }
 
                         // 書き込み
-                        if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmp.start, tmp.end))
+                        if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmp.startIndex, tmp.count))
                         {
                             return null;
                         }
@@ -678,7 +675,7 @@ namespace DDTool.Application.DataFile
                     }
 
                     // 書き込み
-                    if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmp.start, tmp.end))
+                    if (!AppendLoggingDataK7geToCsv(newLogFile, timeStamps, loggingData, k7geStatuses, tmp.startIndex, tmp.count))
                     {
                         return null;
                     }

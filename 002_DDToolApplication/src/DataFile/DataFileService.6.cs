@@ -4,9 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using DDTool.Application.Common.ExtensionMethod;
-//TMP using DDTool.Application.Common.ExtensionMethods;
 using DDTool.Application.Common.Interface;
-//TMP using DDTool.Application.DialogService;
 using DDTool.Domain;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
@@ -213,7 +211,7 @@ namespace DDTool.Application.DataFile
             var lastTimeStamp = GetLastTimeStamp(recentFilePath);
             if(lastTimeStamp is DateTime lastDataTime)
             {
-                var index = DateTimeHelper.IndexOfSameDateTime(timeStamps, lastDataTime, accuracy: DateTimeHelper.TimeAccuracy.MilliSecond);
+                var index = DateTimeHelper.IndexOfSameDateTime(timeStamps, lastDataTime, timeAccuracy: DateTimeHelper.TimeAccuracy.MilliSecond);
                 if (index >= 0)
                 {
                     return (recentFilePath, GetSeparatedIndexesWithEveryMaxCount(timeStamps, index + 1));

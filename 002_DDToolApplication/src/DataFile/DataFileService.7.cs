@@ -1,14 +1,8 @@
 using DDTool.Application.Common.Interface;
-//TMP using DDTool.Application.DataFile.ExportValue;
-//TMP using DDTool.Application.DataFile.LoadingLogging;
-//TMP using DDTool.Application.FileIO;
 using DDTool.Domain;
-//TMP using DDTool.Domain.CoprocessigUnit;
-//TMP using DDTool.Domain.Header.DataListHeader;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K7DD;
-//TMP using DDTool.Domain.Result;
 using Microsoft.VisualBasic;
 using System;
 using System.Collections.Generic;
@@ -57,7 +51,7 @@ namespace DDTool.Application.DataFile
             {
                 //ロギングデータのうち、index番目のデータの格納リスト
                 List<string> oneLine = new List<string>();
-                oneLine.Add(value: GetTimeStringAsMillisecondsOrder(timeStamps[i]));
+                oneLine.Add(GetTimeStringAsMillisecondsOrder(timeStamps[i]));
 
                 for (int j = 0; j < parameters.Count; j++)
                 {
@@ -136,7 +130,7 @@ namespace DDTool.Application.DataFile
             {
                 //ロギングデータのうち、index番目のデータの格納リスト
                 List<string> oneLine = new List<string>();
-                oneLine.Add(value: GetTimeStringAsMillisecondsOrder(timeStamps[i])??"");
+                oneLine.Add(GetTimeStringAsMillisecondsOrder(timeStamps[i])??"");
 
                 for (int j = 0; j < parameters.Count; j++)
                 {

@@ -226,7 +226,7 @@ namespace DDTool.Application.DataFile
             return parameterAccessIndexes;
         }
 
-        private static List<DateTime> GetTimeStamps(List<string> lines, int targetColumnIndex)
+        private static List<DateTime> GetTimeStamps(List<string> lines, int targetColumnIndex = 0)
         {
             List<DateTime> data = new List<DateTime>();
             if (!lines.Any())
@@ -265,7 +265,7 @@ namespace DDTool.Application.DataFile
             return data;
         }
 
-        private static (List<List<int>> timeStampIndexes, List<List<double>> values)? ParseLoggingValuesTexts(List<string> lines, int headerRow, int headerColumn, int numberOfFeatures, int indexOffset)
+        private static (List<List<int>> timeStampIndexes, List<List<double>> values)? ParseLoggingValuesTexts(List<string> lines, int headerRow, int headerColumn, int numberOfFeatures, int indexOffset = 0)
         {
             if (!lines.Any())
             {

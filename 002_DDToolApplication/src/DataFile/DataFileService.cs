@@ -14,7 +14,8 @@ using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7GE;
 using DDTool.Domain.MonitoringDevice.K7TM;
 using DDTool.Domain.MonitoringDevice.KM;
-//TMP using DDTool.Foundation;
+using DeviceStatus = DDTool.Domain.MonitoringDevice.K7DD.DeviceStatus;
+using MeasureStatus = DDTool.Domain.MonitoringDevice.K7DD.MeasureStatus;
 
 /// <summary>
 /// データファイル機能を提供する機能です。
@@ -58,7 +59,7 @@ public partial class DataFileService(
     (DateTime CaptureDateTime, List<int> Channels, List<List<double>> Features) IDataFileService.ImportTriggerFeatureValues(
         string filePath)
     {
-        if (!this.TryParseMachineConditionDataFileName(filePath, out var dateTime))
+        if (!TryParseMachineConditionDataFileName(filePath, out var dateTime))
         {
             return default;
         }
@@ -100,7 +101,7 @@ public partial class DataFileService(
             Directory.CreateDirectory(fileLocation);
         }
 
-        var filePath = Path.Combine(fileLocation, this.CreateTriggerFeaturesFileName(captureDateTime));
+        var filePath = Path.Combine(fileLocation, CreateTriggerFeaturesFileName(captureDateTime));
         if (File.Exists(filePath))
         {
             return;
@@ -154,7 +155,7 @@ public partial class DataFileService(
         var targetFiles = Directory.GetFiles(machineFolderPath, $"{triggerFeaturesDataFileNameHeader}*.{dataFileExtension}");
         foreach (var file in targetFiles)
         {
-            this.DeleteFile(file);
+            DeleteFile(file);
         }
     }
 
@@ -165,7 +166,7 @@ public partial class DataFileService(
     /// <returns>(取込日時, 特徴量リスト)。</returns>
     (DateTime CaptureDateTime, List<List<double>> Features) IDataFileService.ImportFeatureValues(string filePath)
     {
-        if (!this.TryParseMachineConditionDataFileName(filePath, out var dateTime))
+        if (!TryParseMachineConditionDataFileName(filePath, out var dateTime))
         {
             return default;
         }
@@ -202,15 +203,15 @@ public partial class DataFileService(
         var fileName = string.Empty;
         if (dataClassifications is MachineConditionDataClassifications.Normal)
         {
-            fileName = Path.Combine(fileLocation, this.CreateNormalMachineConditionDataFileName(machineConditionData.CaptureDateTime));
+            fileName = Path.Combine(fileLocation, CreateNormalMachineConditionDataFileName(machineConditionData.CaptureDateTime));
         }
         else if (dataClassifications is MachineConditionDataClassifications.Abnormal)
         {
-            fileName = Path.Combine(fileLocation, this.CreateAbnormalMachineConditionDataFileName(machineConditionData.CaptureDateTime));
+            fileName = Path.Combine(fileLocation, CreateAbnormalMachineConditionDataFileName(machineConditionData.CaptureDateTime));
         }
         else if (dataClassifications is MachineConditionDataClassifications.Current)
         {
-            fileName = Path.Combine(fileLocation, this.CreateCurrentMachineConditionDataFileName(machineConditionData.CaptureDateTime));
+            fileName = Path.Combine(fileLocation, CreateCurrentMachineConditionDataFileName(machineConditionData.CaptureDateTime));
         }
 
         if (File.Exists(fileName))
@@ -270,8 +271,8 @@ public partial class DataFileService(
             Directory.CreateDirectory(fileLocation);
         }
 
-        var fileName = Path.Combine(fileLocation, this.CreateMinMaxValuesFileName());
-        this.DeleteFile(fileName);
+        var fileName = Path.Combine(fileLocation, CreateMinMaxValuesFileName());
+        DeleteFile(fileName);
         this.ExportMinMaxValuesAsCsv(fileName, minValues, maxValues, featuresInfos);
     }
 
@@ -282,7 +283,7 @@ public partial class DataFileService(
     /// <returns>(最小値, 最大値)。</returns>
     (List<double> MinValues, List<double> MaxValues) IDataFileService.LoadMinMaxValuesFile(string fileLocation)
     {
-        var filePath = Path.Combine(fileLocation, this.CreateMinMaxValuesFileName());
+        var filePath = Path.Combine(fileLocation, CreateMinMaxValuesFileName());
 
         if (!File.Exists(filePath))
         {
@@ -324,14 +325,14 @@ public partial class DataFileService(
     /// <param name="fileLocation">配置先ディレクトリ。</param>
     void IDataFileService.DeleteMinMaxValuesFile(string fileLocation)
     {
-        this.DeleteFile(Path.Combine(fileLocation, this.CreateMinMaxValuesFileName()));
+        DeleteFile(Path.Combine(fileLocation, CreateMinMaxValuesFileName()));
     }
 
     /// <summary>
     /// 最大最小値データファイルの名称を生成します。
     /// </summary>
     /// <returns>最大最小値データファイルの名称。</returns>
-    string IDataFileService.CreateMinMaxValuesFileName() => this.CreateMinMaxValuesFileName();
+    string IDataFileService.CreateMinMaxValuesFileName() => CreateMinMaxValuesFileName();
 
     /// <summary>
     /// 監視機能トリガのトリガ特徴量ファイルの名称を生成します。
@@ -339,7 +340,7 @@ public partial class DataFileService(
     /// <param name="captureDateTime">取得日時。</param>
     /// <returns>取得時間を含んだトリガ特徴量ファイルの製法。</returns>
     string IDataFileService.CreateTriggerFeaturesFileName(DateTime? captureDateTime)
-        => this.CreateTriggerFeaturesFileName(captureDateTime);
+        => CreateTriggerFeaturesFileName(captureDateTime);
 
     /// <summary>
     /// 監視機能トリガの状態監視データファイルの名称を生成します。
@@ -347,7 +348,7 @@ public partial class DataFileService(
     /// <param name="captureDateTime">取得日時。</param>
     /// <returns>取得時間を含んだ状態監視データファイルの製法。</returns>
     string IDataFileService.CreateNormalMachineConditionDataFileName(DateTime? captureDateTime)
-        => this.CreateNormalMachineConditionDataFileName(captureDateTime);
+        => CreateNormalMachineConditionDataFileName(captureDateTime);
 
     /// <summary>
     /// 異常監視機能の状態監視データファイルの取得日時を含んだファイル名を生成します。
@@ -355,7 +356,7 @@ public partial class DataFileService(
     /// <param name="captureDateTime">取得日時。</param>
     /// <returns>取得時間を含んだ状態監視データファイルの製法。</returns>
     string IDataFileService.CreateAbnormalMachineConditionDataFileName(DateTime? captureDateTime)
-        => this.CreateAbnormalMachineConditionDataFileName(captureDateTime);
+        => CreateAbnormalMachineConditionDataFileName(captureDateTime);
 
     /// <summary>
     /// 手動デジタル保全データファイル出力の状態監視データファイルのファイルの取得日時を含んだ名称を生成します。
@@ -363,7 +364,7 @@ public partial class DataFileService(
     /// <param name="captureDateTime">取得日時。</param>
     /// <returns>取得時間を含んだ状態監視データファイルのファイルの製法。</returns>
     string IDataFileService.CreateCurrentMachineConditionDataFileName(DateTime? captureDateTime)
-        => this.CreateCurrentMachineConditionDataFileName(captureDateTime);
+        => CreateCurrentMachineConditionDataFileName(captureDateTime);
 
     /// <summary>
     /// デジタル保全ログファイル出力を行います。
@@ -534,7 +535,7 @@ public partial class DataFileService(
         var targetFiles = Directory.GetFiles(fileLocation, $"{loggingDataFileNameHeader}*.{dataFileExtension}");
         foreach (var file in targetFiles)
         {
-            this.DeleteFile(file);
+            DeleteFile(file);
         }
     }
 

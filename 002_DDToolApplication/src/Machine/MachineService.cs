@@ -2,7 +2,6 @@ using DDTool.Application.Common.Interface;
 using DDTool.Application.DigitalMaintenanceLog;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Application.MachineConditionData;
-//TMP using DDTool.Application.Graph;
 using DDTool.Application.Project;
 using DDTool.Application.Properties;
 using DDTool.Domain.MonitoringDevice;

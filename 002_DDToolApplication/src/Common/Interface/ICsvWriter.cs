@@ -12,6 +12,6 @@ namespace DDTool.Application.Common.Interface
         /// <param name="filePath">書き込む対象のファイルパス</param>
         /// <param name="isAppend">既存ファイルに対して追記するかどうか</param>
         /// <returns>成功時はtrue、失敗時はfalse</returns>
-        bool WriteLines(List<string> lines, string filePath, bool isAppend);
+        bool WriteLines(List<string> lines, string filePath, bool isAppend = false);
     }
 }

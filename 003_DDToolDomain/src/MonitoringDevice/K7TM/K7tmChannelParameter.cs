@@ -164,6 +164,14 @@ namespace DDTool.Domain.MonitoringDevice.K7TM
 
         public List<double> LogOfCurrentValues { get; set; } = new();
 
+        public string NameOfRecordTime => Resources.K7TM_RecordTime;
+
+        public string NameOfReferenceResistanceValueChangeRate => Resources.ReferenceResistanceValueChangeRate;
+
+        public string NameOfVoltageValue => FeaturesResources.VolV;
+
+        public string NameOfCurrentValue => FeaturesResources.CurV;
+
         #endregion
 
         /// <summary>

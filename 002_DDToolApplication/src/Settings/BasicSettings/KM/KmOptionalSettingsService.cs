@@ -1,6 +1,5 @@
 using DDTool.Application.Common.Command;
 using DDTool.Application.Communication;
-//TMP using DDTool.Application.IpAddressAssignment.IpAddressSetting;
 using DDTool.Application.MonitoringDevices;
 using DDTool.Application.SecureCommunication;
 using DDTool.Application.UserInteraction;
