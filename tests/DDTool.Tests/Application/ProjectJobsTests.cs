@@ -1,5 +1,4 @@
 using DDTool.Application.Common.ExtensionMethod;
-using DDTool.Application.Config;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Application.Machine;
 using DDTool.Application.Project;
@@ -29,16 +28,8 @@ public sealed class ProjectJobsTests : IDisposable
 
     private static (IProjectService, IMachineService, IMachineAndMonitoringDevicesService) CreateServices(Version version)
     {
-        // The user configuration folder is laid by the installation on Windows; here a fresh one is made
-        // beside the tests (its Windows path can be written on Linux but not read back through XmlReader).
-        if (Directory.Exists(UserConfig.FileLocation))
-        {
-            Directory.Delete(UserConfig.FileLocation, true);
-        }
-
-        Directory.CreateDirectory(UserConfig.FileLocation);
         var xmlSerializer = new XmlSerializer();
-        IProjectService projectService = new ProjectService("DDTool", version, xmlSerializer, new UserConfigService(xmlSerializer));
+        IProjectService projectService = new ProjectService("DDTool", version, xmlSerializer, TestUserConfig.Create(xmlSerializer));
         IMachineService machineService = new MachineService(projectService);
         return (projectService, machineService, new MachineAndMonitoringDevicesService(projectService, machineService));
     }

@@ -1,0 +1,117 @@
+using System.Net;
+using System.Net.Sockets;
+using DDTool.Domain.Communication;
+using DDTool.Domain.MonitoringDevice.K6CM;
+using DDTool.Domain.MonitoringDevice.K6PM;
+using DDTool.Domain.MonitoringDevice.K7DD;
+using DDTool.Domain.MonitoringDevice.K7GE;
+using DDTool.Domain.MonitoringDevice.K7TM;
+using DDTool.Domain.MonitoringDevice.KM;
+using DDTool.Infrastructure.Communication;
+using DDTool.Infrastructure.Utilities;
+using Xunit;
+using StandIn = DeviceStandIn.DeviceStandIn;
+
+namespace DDTool.Tests.Communication;
+
+/// <summary>
+/// Job 18: the communication test of each model against the device stand-in, through the model's communication
+/// service, ModbusCommunicationService and ModbusTcpClient as the program builds them.
+/// </summary>
+public sealed class DeviceCommunicationTestTests : IDisposable
+{
+    private static int nextAddress = new Random().Next(2, 200);
+    private readonly List<StandIn> standIns = new();
+    private readonly IModbusCommunicationService modbus =
+        new ModbusCommunicationService(new ModbusTcpClient(TestUserConfig.Create(new XmlSerializer())));
+
+    public void Dispose() => standIns.ForEach(standIn => standIn.Dispose());
+
+    /// <summary>Starts a stand-in with the model's seed on a free loopback address (port 502, as the client uses).</summary>
+    private IPAddress StartStandIn(string seedName)
+    {
+        var seed = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seeds", $"{seedName}.txt"));
+        for (var attempt = 0; ; attempt++)
+        {
+            var address = IPAddress.Parse($"127.0.0.{Interlocked.Increment(ref nextAddress) % 250 + 2}");
+            try
+            {
+                standIns.Add(StandIn.Start(address, seed));
+                return address;
+            }
+            catch (SocketException) when (attempt < 20)
+            {
+            }
+        }
+    }
+
+    [Fact]
+    public async Task K7dd()
+    {
+        IK7ddCommunicationService service = new K7ddCommunicationService(modbus);
+        var results = await service.CommunicationTest(StartStandIn("K7DD"), 1, Guid.NewGuid());
+        Assert.True(results.IsSucceeded);
+        Assert.Equal(((K7ddModels?)K7ddModels.PQ, (uint?)1, (uint?)2), results.Option);
+    }
+
+    [Fact]
+    public async Task K7ge()
+    {
+        IK7geCommunicationService service = new K7geCommunicationService(modbus);
+        var results = await service.CommunicationTest(StartStandIn("K7GE"), 1, Guid.NewGuid());
+        Assert.Equal((K7geModels?)K7geModels.MG, results.Option.Item1);
+        Assert.Equal((1u, 2u), (results.Option.Item2, results.Option.Item3));
+    }
+
+    [Fact]
+    public async Task K7tm()
+    {
+        IK7tmCommunicationService service = new K7tmCommunicationService(modbus);
+        var results = await service.CommunicationTest(StartStandIn("K7TM"), 1, Guid.NewGuid());
+        Assert.Equal(((K7tmModels?)K7tmModels.TM, (uint?)1, (uint?)2), results.Option);
+    }
+
+    [Fact]
+    public async Task Km()
+    {
+        IKmCommunicationService service = new KmCommunicationService(modbus);
+        var km = new Km();
+        var address = StartStandIn("KM");
+        var results = await service.CommunicationTest(address, km, Guid.NewGuid());
+        Assert.Equal((false, false), results.Option);
+        Assert.Equal("1.2", km.Version);
+        Assert.Equal(address, km.IpAddress);
+    }
+
+    [Fact]
+    public async Task K6cm()
+    {
+        IK6cmCommunicationService service = new K6cmCommunicationService(modbus);
+        var k6cm = new K6cm(K6cmModels.CI2);
+        var results = await service.CommunicationTest(StartStandIn("K6CM"), k6cm, k6cm, Guid.NewGuid());
+        Assert.Equal(((K6cmModels?)K6cmModels.CI2, (uint?)1, (uint?)2), results.Option);
+        Assert.Equal(IPAddress.Parse("192.168.250.30"), k6cm.DevIpAddress.Address);
+    }
+
+    [Fact]
+    public async Task K6pm()
+    {
+        IK6pmCommunicationService service = new K6pmCommunicationService(modbus);
+        var k6pm = new K6pm();
+        var results = await service.CommunicationTest(StartStandIn("K6PM"), k6pm, Guid.NewGuid());
+        Assert.Equal(((K6pmModels?)K6pmModels.TH, (uint?)1, (uint?)2), results.Option);
+        Assert.Equal(new byte[] { 255, 255, 255, 0 }, k6pm.DevIpAddress.SubnetMask);
+    }
+
+    [Fact]
+    public async Task OtherDeviceAtTheAddressIsNotTakenForTheProjectsModel()
+    {
+        IK6cmCommunicationService service = new K6cmCommunicationService(modbus);
+        var results = await service.CommunicationTest(StartStandIn("K6PM"), new K6cm(), new K6cm(), Guid.NewGuid());
+        Assert.True(results.IsSucceeded);
+        Assert.Null(results.Option.model);
+
+        IK7ddCommunicationService k7dd = new K7ddCommunicationService(modbus);
+        Assert.Null((await k7dd.CommunicationTest(StartStandIn("K7TM"), 1, Guid.NewGuid())).Option.Item1);
+    }
+}
