@@ -114,4 +114,57 @@ public sealed class DeviceCommunicationTestTests : IDisposable
         IK7ddCommunicationService k7dd = new K7ddCommunicationService(modbus);
         Assert.Null((await k7dd.CommunicationTest(StartStandIn("K7TM"), 1, Guid.NewGuid())).Option.Item1);
     }
+
+    /// <summary>
+    /// Jobs 23 and 31: capturing machine condition data from a K7DD waits for its log buffer, then reads every
+    /// record of every feature and channel.
+    /// </summary>
+    [Fact]
+    public async Task K7ddMachineConditionDataCapture()
+    {
+        ICommunicationService service = new K7ddCommunicationService(modbus);
+        var address = StartStandIn("K7DD");
+        var cancelId = Guid.NewGuid();
+
+        Assert.True((await service.PrepareForLogCapture(address, 1, LogTypes.Features, cancelId)).IsSucceeded);
+        Assert.True((await service.StartDeviceLog(address, 1, LogTypes.Features, cancelId)).IsSucceeded);
+        var waited = await service.WaitLogBufferFull(address, 1, cancelId);
+        Assert.True(waited.Option.Item1);
+
+        var model = new SequentialReadModel(K7ddFeaturesIndex.GetTriggerFeaturesChannelIndexes(DDTool.Domain.Measurement.WiringMethods.SinglePaseCurrent));
+        CommunicationResults results;
+        do
+        {
+            results = await service.ReadMachineConditionData(model, address, 1, LogTypes.Features, cancelId);
+        }
+        while (service.CanRepeatReadingDeviceLog(results, model) && model.DoneCount < model.TotalCount);
+        await service.StopDeviceLog(address, 1, cancelId);
+
+        Assert.Equal(6, model.TotalCount);
+        Assert.Equal([-9, 61, 1411], model.Data.Keys.Order());
+        Assert.All(model.Data.Values, samples => Assert.Equal(Enumerable.Range(100, 64).Concat(Enumerable.Range(100, 64)).Select(v => (short)v), samples));
+    }
+
+    /// <summary>Job 26: a K7TM channel shows evaluating after the registration start, then registration success.</summary>
+    [Fact]
+    public async Task K7tmReferenceResistanceRegistration()
+    {
+        IK7tmCommunicationService service = new K7tmCommunicationService(modbus);
+        var address = StartStandIn("K7TM");
+        var k7tm = new K7tm();
+        var channel = k7tm.ChannelParameters[0];
+
+        Assert.True((await service.StartRegistrationReferenceResistance(address, 1, Guid.NewGuid(), 1)).IsSucceeded);
+        Assert.True((await service.ReadChannelStatuses(address, 1, k7tm, Guid.NewGuid(), 0)).IsSucceeded);
+        Assert.True(channel.IsInEvaluating);
+        Assert.False(channel.HasRegistrationSuccess);
+
+        for (var i = 0; i < 10 && channel.IsInEvaluating; i++)
+        {
+            await Task.Delay(500);
+            await service.ReadChannelStatuses(address, 1, k7tm, Guid.NewGuid(), 0);
+        }
+
+        Assert.True(channel.HasRegistrationSuccess);
+    }
 }
