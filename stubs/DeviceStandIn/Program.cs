@@ -9,6 +9,8 @@ foreach (var argument in args)
     Console.WriteLine($"{address}:502 answers as {Path.GetFileNameWithoutExtension(seedFile)}");
 }
 
-Console.WriteLine("Press Enter to stop.");
-Console.ReadLine();
+using var stop = new ManualResetEventSlim();
+Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.Set(); };
+Console.WriteLine("Ctrl+C stops.");
+stop.Wait();
 standIns.ForEach(standIn => standIn.Dispose());
