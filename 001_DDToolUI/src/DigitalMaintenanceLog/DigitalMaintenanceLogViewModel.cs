@@ -349,7 +349,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
 
         private void OnConfirmationClosed(object? sender, PopupWindowCloseEvnetArgs? e, int selectedIndex)
         {
-            if (e is null || e.CloseReason == PopupWindowCloseReason.ByCancelButton) return;
+            if (e is null || e.CloseReason == CloseReasons.Cancel) return;
 
             var targetAbnormalIndex = SelectedAbnormalIndex;
 

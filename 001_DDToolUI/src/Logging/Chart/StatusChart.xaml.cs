@@ -7,7 +7,6 @@
  * without echoing it back.
  */
 using ScottPlot;
-using ScottPlot.Renderable;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;

@@ -8,7 +8,6 @@
  */
 using DDTool.Application.AlarmSettings;
 using DDTool.Application.Project;
-using DDTool.Domain.AlarmStatus;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7GE;

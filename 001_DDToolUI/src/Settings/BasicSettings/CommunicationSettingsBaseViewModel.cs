@@ -11,14 +11,9 @@ using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Application.MonitoringDevices;
 using DDTool.Application.Project;
 using DDTool.Domain.Communication;
-using DDTool.Domain.Project;
-using DDTool.Domain.Types.Aliases;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
-using DDTool.UI.Common.Sliders;
-using DDTool.UI.Common.TwoButtonDialog;
-using DDTool.UI.NavigationFramework.Navigation;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 using System.Net;
 

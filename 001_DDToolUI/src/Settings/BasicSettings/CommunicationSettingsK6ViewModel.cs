@@ -10,7 +10,6 @@ using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Common.Resources;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
-using DDTool.UI.Settings.BasicSettings.ModalPopup.FactoryResetConfirmation;
 using DDTool.Infrastructure.Utilities;
 using System;
 using System.Collections.Generic;

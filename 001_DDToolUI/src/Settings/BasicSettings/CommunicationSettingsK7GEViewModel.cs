@@ -7,7 +7,7 @@
  * CanForward: any edit clears it, only a successful test writes the "OK" prefix, and the result is
  * saved on the device so a reopened page keeps it.
  */
-using DDTool.Application.CommunicationUseCase;
+using DDTool.Domain.MonitoringDevice;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice.K7GE;
@@ -16,7 +16,6 @@ using DDTool.UI.Common;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
-using DDTool.UI.Extensions;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 using System.ComponentModel;
 using System.Net;

@@ -6,7 +6,7 @@
  * several members write. Unlike the K7GE page, the test message is kept only in this view-model,
  * so a new instance starts with an empty result.
  */
-using DDTool.Application.CommunicationUseCase;
+using DDTool.Domain.MonitoringDevice;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice.K7TM;
@@ -15,7 +15,6 @@ using DDTool.UI.Common;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
-using DDTool.UI.Extensions;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 using System.ComponentModel;
 using System.Net;

@@ -15,7 +15,6 @@ using DDTool.UI.Communication;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Common.Resources;
-using DDTool.UI.Project;
 using System.ComponentModel;
 using System.Net;
 

@@ -1,7 +1,6 @@
 using DDTool.Application.MonitoringDevices;
 using DDTool.Application.Project;
 using DDTool.Domain.MonitoringDevice;
-using DDTool.Domain.MonitoringDevice.Parameters;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common;
 using DDTool.UI.Common.PopupWindow;

@@ -1,4 +1,3 @@
-using DDTool.Domain.MonitoringDevice.Parameters;
 using System.Windows.Controls;
 
 namespace DDTool.UI.Settings.BasicSettings

@@ -12,13 +12,11 @@ using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K6CM.Settings;
-using DDTool.Infrastructure.Logging;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 using static DDTool.Domain.MonitoringDevice.Models;
-using ValueRange = DDTool.Domain.MonitoringDevice.ValueRange;
 
 namespace DDTool.UI.Settings.BasicSettings
 {

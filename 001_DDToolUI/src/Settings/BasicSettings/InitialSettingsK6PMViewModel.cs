@@ -16,7 +16,6 @@ using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 using static DDTool.Domain.MonitoringDevice.Models;
-using ValueRange = DDTool.Domain.MonitoringDevice.ValueRange;
 
 namespace DDTool.UI.Settings.BasicSettings
 {

@@ -11,7 +11,6 @@ using DDTool.Domain.Measurement;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7DD.Settings;
-using DDTool.Infrastructure.Logging;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;

@@ -1,6 +1,5 @@
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice;
-using DDTool.Domain.MonitoringDevice.Common.Settings;
 using DDTool.Domain.MonitoringDevice.K7TM;
 using DDTool.Domain.MonitoringDevice.K7TM.Settings;
 using DDTool.Infrastructure.Utilities;

@@ -1,3 +1,4 @@
+using DDTool.UI.Settings.SensorAlarmSetting;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using System;

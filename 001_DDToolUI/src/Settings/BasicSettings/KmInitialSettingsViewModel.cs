@@ -15,9 +15,8 @@ using DDTool.Infrastructure.Utilities;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
-using DDTool.UI.Model;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
-using static DDTool.Domain.MonitoringDevice.KM.Settings;
+using DDTool.Domain.MonitoringDevice.KM.Settings;
 using Km = DDTool.Domain.MonitoringDevice.KM.Km;
 
 namespace DDTool.UI.Settings.BasicSettings

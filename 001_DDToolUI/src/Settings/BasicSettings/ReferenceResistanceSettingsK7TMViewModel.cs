@@ -10,7 +10,6 @@ using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7TM;
 using DDTool.Domain.MonitoringDevice.K7TM.Settings;
-using DDTool.Domain.Trigger;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;

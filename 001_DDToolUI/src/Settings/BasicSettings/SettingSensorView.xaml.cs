@@ -1,11 +1,5 @@
 using DDTool.Application.Common.Interface;
-using DDTool.Domain.model.Entities;
-using DDTool.UI.Abstractions.Services;
 using DDTool.UI.Common;
-using DDTool.UI.Common.Interface;
-using DDTool.UI.MainNavigation.GlobalStatusServices;
-using DDTool.UI.Services.GlobalStatusServices;
-using ScottPlot.Plottables;
 using System.ComponentModel.Design;
 using System.Text.Json;
 using System.Windows;

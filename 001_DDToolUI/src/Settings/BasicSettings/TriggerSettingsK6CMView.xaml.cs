@@ -19,7 +19,6 @@ using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K6CM.Settings;
 using DDTool.Infrastructure.Utilities;
-using DDTool.UI.Chart.K6Cm;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;

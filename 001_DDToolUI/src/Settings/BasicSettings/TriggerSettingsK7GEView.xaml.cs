@@ -20,7 +20,6 @@ using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K7GE;
 using DDTool.Domain.MonitoringDevice.K7GE.Settings;
 using DDTool.Infrastructure.Utilities;
-using DDTool.UI.Chart.K6Cm;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings;

@@ -11,8 +11,6 @@ using DDTool.Application.MonitoringDevices;
 using DDTool.Application.Project;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice;
-using DDTool.UI.Chart.K6Cm;
-using DDTool.UI.Common.CommonControl;
 using DDTool.UI.Common.PopupWindow;
 using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;

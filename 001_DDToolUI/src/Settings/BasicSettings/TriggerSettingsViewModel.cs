@@ -8,7 +8,6 @@
  * run through a CommunicationViewModel. Trigger-feature data is either captured from the device or
  * loaded from a file, and then a default source and comparison feature are selected.
  */
-using DDTool.Application.Analysis;
 using DDTool.Application.Common.Interface;
 using DDTool.Application.MachineConditionData;
 using DDTool.Application.MonitoringDevices;

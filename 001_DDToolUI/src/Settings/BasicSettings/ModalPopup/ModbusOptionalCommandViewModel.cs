@@ -65,7 +65,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         internal ModbusOptionalCommandViewModel(IModbusCommunicationService modbusCommunicationService,
                                               IMonitoringDevice monitoringDevice,
-                                              Models currentModel = Models.K6ADDReferenceTypeII)
+                                              Models currentModel = Models.K7DD)
         {
             this.modbusCommunicationService = modbusCommunicationService;
             // Must be set before the switch below, which reads CurrentModel to choose the starting
@@ -82,7 +82,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
             switch (CurrentModel)
             {
-                case Models.K6ADDReferenceTypeII:
+                case Models.K7DD:
                 case Models.DKA5862:
                 case Models.DK58:
                     // The slave address becomes two uppercase hex digits, so an address of 1 gives
@@ -503,7 +503,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             // overwritten.
             switch (CurrentModel)
             {
-                case Models.K6ADDReferenceTypeII:
+                case Models.K7DD:
                     Data = 0xD000.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -556,7 +556,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             // Only two models get data here; for the rest Data keeps its earlier text.
             switch (CurrentModel)
             {
-                case Models.K6ADDReferenceTypeII:
+                case Models.K7DD:
                     Data = 0xD002.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -574,7 +574,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
             switch (CurrentModel)
             {
-                case Models.K6ADDReferenceTypeII:
+                case Models.K7DD:
                     Data = 0xD001.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -638,7 +638,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
             switch (CurrentModel)
             {
-                case Models.K6ADDReferenceTypeII:
+                case Models.K7DD:
                 case Models.DKA5862:
                 case Models.DK58:
                     if (monitoringDevice is IModbusRtuSlave mrs)

@@ -13,7 +13,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
     {
         private Models currentModel;
 
-        public OpenCommunicationSettingsViewModel(Models currentModel = Models.K6ADDReferenceTypeII) 
+        public OpenCommunicationSettingsViewModel(Models currentModel = Models.K7DD) 
         {
             CurrentModel = currentModel;
         }
