@@ -33,16 +33,17 @@ namespace DDTool.UI.Communication
         }
 
         /// <summary>
-        /// Shows the wait popup, runs the communication with a new cancel id and notifies a failure;
-        /// a success only clears the popup, then runs okAction.
+        /// Shows the wait popup, runs the communication with a new cancel id and notifies a failure,
+        /// and a success too when needCompleteNotification is set; okAction runs after the
+        /// notification's OK, or at once after a success that is not notified.
         /// </summary>
-        internal async Task<T> ShowCommunicatingWith<T>(Func<Guid, Task<T>> communication, Action? okAction = null) where T : CommunicationResults
+        internal async Task<T> ShowCommunicatingWith<T>(Func<Guid, Task<T>> communication, Action? okAction = null, bool needCompleteNotification = false) where T : CommunicationResults
         {
             var cancelId = Guid.NewGuid();
             communicationService.ShowCommunicating(() => modbusCommunicationService.Cancel(cancelId));
             var results = await communication(cancelId);
-            communicationService.ShowCommunicationResult(results, false, okAction);
-            if (results.IsSucceeded) okAction?.Invoke();
+            communicationService.ShowCommunicationResult(results, needCompleteNotification, okAction);
+            if (results.IsSucceeded && !needCompleteNotification) okAction?.Invoke();
             return results;
         }
 
