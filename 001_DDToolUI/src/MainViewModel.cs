@@ -22,6 +22,7 @@ using DDTool.UI.FeaturesAnalysis;
 using DDTool.UI.Home;
 using DDTool.UI.Logging;
 using DDTool.UI.Menu;
+using DDTool.UI.Properties;
 using DDTool.UI.Settings;
 using DDTool.UI.Startup;
 

@@ -61,7 +61,7 @@ namespace DDTool.UI.Common.PageView
         /// The constructor assigns through the property setters, not the fields, so initial values
         /// take the same path as later changes.
         /// </summary>
-        public NamePlate(string name, bool isCompleted, bool isHighlighted, bool isCollapsed = false)
+        public NamePlate(string name, bool isCompleted, bool isHighlighted = false, bool isCollapsed = false)
         {
             Name = name;
             IsCompleted = isCompleted;

@@ -381,7 +381,7 @@ internal class AlarmSettingsViewModel : PropertyChangeNotifier, ISettingsPageVie
                 // アラーム設定を初期化
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsAlarmSettingsCompleted = false;
-                this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.FeaturesAnalysis;
+                this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.FeaturesAnalysisResults;
                 // 選択状況を記録
                 this.featuresPickingViewModel.MemoryPickedFeatureAnalysisIndexes(this.featuresPickingInfo);
                 this.CreateFeaturesAnalysisListHeaderItems();
@@ -693,13 +693,13 @@ internal class AlarmSettingsViewModel : PropertyChangeNotifier, ISettingsPageVie
         {
             if (info.AlarmInfo is not null && info.AlarmInfo.Features.Name == item.AlarmInfo?.Features.Name)
             {
-                if (info.AlarmInfo.AlarmClassification is AlarmClassifications.Normal)
+                if (info.AlarmInfo.AlarmClassification is AlarmClassifications.Upper)
                 {
-                    info.AlarmInfo.AlarmClassification = AlarmClassifications.Abnormal;
+                    info.AlarmInfo.AlarmClassification = AlarmClassifications.Lower;
                 }
                 else
                 {
-                    info.AlarmInfo.AlarmClassification = AlarmClassifications.Normal;
+                    info.AlarmInfo.AlarmClassification = AlarmClassifications.Upper;
                 }
             }
         }

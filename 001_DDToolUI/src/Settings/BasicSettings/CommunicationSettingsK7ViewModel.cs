@@ -283,7 +283,7 @@ namespace DDTool.UI.Settings.BasicSettings
 		private void OnOptionalCommandClicked()
 		{
 			// The model is always K7 for this page.
-			var viewModel = new ModalPopup.ModbusOptionalCommandViewModel(modbusCommunicationService, MonitoringDevice, Domain.MonitoringDevice.Models.K7);
+			var viewModel = new ModalPopup.ModbusOptionalCommandViewModel(modbusCommunicationService, MonitoringDevice, Domain.MonitoringDevice.Models.K7DD);
 			viewModel.CloseRequested += (s, e) =>
 			{
 				// Refreshes every binding after the popup closes, since the popup may have changed

@@ -18,6 +18,8 @@ namespace DDTool.UI.Settings.BasicSettings
         private readonly Guid machineAndDeviceId;
         private readonly K6pm k6pm;
 
+        internal event EventHandler? OnStateButtonCompletedChanged;
+
         public List<SensorInfo> Sensors => k6pm.DeviceInfoList;
 
         public bool CanForward => k6pm.IsTriggerSettingsCompleted;
@@ -43,6 +45,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 k6pm.IsTriggerSettingsCompleted = true;
                 RaisePropertyChanged(nameof(CanForward));
+                OnStateButtonCompletedChanged?.Invoke(this, EventArgs.Empty);
             };
             modalPopupService.ShowModalPopup(this, detail);
         }

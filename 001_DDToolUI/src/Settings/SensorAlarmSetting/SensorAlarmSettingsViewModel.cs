@@ -8,6 +8,7 @@ using DDTool.Domain.Communication;
 using DDTool.Domain.Communication.K6PM;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Infrastructure.Utilities;
+using DDTool.UI.Common.Binding;
 using DDTool.UI.Communication;
 
 namespace DDTool.UI.Settings.SensorAlarmSetting
@@ -17,13 +18,29 @@ namespace DDTool.UI.Settings.SensorAlarmSetting
         private readonly K6pm k6pm;
         private SensorInfo? selectedSensor;
 
+        /// <summary>Raised when the user opens a sensor's thresholds, so the host goes one page on.</summary>
+        internal event EventHandler? OnClickHyperLinkSetting;
+        internal event EventHandler? OnStateButtonCompletedChanged;
+
         public List<SensorInfo> Sensors => k6pm.DeviceInfoList;
 
         public SensorInfo? SelectedSensor
         {
             get => selectedSensor;
-            set => SetProperty(ref selectedSensor, value);
+            set
+            {
+                SetProperty(ref selectedSensor, value);
+                OnStateButtonCompletedChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
+
+        private DelegateCommand<SensorInfo>? openThresholdsCommand;
+        public DelegateCommand<SensorInfo> OpenThresholdsCommand => openThresholdsCommand ??= new DelegateCommand<SensorInfo>(sensor =>
+        {
+            SelectedSensor = sensor;
+            k6pm.CurrentSensorNo = sensor.No;
+            OnClickHyperLinkSetting?.Invoke(this, EventArgs.Empty);
+        });
 
         public bool CanWrite => false;
 
