@@ -30,6 +30,7 @@ namespace ScottPlot.Plottable
         public float MarkerSize { get; set; } = 5;
         public MarkerShape MarkerShape { get; set; } = MarkerShape.filledCircle;
         public LineStyle LineStyle { get; set; } = LineStyle.Solid;
+        public bool StepDisplay { get; set; }
 
         public ScatterPlot(double[] xs, double[] ys)
         {

@@ -1,4 +1,5 @@
-// ScottPlot.WPF stand-in: the histogram the analysis screen shows, computed for real from its values.
+// ScottPlot.WPF stand-in: the histogram the analysis screen shows and the maintenance log's fitted
+// progress line, both computed for real from their values.
 namespace ScottPlot.Statistics
 {
     public static class Common
@@ -23,6 +24,20 @@ namespace ScottPlot.Statistics
                 for (int i = 0; i < binCount; i++) counts[i] /= values.Length;
             }
             return (counts, binEdges);
+        }
+    }
+
+    /// <summary>The least-squares line y = slope * x + offset through the points.</summary>
+    public class LinearRegressionLine
+    {
+        public readonly double slope;
+        public readonly double offset;
+
+        public LinearRegressionLine(double[] xs, double[] ys)
+        {
+            double meanX = xs.Average(), meanY = ys.Average();
+            slope = xs.Zip(ys, (x, y) => (x - meanX) * (y - meanY)).Sum() / xs.Sum(x => (x - meanX) * (x - meanX));
+            offset = meanY - slope * meanX;
         }
     }
 }

@@ -16,10 +16,10 @@ namespace DDTool.UI.Logging
         /// </summary>
         internal static System.TimeSpan ToTimeSpan(this K7ddLoggingIntervals loggingInterval)
         {
-            if (loggingInterval == K7ddLoggingIntervals.FiveSeconds) return System.TimeSpan.FromSeconds(5);
-            if (loggingInterval == K7ddLoggingIntervals.TenSeconds) return System.TimeSpan.FromSeconds(10);
-            if (loggingInterval == K7ddLoggingIntervals.ThirtySeconds) return System.TimeSpan.FromSeconds(30);
-            if (loggingInterval == K7ddLoggingIntervals.OneMinute) return System.TimeSpan.FromMinutes(1);
+            if (loggingInterval == K7ddLoggingIntervals._5Seconds) return System.TimeSpan.FromSeconds(5);
+            if (loggingInterval == K7ddLoggingIntervals._10Seconds) return System.TimeSpan.FromSeconds(10);
+            if (loggingInterval == K7ddLoggingIntervals._30Seconds) return System.TimeSpan.FromSeconds(30);
+            if (loggingInterval == K7ddLoggingIntervals._1Minutes) return System.TimeSpan.FromMinutes(1);
             // Any other value, such as an integer cast to the enum, falls through to
             // TimeSpan.Zero. Callers must treat zero as "no known interval", because it is never a
             // real setting.
@@ -31,11 +31,11 @@ namespace DDTool.UI.Logging
         /// </summary>
         internal static System.TimeSpan ToTimeSpan(this K6pmLoggingIntervals loggingInterval)
         {
-            if (loggingInterval == K6pmLoggingIntervals.OneMinute) return System.TimeSpan.FromMinutes(1);
-            if (loggingInterval == K6pmLoggingIntervals.TenMinutes) return System.TimeSpan.FromMinutes(10);
-            if (loggingInterval == K6pmLoggingIntervals.ThirtyMinutes) return System.TimeSpan.FromMinutes(30);
-            if (loggingInterval == K6pmLoggingIntervals.OneHour) return System.TimeSpan.FromHours(1);
-            if (loggingInterval == K6pmLoggingIntervals.SixHour) return System.TimeSpan.FromHours(6);
+            if (loggingInterval == K6pmLoggingIntervals._1Minutes) return System.TimeSpan.FromMinutes(1);
+            if (loggingInterval == K6pmLoggingIntervals._10Minutes) return System.TimeSpan.FromMinutes(10);
+            if (loggingInterval == K6pmLoggingIntervals._30Minutes) return System.TimeSpan.FromMinutes(30);
+            if (loggingInterval == K6pmLoggingIntervals._1Hours) return System.TimeSpan.FromHours(1);
+            if (loggingInterval == K6pmLoggingIntervals._6Hours) return System.TimeSpan.FromHours(6);
             return System.TimeSpan.FromSeconds(0);
         }
         /// <summary>
@@ -44,11 +44,11 @@ namespace DDTool.UI.Logging
         /// </summary>
         internal static System.TimeSpan ToTimeSpan(this K7geLoggingIntervals loggingInterval)
         {
-            if (loggingInterval == K7geLoggingIntervals.OneMinute) return System.TimeSpan.FromMinutes(1);
-            if (loggingInterval == K7geLoggingIntervals.TenMinutes) return System.TimeSpan.FromMinutes(10);
-            if (loggingInterval == K7geLoggingIntervals.ThirtyMinutes) return System.TimeSpan.FromMinutes(30);
-            if (loggingInterval == K7geLoggingIntervals.OneHour) return System.TimeSpan.FromHours(1);
-            if (loggingInterval == K7geLoggingIntervals.SixHour) return System.TimeSpan.FromHours(6);
+            if (loggingInterval == K7geLoggingIntervals._1Minutes) return System.TimeSpan.FromMinutes(1);
+            if (loggingInterval == K7geLoggingIntervals._10Minutes) return System.TimeSpan.FromMinutes(10);
+            if (loggingInterval == K7geLoggingIntervals._30Minutes) return System.TimeSpan.FromMinutes(30);
+            if (loggingInterval == K7geLoggingIntervals._1Hours) return System.TimeSpan.FromHours(1);
+            if (loggingInterval == K7geLoggingIntervals._6Hours) return System.TimeSpan.FromHours(6);
             return System.TimeSpan.FromSeconds(0);
         }
         /// <summary>
@@ -57,11 +57,11 @@ namespace DDTool.UI.Logging
         /// </summary>
         internal static System.TimeSpan ToTimeSpan(this K7tmLoggingIntervals loggingInterval)
         {
-            if (loggingInterval == K7tmLoggingIntervals.FiveSeconds) return System.TimeSpan.FromSeconds(5);
-            if (loggingInterval == K7tmLoggingIntervals.OneMinute) return System.TimeSpan.FromMinutes(1);
-            if (loggingInterval == K7tmLoggingIntervals.TenMinutes) return System.TimeSpan.FromMinutes(10);
-            if (loggingInterval == K7tmLoggingIntervals.ThirtyMinutes) return System.TimeSpan.FromMinutes(30);
-            if (loggingInterval == K7tmLoggingIntervals.OneHour) return System.TimeSpan.FromHours(1);
+            if (loggingInterval == K7tmLoggingIntervals._5Seconds) return System.TimeSpan.FromSeconds(5);
+            if (loggingInterval == K7tmLoggingIntervals._1Minutes) return System.TimeSpan.FromMinutes(1);
+            if (loggingInterval == K7tmLoggingIntervals._10Minutes) return System.TimeSpan.FromMinutes(10);
+            if (loggingInterval == K7tmLoggingIntervals._30Minutes) return System.TimeSpan.FromMinutes(30);
+            if (loggingInterval == K7tmLoggingIntervals._1Hours) return System.TimeSpan.FromHours(1);
             return System.TimeSpan.FromSeconds(0);
         }
         /// <summary>
@@ -70,10 +70,10 @@ namespace DDTool.UI.Logging
         /// </summary>
         internal static System.TimeSpan ToTimeSpan(this K6cmLoggingIntervals loggingInterval)
         {
-            if (loggingInterval == K6cmLoggingIntervals.FiveSeconds) return System.TimeSpan.FromSeconds(5);
-            if (loggingInterval == K6cmLoggingIntervals.OneMinute) return System.TimeSpan.FromMinutes(1);
-            if (loggingInterval == K6cmLoggingIntervals.TenMinutes) return System.TimeSpan.FromMinutes(10);
-            if (loggingInterval == K6cmLoggingIntervals.OneHour) return System.TimeSpan.FromHours(1);
+            if (loggingInterval == K6cmLoggingIntervals._5Seconds) return System.TimeSpan.FromSeconds(5);
+            if (loggingInterval == K6cmLoggingIntervals._1Minutes) return System.TimeSpan.FromMinutes(1);
+            if (loggingInterval == K6cmLoggingIntervals._10Minutes) return System.TimeSpan.FromMinutes(10);
+            if (loggingInterval == K6cmLoggingIntervals._1Hours) return System.TimeSpan.FromHours(1);
             return System.TimeSpan.FromSeconds(0);
         }
         internal static System.TimeSpan ToTimeSpan(this KmLoggingIntervals loggingInterval)
@@ -82,10 +82,10 @@ namespace DDTool.UI.Logging
             // map to fixed spans and the default branch returns zero.
             switch (loggingInterval)
             {
-                case KmLoggingIntervals.FiveSeconds: return System.TimeSpan.FromSeconds(5);
-                case KmLoggingIntervals.TenSeconds: return System.TimeSpan.FromSeconds(10);
-                case KmLoggingIntervals.ThirtySeconds: return System.TimeSpan.FromSeconds(30);
-                case KmLoggingIntervals.OneMinute: return System.TimeSpan.FromMinutes(1);
+                case KmLoggingIntervals._5Seconds: return System.TimeSpan.FromSeconds(5);
+                case KmLoggingIntervals._10Seconds: return System.TimeSpan.FromSeconds(10);
+                case KmLoggingIntervals._30Seconds: return System.TimeSpan.FromSeconds(30);
+                case KmLoggingIntervals._1Minutes: return System.TimeSpan.FromMinutes(1);
                 default: return System.TimeSpan.FromSeconds(0);
             }
         }

@@ -6,6 +6,7 @@
 using DDTool.Application.FeaturesAnalysis;
 using DDTool.Domain.AlarmSettings;
 using DDTool.Domain.Analysis;
+using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Infrastructure.Utilities;
 
@@ -33,14 +34,18 @@ namespace DDTool.UI.Logging
 
         public string Name => Features.Name;
 
-        internal LoggingTargetFeatureItem(IFeatures features)
+        /// <summary>The alarm levels of an item built from an analysis result or an alarm setting.</summary>
+        public AlarmThresholds? AlarmThresholds { get; }
+
+        internal LoggingTargetFeatureItem(IFeatures features, AlarmThresholds? alarmThresholds = null)
         {
             Features = features;
+            AlarmThresholds = alarmThresholds;
         }
 
-        internal LoggingTargetFeatureItem(FeaturesAnalysisResult result) : this(result.Features) { }
+        internal LoggingTargetFeatureItem(FeaturesAnalysisResult result) : this(result.Features, result.AdjustedAlarmThresholds) { }
 
-        internal LoggingTargetFeatureItem(AlarmInfo alarmInfo) : this(alarmInfo.Features) { }
+        internal LoggingTargetFeatureItem(AlarmInfo alarmInfo) : this(alarmInfo.Features, alarmInfo.AlarmThresholds) { }
     }
 
     internal class LoggingTargetSensorItem : LoggingTargetItem

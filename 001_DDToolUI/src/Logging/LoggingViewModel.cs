@@ -542,11 +542,11 @@ namespace DDTool.UI.Logging
         /// popup closes with OK or another pair is selected, which is why those paths raise all
         /// properties.
         /// </summary>
-        public bool IsFromAllFeatures { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.ALL_FEATURES_PICKING; }
+        public bool IsFromAllFeatures { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.AllFeatures; }
 
-        public bool IsFromFeaturesAnalysisResults { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.FEATURES_ANALYSIS_RESULTS; }
+        public bool IsFromFeaturesAnalysisResults { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.FeaturesAnalysisResults; }
 
-        public bool IsFromAlarmSettings { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.ALARM_SETTINGS; }
+        public bool IsFromAlarmSettings { get => this.loggingInfo.LoggingTargetType == LoggingTargetTypes.AlarmSettings; }
 
         /// <summary>
         /// True once two or more items are shown, two being the number of feature charts. For K6PM
@@ -1162,7 +1162,7 @@ namespace DDTool.UI.Logging
         {
             if (e?.CloseReason == CloseReasons.Ok)
             {
-                this.loggingInfo.LoggingTargetType = LoggingTargetTypes.ALL_FEATURES_PICKING;
+                this.loggingInfo.LoggingTargetType = LoggingTargetTypes.AllFeatures;
 
                 // Each category reads only its first group. Where and Select are deferred, so
                 // IsPicked is read when the service enumerates the sequences, not at this point.
@@ -1203,7 +1203,7 @@ namespace DDTool.UI.Logging
         {
             if (e?.CloseReason == CloseReasons.Ok)
             {
-                this.loggingInfo.LoggingTargetType = LoggingTargetTypes.ALL_FEATURES_PICKING;
+                this.loggingInfo.LoggingTargetType = LoggingTargetTypes.AllFeatures;
 
                 var pickedVoltageFeatures = this.featuresPickingViewModel.VoltageFeatures.FirstOrDefault()?
                     .GroupeItems.Where(x => x.IsPicked).Select(x => x.Features);
@@ -1254,7 +1254,7 @@ namespace DDTool.UI.Logging
             {
                 if (e?.CloseReason == CloseReasons.Ok)
                 {
-                    this.loggingInfo.LoggingTargetType = LoggingTargetTypes.FEATURES_ANALYSIS_RESULTS;
+                    this.loggingInfo.LoggingTargetType = LoggingTargetTypes.FeaturesAnalysisResults;
 
                     // The popup turns its picks into positions using featuresPickingInfo. This is
                     // the same object LoadLoggingTargetItems reads the condition ids and positions
@@ -1300,7 +1300,7 @@ namespace DDTool.UI.Logging
             {
                 if (e?.CloseReason == CloseReasons.Ok)
                 {
-                    this.loggingInfo.LoggingTargetType = LoggingTargetTypes.ALARM_SETTINGS;
+                    this.loggingInfo.LoggingTargetType = LoggingTargetTypes.AlarmSettings;
 
                     var pickedAlarmItems = this.featuresPickingViewModel.ItemsByAlarmSettings.FirstOrDefault()?
                         .GroupeItems.Where(x => x.IsPicked).Select(x => x.Features);

@@ -16,7 +16,7 @@ namespace DDTool.Application.MonitoringDevices
         /// <param name="propertyName">変更したい通信設定プロパティの名称</param>
         /// <param name="value">変更したい値</param>
         /// <returns>true: 確認が必要な場合、false:確認が不要な場合(計測器未接続なら確認不要）</returns>
-        bool NeedCommunicationSettingsChangeConfirmation<T>(IMonitoringDevice monitoringDevice, string propertyName, object value);
+        bool NeedCommunicationSettingsChangeConfirmation<T>(IMonitoringDevice monitoringDevice, string propertyName, object? value = null);
 
         /// <summary>
         /// 指定したプロパティの変更を行う
@@ -112,6 +112,26 @@ namespace DDTool.Application.MonitoringDevices
         /// <param name="setMethodName">プロパティの変更対象の入れ子クラスのプロパティメソッドの名前(実績測定データの上限下限設定のみ使用)</param>
         /// <param name="valueType">プロパティの変更対象の入れ子クラスのsetMethod引数の型(実績測定データの上限下限設定のみ使用)</param>
         void ModifyTriggerSettingsObject<T>(IMonitoringDevice monitoringDevice, string propertyName, object value, object obj, string setMethodName, Type valueType);
+
+        // The same checks and changes, called without the type argument: the device's own type, or
+        // for the Object forms the type of obj, stands in for T.
+        bool NeedCommunicationSettingsChangeConfirmation(IMonitoringDevice monitoringDevice, string propertyName, object? value = null)
+            => (bool)CallWithType(nameof(NeedCommunicationSettingsChangeConfirmation), monitoringDevice.GetType(), monitoringDevice, propertyName, value)!;
+        void ModifyCommunicationSettings(IMonitoringDevice monitoringDevice, string propertyName, object value)
+            => CallWithType(nameof(ModifyCommunicationSettings), monitoringDevice.GetType(), monitoringDevice, propertyName, value);
+        bool NeedInitialSettingsChangeConfirmation(IMonitoringDevice monitoringDevice, string propertyName, object value)
+            => (bool)CallWithType(nameof(NeedInitialSettingsChangeConfirmation), monitoringDevice.GetType(), monitoringDevice, propertyName, value)!;
+        void ModifyInitialSettings(IMonitoringDevice monitoringDevice, string propertyName, object value, Guid machineAndDeviceId)
+            => CallWithType(nameof(ModifyInitialSettings), monitoringDevice.GetType(), monitoringDevice, propertyName, value, machineAndDeviceId);
+        bool NeedInitialSettingsChangeConfirmationObject(IMonitoringDevice monitoringDevice, string propertyName, object value, object obj)
+            => (bool)CallWithType(nameof(NeedInitialSettingsChangeConfirmationObject), obj.GetType(), monitoringDevice, propertyName, value, obj)!;
+        bool NeedTriggerSettingsChangeConfirmationObject(IMonitoringDevice monitoringDevice, string propertyName, object value, object obj)
+            => (bool)CallWithType(nameof(NeedTriggerSettingsChangeConfirmationObject), obj.GetType(), monitoringDevice, propertyName, value, obj)!;
+
+        private object? CallWithType(string methodName, Type type, params object?[] arguments)
+            => typeof(IMonitoringDeviceService).GetMethods()
+                .Single(m => m.Name == methodName && m.IsGenericMethodDefinition && m.GetParameters().Length == arguments.Length)
+                .MakeGenericMethod(type).Invoke(this, arguments);
 
         /// <summary>
         /// 機械計測器設定で選択した状態監視器のSensor1とSensor2を受け持つComboBoxが返却する値

@@ -45,6 +45,9 @@ public class QuantityParameter
         this.Value = this.InitialValue;
     }
 
+    /// <summary>The value as a Modbus unit id, as callers pass a slave address.</summary>
+    public static explicit operator byte(QuantityParameter parameter) => (byte)parameter.Value;
+
     public void SetValue(double value)
     {
         // Ignore NaN

@@ -124,11 +124,11 @@ namespace DDTool.UI.FeaturesAnalysis.ThresholdCalculation
         /// </summary>
         private void OnSetDefaultClicked()
         {
-            // When the timing is Ans it is first set to Dns, then to the service default; each
+            // When the timing is already the default it is first set to Early, then to the default; each
             // assignment that changes the value runs the setter's notifications.
-            if(this.SelectedAlarmTiming == Domain.MonitoringDevice.AlarmTimings.Ans)
+            if(this.SelectedAlarmTiming == Domain.MonitoringDevice.AlarmTimings.Middle)
             {
-                this.SelectedAlarmTiming = Domain.MonitoringDevice.AlarmTimings.Dns;
+                this.SelectedAlarmTiming = Domain.MonitoringDevice.AlarmTimings.Early;
             }
             this.SelectedAlarmTiming = FeaturesAnalysisService.AlarmTiming;
             // Runs even when the timing already matched the default, so the button still clears a

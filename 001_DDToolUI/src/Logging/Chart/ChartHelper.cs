@@ -36,7 +36,7 @@ namespace DDTool.UI.Logging.Chart
         /// <summary>
         /// 根据时间戳获取有效的时间集合和值集合
         /// </summary>
-        internal static (ICollection<DateTime>? Times, ICollection<T>? Values) GetValidData<T>(
+        internal static (ICollection<DateTime>? timeStamps, ICollection<T>? values) GetValidData<T>(
             IList<DateTime>? timeStamps, IEnumerable<int>? timeStampIndexes,
             IEnumerable<T>? values, bool needLimited)
         {

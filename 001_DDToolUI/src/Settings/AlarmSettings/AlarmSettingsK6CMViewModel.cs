@@ -825,7 +825,7 @@ namespace DDTool.UI.Settings.AlarmSettings
                 MonitoringDevice.IsAlarmSettingsCompleted = false;
             }
 
-            this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.Recommended;
+            this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.DefaultSettings;
 
             RaisePropertyChanged(null);
         }
@@ -851,7 +851,7 @@ namespace DDTool.UI.Settings.AlarmSettings
             // After a successful read the shown limits are the device's own, so forwarding is
             // allowed and all bindings are refreshed.
             this.settingsMatchToDevice = true;
-            this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.Recommended;
+            this.alarmSettingsInfo.AlarmSettingsType = AlarmSettingsTypes.DefaultSettings;
 
             RaisePropertyChanged(null);
         }

@@ -218,7 +218,7 @@ namespace DDTool.UI.Settings.BasicSettings
             vm.CloseRequested += (s, e) => OnConfirmationClosed(e, propertyName, value);
             // The close handler keeps propertyName and value, so only this one pending change can
             // be applied.
-            modalPopupService.ShowModalPopup(parentViewModel: this, modal: vm);
+            modalPopupService.ShowModalPopup(this, vm);
         }
 
 

@@ -164,7 +164,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedResistanceMovingAverage_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0];
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(K7tmChannelParameter.ResistanceValueMovingAverageCount), value, targetObj))
@@ -188,7 +188,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedResistanceMovingAverage_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1];
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(K7tmChannelParameter.ResistanceValueMovingAverageCount), value, targetObj))
@@ -219,7 +219,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedNormalFluctuationDeviation_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0].NormalFluctuationDeviation;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -250,7 +250,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedNormalFluctuationDeviation_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1].NormalFluctuationDeviation;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -282,7 +282,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedMeasurementVoltageLowerLimitValue_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0].MeasurementVoltageLowerLimitValue;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -314,7 +314,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedMeasurementVoltageLowerLimitValue_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1].MeasurementVoltageLowerLimitValue;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -346,7 +346,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedMeasurementCurrentLowerLimitValue_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0].MeasurementCurrentLowerLimitValue;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -378,7 +378,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedMeasurementCurrentLowerLimitValue_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1].MeasurementCurrentLowerLimitValue;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -403,7 +403,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedPowerMovingAverageCount_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0];
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(K7tmChannelParameter.PowerMovingAverageCount), value, targetObj))
@@ -428,7 +428,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedPowerMovingAverageCount_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1];
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(K7tmChannelParameter.PowerMovingAverageCount), value, targetObj))
@@ -459,7 +459,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedPowerStabilizationRange_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0].PowerStabilizationRange;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -491,7 +491,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedPowerStabilizationRange_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1].PowerStabilizationRange;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.ValueAsDecimal), value, targetObj))
@@ -523,7 +523,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedTemperatureStabilizationRange_CH1)
                 {
-                    SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(0, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[0].TemperatureStabilizationRange;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.Value), value, targetObj))
@@ -555,7 +555,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 if (value != SelectedTemperatureStabilizationRange_CH2)
                 {
-                    SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                    SetRegistrationResults(1, K7tmRegistrationStatus.None);
                 }
                 var targetObj = device.ChannelParameters[1].TemperatureStabilizationRange;
                 if (monitoringDeviceService.NeedTriggerSettingsChangeConfirmationObject(device, nameof(QuantityParameter.Value), value, targetObj))
@@ -802,11 +802,11 @@ namespace DDTool.UI.Settings.BasicSettings
 
             if (RegisterResistanceCH1)
             {
-                SetRegistrationResults(0, K7tmRegistrationStatus.Neutral);
+                SetRegistrationResults(0, K7tmRegistrationStatus.None);
             }
             if (RegisterResistanceCH2)
             {
-                SetRegistrationResults(1, K7tmRegistrationStatus.Neutral);
+                SetRegistrationResults(1, K7tmRegistrationStatus.None);
             }
 
             device.ChannelParameters[0].IsRegistrationTargetOnEvaluating = RegisterResistanceCH1;
@@ -861,7 +861,7 @@ namespace DDTool.UI.Settings.BasicSettings
                     }
                 }
             }
-            SetRegistrationResults(-1, K7tmRegistrationStatus.Cancel);
+            SetRegistrationResults(-1, K7tmRegistrationStatus.Canceled);
             IsStopRegistration = true;
             var results = await communicationService.StopRegistrationReferenceResistance(MonitoringDevice.IpAddress, (byte)ModbusRtuSlave.SlaveAddress, communicationCancelId, stepNumber);
             if (IsRegistrationProcessing)
@@ -1013,7 +1013,7 @@ namespace DDTool.UI.Settings.BasicSettings
             if (channel.HasProvisionalRegistration)
             {
                 channel.EvaluationPhases = 1;
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Temp, false);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.WaitingEvaluation, false);
                 captureDateTime = DateTime.Now;
                 var readMeasuredDataResult = await ReadMonitorDataOnRegistration(chIndex);
                 if (readMeasuredDataResult.IsAnyErrorOccured)
@@ -1038,7 +1038,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 if (channel.EvaluationTimes >= 2)
                 {
                     channel.EvaluationPhases = channel.EvaluationTimes;
-                    SetRegistrationResults(chIndex, K7tmRegistrationStatus.Temp, false);
+                    SetRegistrationResults(chIndex, K7tmRegistrationStatus.WaitingEvaluation, false);
                     captureDateTime = DateTime.Now;
                     var readMeasuredDataResult = await ReadMonitorDataOnRegistration(chIndex);
                     if (readMeasuredDataResult.IsAnyErrorOccured)
@@ -1060,7 +1060,7 @@ namespace DDTool.UI.Settings.BasicSettings
             else
             {
                 // 何かしらの原因で評価が終わっていたのでNGで終了処理
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Error);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.RegistrationAborted);
                 return false;
             }
             return true;
@@ -1109,7 +1109,7 @@ namespace DDTool.UI.Settings.BasicSettings
             }
             if (IsRegistrationCanceled(chIndex))
             {
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Error);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.RegistrationAborted);
                 return false;
             }
 
@@ -1122,12 +1122,12 @@ namespace DDTool.UI.Settings.BasicSettings
             else if (channel.HasRegistrationSuccess)
             {
                 // 評価が終わり、登録成功で終了処理
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Success);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Succeeded);
             }
             else
             {
                 // 評価が終わっているが登録に失敗しているのでNGで終了処理
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Fail);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Failed);
                 return false;
             }
             return true;
@@ -1161,7 +1161,7 @@ namespace DDTool.UI.Settings.BasicSettings
                     var channel = device.ChannelParameters[chIndex];
                     if (channel.IsRegistrationTargetOnEvaluating)
                     {
-                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.Doing, false);
+                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.UnderEvaluation, false);
                         channel.WaitStartTimes = DateTime.Now;
                         channel.WaitEndTimes = channel.WaitStartTimes.Add(new TimeSpan(0, 0, channel.WaitInterval));
                     }
@@ -1182,7 +1182,7 @@ namespace DDTool.UI.Settings.BasicSettings
                             SetTimeOutResults(regiStResult, chIndex);
                             continue;
                         }
-                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.Doing, false);
+                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.UnderEvaluation, false);
                         channel.WaitStartTimes = DateTime.Now;
                         channel.WaitEndTimes = channel.WaitStartTimes.Add(new TimeSpan(0, 0, channel.WaitInterval));
                     }
@@ -1204,7 +1204,7 @@ namespace DDTool.UI.Settings.BasicSettings
 
             if (!channel.IsInEvaluating)
             {
-                SetRegistrationResults(chIndex, K7tmRegistrationStatus.Error);
+                SetRegistrationResults(chIndex, K7tmRegistrationStatus.RegistrationAborted);
                 return false;
             }
             channel.IsInitialEvaluatingConfirmationFinished = true;
@@ -1376,7 +1376,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 {
                     if (device.ChannelParameters[chIndex].IsRegistrationTargetOnEvaluating)
                     {
-                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.Cancel);
+                        SetRegistrationResults(chIndex, K7tmRegistrationStatus.Canceled);
                     }
                 }
                 return true;
@@ -1628,12 +1628,12 @@ namespace DDTool.UI.Settings.BasicSettings
         {
             if (NotifyCancelationForTimeout(results))
             {
-                SetRegistrationResults(-1, K7tmRegistrationStatus.Timeout);
+                SetRegistrationResults(-1, K7tmRegistrationStatus.CommunicationFailure);
                 IsStopRegistration = true;
                 return;
             }
 
-            SetRegistrationResults(chIndex, K7tmRegistrationStatus.Timeout);
+            SetRegistrationResults(chIndex, K7tmRegistrationStatus.CommunicationFailure);
         }
 
         public void PostExecuteOnGoHome() { }

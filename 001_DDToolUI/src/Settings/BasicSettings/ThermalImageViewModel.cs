@@ -27,7 +27,7 @@ namespace DDTool.UI.Settings.BasicSettings
 
         private Dispatcher currentDispatch = null;
 
-        private K6pmConstants.AngleKind angleKind = K6pmConstants.AngleKind.DEG000;
+        private K6pmConstants.AngleKind angleKind = K6pmConstants.AngleKind.Angle0;
 
         private const int verticalPixel = 32;
 
@@ -480,10 +480,10 @@ namespace DDTool.UI.Settings.BasicSettings
                 : throw new ArgumentNullException();
 
             this.segNoTableDic = new Dictionary<K6pmConstants.AngleKind, List<KeyValuePair<string, string>>> {
-                    {K6pmConstants.AngleKind.DEG000, this.segNoTableAngle0 },
-                    {K6pmConstants.AngleKind.DEG090, this.segNoTableAngle90 },
-                    {K6pmConstants.AngleKind.DEG180, this.segNoTableAngle180 },
-                    {K6pmConstants.AngleKind.DEG270, this.segNoTableAngle270 }
+                    {K6pmConstants.AngleKind.Angle0, this.segNoTableAngle0 },
+                    {K6pmConstants.AngleKind.Angle90, this.segNoTableAngle90 },
+                    {K6pmConstants.AngleKind.Angle180, this.segNoTableAngle180 },
+                    {K6pmConstants.AngleKind.Angle270, this.segNoTableAngle270 }
             };
             Initialize();
         }

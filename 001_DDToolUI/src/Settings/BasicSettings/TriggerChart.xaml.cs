@@ -351,9 +351,9 @@ namespace DDTool.UI.Settings.BasicSettings
         public static readonly DependencyProperty SamplingIntervalProperty = DependencyProperty.Register("SamplingInterval", typeof(int), typeof(TriggerChart),
             new PropertyMetadata(50));
         public static readonly DependencyProperty TriggerModeProperty = DependencyProperty.Register("TriggerMode", typeof(TriggerModes), typeof(TriggerChart),
-            new PropertyMetadata(TriggerModes.ByLevel, OnTriggerModeChanged));
+            new PropertyMetadata(TriggerModes.Inner, OnTriggerModeChanged));
         public static readonly DependencyProperty TriggerClassificationProperty = DependencyProperty.Register("TriggerClassification", typeof(TriggerClassifications), typeof(TriggerChart),
-            new PropertyMetadata(TriggerClassifications.Rising, OnTriggerClassificationChanged));
+            new PropertyMetadata(TriggerClassifications.Rise, OnTriggerClassificationChanged));
         public static readonly DependencyProperty TriggerLevelProperty = DependencyProperty.Register("TriggerLevel", typeof(double), typeof(TriggerChart),
             new PropertyMetadata(0d, OnTriggerLevelChanged));
         public static readonly DependencyProperty DelayCountProperty = DependencyProperty.Register("DelayCount", typeof(int), typeof(TriggerChart),
@@ -487,9 +487,9 @@ namespace DDTool.UI.Settings.BasicSettings
                 return;
             }
             // 外部トリガ時, 外部信号リストがデータリストの要素数と異なる場合, 描画をしない. 
-            if(TriggerMode == TriggerModes.ByOuterSignal && (OuterTriggerSignal == null || OuterTriggerSignal.Count != itemsSource.Count)) return;
+            if(TriggerMode == TriggerModes.Outer && (OuterTriggerSignal == null || OuterTriggerSignal.Count != itemsSource.Count)) return;
             // 自動トリガ時は描画をしない. 
-            if (TriggerMode == TriggerModes.Automatic) return;
+            if (TriggerMode == TriggerModes.Continuous) return;
             // No previous overlays means nothing has been drawn yet, so the axes are fitted once
             // at the end; otherwise the user's current zoom is kept.
             bool isFirstRender = false;
@@ -512,7 +512,7 @@ namespace DDTool.UI.Settings.BasicSettings
             // 座標データ. 未測定領域. 
             DrawNotMeasuredPlot(itemsSource);
             // 座標データ. 閾値ライン. 
-            if (TriggerMode == TriggerModes.ByLevel) DrawTriggerLevelLine();
+            if (TriggerMode == TriggerModes.Inner) DrawTriggerLevelLine();
 
             var xAxisTimeLists_DelayedIndexes = new List<List<double>>();
             var yAxisOutputLists_DelayedIndexes = new List<List<double>>();
@@ -530,16 +530,16 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 // Each branch below skips index i unless a trigger starts there; a trigger jumps i
                 // to the end of its section, so sections never overlap.
-                if (TriggerMode == TriggerModes.ByLevel)
+                if (TriggerMode == TriggerModes.Inner)
                 {
-                    if (TriggerClassification == TriggerClassifications.Rising)
+                    if (TriggerClassification == TriggerClassifications.Rise)
                     {
                         // A rising trigger needs the previous sample below TriggerLevel and this
                         // one at or above it, with neither sample exactly 0; e.g. level 1.0 and
                         // samples 0.5 then 1.2 trigger at the 1.2.
                         if (i == 0 || i < 1 || itemsSource[i] == 0 || itemsSource[i-1] == 0 || !(i >= 1 && itemsSource[i] >= TriggerLevel && itemsSource[i - 1] < TriggerLevel)) continue;
                     }
-                    else if (TriggerClassification == TriggerClassifications.Falling)
+                    else if (TriggerClassification == TriggerClassifications.Fall)
                     {
                         // A falling trigger is the mirror: the previous sample above TriggerLevel
                         // and this one at or below it, again with neither sample exactly 0.
@@ -561,15 +561,15 @@ namespace DDTool.UI.Settings.BasicSettings
                         }
                     }
                 }
-                else if (TriggerMode == TriggerModes.ByOuterSignal)
+                else if (TriggerMode == TriggerModes.Outer)
                 {
-                    if (TriggerClassification == TriggerClassifications.Rising)
+                    if (TriggerClassification == TriggerClassifications.Rise)
                     {
                         // The external signal counts as rising where it goes from 0 to 1 between
                         // the previous and the current sample.
                         if(i == 0 || i < 1 || OuterTriggerSignal[i] != 1 || OuterTriggerSignal[i - 1] != 0) continue;
                     }
-                    else if (TriggerClassification == TriggerClassifications.Falling)
+                    else if (TriggerClassification == TriggerClassifications.Fall)
                     {
                         if(i == 0 || i < 1 || OuterTriggerSignal[i] != 0 || OuterTriggerSignal[i - 1] != 1) continue;
                     }
@@ -596,7 +596,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // itself.
                 var index = i;
                 // トリガ前遅延を描く.
-                if ((DelayCount != 0 && (TriggerClassification == TriggerClassifications.Rising || TriggerClassification == TriggerClassifications.Falling)) ||
+                if ((DelayCount != 0 && (TriggerClassification == TriggerClassifications.Rise || TriggerClassification == TriggerClassifications.Fall)) ||
                     (DelayCount != 0 && TriggerClassification == TriggerClassifications.Level && isInitialized))
                 {
                     // e.g. trigger at 10 with DelayCount 3 draws samples 10 to 12 as delay, then
@@ -628,7 +628,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 if (TriggerClassification == TriggerClassifications.Level)
                 {
                     // 測定後遅延を描く(トリガ入力から測定区間のデータを先に描く). 
-                    if (TriggerMode == TriggerModes.ByLevel)
+                    if (TriggerMode == TriggerModes.Inner)
                     {
                         for (; startOfMeasure < itemsSource.Count; startOfMeasure++)
                         {
@@ -653,7 +653,7 @@ namespace DDTool.UI.Settings.BasicSettings
                             sumOfMeasuredCountOnLevel++;
                         }
                     }
-                    else if (TriggerMode == TriggerModes.ByOuterSignal)
+                    else if (TriggerMode == TriggerModes.Outer)
                     {
                         for (; startOfMeasure < itemsSource.Count; startOfMeasure++)
                         {

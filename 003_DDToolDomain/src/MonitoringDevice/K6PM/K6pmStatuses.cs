@@ -45,7 +45,7 @@ namespace DDTool.Domain.MonitoringDevice.K6PM
         /// </summary>
         /// <param name="statusDetailName">ステータス詳細名</param>
         /// <returns>ステータスの配列</returns>
-        public (System.Collections.Generic.IEnumerable<int>, System.Collections.Generic.IEnumerable<int>) GetValues(string statusDetailName)
+        public (System.Collections.Generic.IEnumerable<int> values, System.Collections.Generic.IEnumerable<int> timeStampIndexes) GetValues(string statusDetailName)
         {
             if (statusDetailName == null)
             {

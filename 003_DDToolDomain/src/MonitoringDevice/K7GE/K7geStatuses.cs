@@ -73,7 +73,7 @@ namespace DDTool.Domain.MonitoringDevice.K7GE
         /// </summary>
         /// <param name="statusDetailName"></param>
         /// <returns></returns>
-        public (IEnumerable<int>, IEnumerable<int>) GetValues(string statusDetailName)
+        public (IEnumerable<int> values, IEnumerable<int> timeStampIndexes) GetValues(string statusDetailName)
         {
             if (statusDetailName == null)
             {

@@ -64,7 +64,7 @@ namespace DDTool.Domain.MonitoringDevice.K7TM
         /// </summary>
         /// <param name="statusKey">The status Key.</param>
         /// <param name="channelIndex">The channel index.</param>
-        public (IEnumerable<int> Values, IEnumerable<int> TimeStamps) GetValues(string statusKey, int channelIndex)
+        public (IEnumerable<int> values, IEnumerable<int> timeStampIndexes) GetValues(string statusKey, int channelIndex)
         {
             if (statusKey is null)
             {

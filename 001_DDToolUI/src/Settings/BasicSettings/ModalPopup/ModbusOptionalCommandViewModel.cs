@@ -83,8 +83,8 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             switch (CurrentModel)
             {
                 case Models.K7DD:
-                case Models.DKA5862:
-                case Models.DK58:
+                case Models.K7GE:
+                case Models.K7TM:
                     // The slave address becomes two uppercase hex digits, so an address of 1 gives
                     // "01"; if the device is not an RTU slave, UnitId stays empty and Execute
                     // stays disabled because CanExecute needs two characters.
@@ -497,7 +497,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
         /// </summary>
         private void OnSoftwareResetClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
 
             // Models without a case here keep their earlier Data while FunctionCode is still
             // overwritten.
@@ -511,17 +511,17 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
                     Data = 0xD000.ToString("X4") +
                            ((Int16)K6pmDataRange.SoftwareReset).ToString("X4");
                     break;
-                case Models.DKA5862:
+                case Models.K7GE:
                     Data = 0x0000.ToString("X4") +
                            0x0600.ToString("X4");
                     break;
-                case Models.DK58:
+                case Models.K7TM:
                     Data = 0xD000.ToString("X4") +
                            1.ToString("X4");
                     break;
                 case Models.K6CM:
                     Data = 0xD000.ToString("X4") +
-                           ((Int16)K6cmDataRange.SoftwareReset).ToString("X4");
+                           ((Int16)K6cmDataRange.SoftwareReset.Range).ToString("X4");
                     break;
                 case Models.KM:
                     Data = 0xFFFF.ToString("X4") +
@@ -534,7 +534,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnAutomaticMeasurementStartClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             // Same address and value for every model.
             Data = 0x0000.ToString("X4") +
                    0x0100.ToString("X4");
@@ -542,7 +542,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void ResetMinMaxClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             // Uses the K6CM value whatever CurrentModel is.
             Data = 0xD001.ToString("X4") +
                    ((Int16)K6cmDataRange.MaxMinReset).ToString("X4");
@@ -551,7 +551,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnSwitchToOperationStopClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
 
             // Only two models get data here; for the rest Data keeps its earlier text.
             switch (CurrentModel)
@@ -560,7 +560,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
                     Data = 0xD002.ToString("X4") +
                            1.ToString("X4");
                     break;
-                case Models.DK58:
+                case Models.K7TM:
                     Data = 0xD002.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -571,18 +571,18 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnInitializeSettingValuesClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             switch (CurrentModel)
             {
                 case Models.K7DD:
                     Data = 0xD001.ToString("X4") +
                            1.ToString("X4");
                     break;
-                case Models.DKA5862:
+                case Models.K7GE:
                     Data = 0x0000.ToString("X4") +
                            0x0B00.ToString("X4");
                     break;
-                case Models.DK58:
+                case Models.K7TM:
                     Data = 0xD001.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -593,10 +593,10 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnAlarmLatchReleaseClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             switch (CurrentModel)
             {
-                case Models.DK58:
+                case Models.K7TM:
                     Data = 0xD003.ToString("X4") +
                            1.ToString("X4");
                     break;
@@ -607,7 +607,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnActiveEnergyResetClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             // Same address and value for every model, as in the two presets below.
             Data = 0xFFFF.ToString("X4") +
                    0x0300.ToString("X4");
@@ -615,14 +615,14 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         private void OnSwitchToSettingModeClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             Data = 0xFFFF.ToString("X4") +
                    0x0700.ToString("X4");
         }
 
         private void OnInitializeCumulativeDataAndSettingsClicked()
         {
-            FunctionCode = ((byte)ModbusFunctionCodes.WriteSingleRegister).ToString("X2");
+            FunctionCode = ((byte)ModbusFunctionCodes.Order).ToString("X2");
             Data = 0xFFFF.ToString("X4") +
                    0x0900.ToString("X4");
         }
@@ -639,8 +639,8 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             switch (CurrentModel)
             {
                 case Models.K7DD:
-                case Models.DKA5862:
-                case Models.DK58:
+                case Models.K7GE:
+                case Models.K7TM:
                     if (monitoringDevice is IModbusRtuSlave mrs)
                     {
                         UnitId = mrs.SlaveAddress.Value.ToString("X2");
