@@ -3,6 +3,7 @@
  * condition data registered from a file or unregistered, the feature selection completed, and the
  * threshold calculation (ThresholdCalculationViewModel) finished. ShownPage is the part the home
  * list asked for ("DataRegistration" or "FeaturesAnalysis"). Finished asks the host to go home.
+ * The home list names the machine by its machine id; the services take the id of its entry.
  */
 using DDTool.Application.FeaturesAnalysis;
 using DDTool.Application.MachineConditionData;
@@ -65,9 +66,10 @@ namespace DDTool.UI.FeaturesAnalysis
             Finished?.Invoke(this, EventArgs.Empty);
         });
 
-        internal FeaturesAnalysisViewModel(SharedInstanceContainer serviceContainer, Guid machineAndDeviceId, Guid abnormalConditionId, string shownPage)
+        internal FeaturesAnalysisViewModel(SharedInstanceContainer serviceContainer, Guid machineId, Guid abnormalConditionId, string shownPage)
         {
             projectService = serviceContainer.GetItem<IProjectService>();
+            var machineAndDeviceId = projectService.Project.MachineAndMonitoringDevices.Items.First(x => x.Machine.Id == machineId).Id;
             machineConditionDataService = serviceContainer.GetItem<IMachineConditionDataService>();
             featuresAnalysisService = serviceContainer.GetItem<IFeaturesAnalysisService>();
             this.machineAndDeviceId = machineAndDeviceId;
