@@ -1,6 +1,6 @@
 /*
- * The home screen: the list of machines with their monitoring devices, and the screens and popups
- * its buttons open. Abnormal condition and security popups are shown here; renaming and deleting a
+ * The home screen: the list of machines with their monitoring devices, adding and duplicating a
+ * machine with its device, and the screens and popups the list's buttons open. Abnormal condition and security popups are shown here; renaming and deleting a
  * machine go through IUserInteractionService; the K7TM log is read from the device into a CSV file
  * in the machine's folder. The screen requests (settings, analysis, logging, maintenance log) are
  * passed on to the host with the id as sender.
@@ -40,6 +40,16 @@ namespace DDTool.UI.Home
         internal event EventHandler? DigitalMaintenanceLogViewRequest;
 
         public MachineAndMonitoringDeviceListViewModel ListViewModel { get; }
+
+        private DelegateCommand? addMachineClickedCommand;
+        public DelegateCommand AddMachineClickedCommand => addMachineClickedCommand ??= new DelegateCommand(
+            () => ShowPopup(new MachineAndMonitoringDeviceAddViewModel(serviceContainer)),
+            () => !machineAndMonitoringDevicesService.IsMaxDevice());
+
+        private DelegateCommand<Guid>? duplicateMachineClickedCommand;
+        public DelegateCommand<Guid> DuplicateMachineClickedCommand => duplicateMachineClickedCommand ??= new DelegateCommand<Guid>(
+            machineAndDeviceId => ShowPopup(new MachineAndMonitoringDeviceAddViewModel(serviceContainer, machineAndDeviceId)),
+            machineAndDeviceId => !machineAndMonitoringDevicesService.IsMaxDevice());
 
         private DelegateCommand? loggingClickedCommand;
         public DelegateCommand LoggingClickedCommand => loggingClickedCommand ??= new DelegateCommand(
@@ -90,7 +100,7 @@ namespace DDTool.UI.Home
 
         private void ShowPopup(PopupViewModelBase popup)
         {
-            popup.CloseRequested += (s, e) => RaisePropertyChanged(nameof(ListViewModel));
+            popup.CloseRequested += (s, e) => ListViewModel.RaisePropertyChanged();
             modalPopupService.ShowModalPopup(this, popup);
         }
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K6PM;
@@ -18,33 +17,8 @@ namespace DDTool.Tests.Communication;
 /// Job 18: the communication test of each model against the device stand-in, through the model's communication
 /// service, ModbusCommunicationService and ModbusTcpClient as the program builds them.
 /// </summary>
-public sealed class DeviceCommunicationTestTests : IDisposable
+public sealed class DeviceCommunicationTestTests : StandInTests
 {
-    private static int nextAddress = new Random().Next(2, 200);
-    private readonly List<StandIn> standIns = new();
-    private readonly IModbusCommunicationService modbus =
-        new ModbusCommunicationService(new ModbusTcpClient(TestUserConfig.Create(new XmlSerializer())));
-
-    public void Dispose() => standIns.ForEach(standIn => standIn.Dispose());
-
-    /// <summary>Starts a stand-in with the model's seed on a free loopback address (port 502, as the client uses).</summary>
-    private IPAddress StartStandIn(string seedName)
-    {
-        var seed = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seeds", $"{seedName}.txt"));
-        for (var attempt = 0; ; attempt++)
-        {
-            var address = IPAddress.Parse($"127.0.0.{Interlocked.Increment(ref nextAddress) % 250 + 2}");
-            try
-            {
-                standIns.Add(StandIn.Start(address, seed));
-                return address;
-            }
-            catch (SocketException) when (attempt < 20)
-            {
-            }
-        }
-    }
-
     [Fact]
     public async Task K7dd()
     {
