@@ -96,23 +96,8 @@ public sealed class DeviceCommunicationTestTests : StandInTests
     [Fact]
     public async Task K7ddMachineConditionDataCapture()
     {
-        ICommunicationService service = new K7ddCommunicationService(modbus);
-        var address = StartStandIn("K7DD");
-        var cancelId = Guid.NewGuid();
-
-        Assert.True((await service.PrepareForLogCapture(address, 1, LogTypes.Features, cancelId)).IsSucceeded);
-        Assert.True((await service.StartDeviceLog(address, 1, LogTypes.Features, cancelId)).IsSucceeded);
-        var waited = await service.WaitLogBufferFull(address, 1, cancelId);
-        Assert.True(waited.Option.Item1);
-
-        var model = new SequentialReadModel(K7ddFeaturesIndex.GetTriggerFeaturesChannelIndexes(DDTool.Domain.Measurement.WiringMethods.SinglePaseCurrent));
-        CommunicationResults results;
-        do
-        {
-            results = await service.ReadMachineConditionData(model, address, 1, LogTypes.Features, cancelId);
-        }
-        while (service.CanRepeatReadingDeviceLog(results, model) && model.DoneCount < model.TotalCount);
-        await service.StopDeviceLog(address, 1, cancelId);
+        var model = await CaptureAsync(new K7ddCommunicationService(modbus), StartStandIn("K7DD"), LogTypes.Features,
+            K7ddFeaturesIndex.GetTriggerFeaturesChannelIndexes(DDTool.Domain.Measurement.WiringMethods.SinglePaseCurrent));
 
         Assert.Equal(6, model.TotalCount);
         Assert.Equal([-9, 61, 1411], model.Data.Keys.Order());

@@ -1,8 +1,10 @@
 using System.Net;
 using System.Net.Sockets;
 using DDTool.Domain.Communication;
+using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Infrastructure.Communication;
 using DDTool.Infrastructure.Utilities;
+using Xunit;
 using StandIn = DeviceStandIn.DeviceStandIn;
 
 namespace DDTool.Tests.Communication;
@@ -33,5 +35,23 @@ public abstract class StandInTests : IDisposable
             {
             }
         }
+    }
+
+    /// <summary>The device log capture as the capture screen runs it: prepare, start, wait for the buffer, read every record, stop.</summary>
+    protected static async Task<SequentialReadModel> CaptureAsync(ICommunicationService service, IPAddress address, LogTypes logType, IReadOnlyDictionary<int, int> channelIndexes)
+    {
+        var cancelId = Guid.NewGuid();
+        Assert.True((await service.PrepareForLogCapture(address, 1, logType, cancelId)).IsSucceeded);
+        Assert.True((await service.StartDeviceLog(address, 1, logType, cancelId)).IsSucceeded);
+        Assert.True((await service.WaitLogBufferFull(address, 1, cancelId)).Option.Item1);
+        var model = new SequentialReadModel(channelIndexes);
+        CommunicationResults results;
+        do
+        {
+            results = await service.ReadMachineConditionData(model, address, 1, logType, cancelId);
+        }
+        while (service.CanRepeatReadingDeviceLog(results, model) && model.DoneCount < model.TotalCount);
+        await service.StopDeviceLog(address, 1, cancelId);
+        return model;
     }
 }
