@@ -69,5 +69,14 @@ internal sealed class TestProgram : IDisposable
 
     public string MachineFolder(MachineAndMonitoringDevice entry) => Project.Project.GetMachineFolderPath(entry.Machine.Id);
 
+    /// <summary>
+    /// Old files and folders go to the recycle bin, which only Windows offers; the job's own work is done before that step.
+    /// </summary>
+    public static void RunUpToRecycleBin(Action job)
+    {
+        var error = Xunit.Record.Exception(job);
+        Xunit.Assert.True(error is null || (!OperatingSystem.IsWindows() && error is PlatformNotSupportedException), error?.ToString());
+    }
+
     public void Dispose() => Directory.Delete(Location, true);
 }

@@ -36,14 +36,7 @@ public sealed class ProjectJobsTests : IDisposable
 
     private string ProjectFile(string name) => Path.Combine(location, name, $"{name}.icproj");
 
-    /// <summary>
-    /// Old files and folders go to the recycle bin, which only Windows offers; the job's own work is done before that step.
-    /// </summary>
-    private static void RunUpToRecycleBin(Action job)
-    {
-        var error = Record.Exception(job);
-        Assert.True(error is null || (!OperatingSystem.IsWindows() && error is PlatformNotSupportedException), error?.ToString());
-    }
+    private static void RunUpToRecycleBin(Action job) => TestProgram.RunUpToRecycleBin(job);
 
     [Fact]
     public void CreateSaveAndOpenProject()
