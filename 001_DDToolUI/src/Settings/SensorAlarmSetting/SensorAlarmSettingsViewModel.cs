@@ -42,7 +42,8 @@ namespace DDTool.UI.Settings.SensorAlarmSetting
             OnClickHyperLinkSetting?.Invoke(this, EventArgs.Empty);
         });
 
-        public bool CanWrite => false;
+        /// <summary>The page object asks this for both pages: a chosen sensor's thresholds can be written.</summary>
+        public bool CanWrite => SelectedSensor is not null;
 
         public bool CanForward => SelectedSensor is not null;
 
