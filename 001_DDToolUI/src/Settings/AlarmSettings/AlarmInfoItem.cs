@@ -18,9 +18,6 @@ namespace DDTool.UI.Settings.AlarmSettings
 
         public AlarmInfo? AlarmInfo { get; }
 
-        /// <summary>Index of the row the cell was created for.</summary>
-        public int GroupeIndex { get; }
-
         public bool IsMargeTarget
         {
             get => isMargeTarget;
@@ -35,10 +32,10 @@ namespace DDTool.UI.Settings.AlarmSettings
 
         internal AlarmInfoItem() { }
 
+        /// <summary>The callers pass the row index, 0; nothing reads it.</summary>
         internal AlarmInfoItem(AlarmInfo alarmInfo, int groupeIndex)
         {
             AlarmInfo = alarmInfo;
-            GroupeIndex = groupeIndex;
         }
 
         /// <summary>The adjusted thresholds of an analysis result, as alarm information.</summary>
