@@ -5,6 +5,7 @@
  * the CommunicationServiceContainer too. Then it shows the main window with MainViewModel.
  */
 using System.Globalization;
+using System.IO;
 using System.Windows;
 using DDTool.Application.AlarmSettings;
 using DDTool.Application.Common.Interface;
@@ -52,6 +53,7 @@ namespace DDTool.UI
             IXmlSerializer xmlSerializer = new XmlSerializer();
             ICsvReader csvReader = new CsvReader();
             ICsvWriter csvWriter = new CsvWriter();
+            Directory.CreateDirectory(UserConfig.FileLocation);
             IUserConfigService userConfigService = new UserConfigService(xmlSerializer);
             ISetupConfigService setupConfigService = new SetupConfigService(xmlSerializer, AppContext.BaseDirectory);
             CultureInfo.CurrentUICulture = new CultureInfo(setupConfigService.GetCultuerInfoText());

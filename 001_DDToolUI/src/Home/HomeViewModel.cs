@@ -1,6 +1,7 @@
 /*
  * The home screen: the list of machines with their monitoring devices, adding and duplicating a
- * machine with its device, and the screens and popups the list's buttons open. Abnormal condition and security popups are shown here; renaming and deleting a
+ * machine with its device, and the screens and popups the list's buttons open. Abnormal condition and security popups are shown here
+ * (the security popup again after each read or write result); renaming and deleting a
  * machine go through IUserInteractionService; the K7TM log is read from the device into a CSV file
  * in the machine's folder. The screen requests (settings, analysis, logging, maintenance log) are
  * passed on to the host with the id as sender.
@@ -88,7 +89,9 @@ namespace DDTool.UI.Home
             {
                 if (GetDevice((Guid)s!) is PasswordProtectableDevice device)
                 {
-                    ShowPopup(new SecuritySettingsViewModel(serviceContainer, device));
+                    var securitySettings = new SecuritySettingsViewModel(serviceContainer, device);
+                    securitySettings.RequestToShowAgain += (sender, args) => modalPopupService.ShowModalPopup(this, securitySettings);
+                    ShowPopup(securitySettings);
                 }
             };
             ListViewModel.ChangeMachineNameClicked += (s, e) => OnChangeMachineName((Guid)s!);
@@ -124,7 +127,7 @@ namespace DDTool.UI.Home
                     machineAndMonitoringDevicesService.DeleteItem(machineAndDeviceId);
                     ListViewModel.RaisePropertyChanged();
                 },
-                null);
+                () => { });
         }
 
         private async void OnReadK7tmLog(Guid machineAndDeviceId)

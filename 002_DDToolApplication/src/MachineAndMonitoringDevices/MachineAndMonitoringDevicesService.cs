@@ -93,15 +93,15 @@ namespace DDTool.Application.MachineAndMonitoringDevices
 
 			// 計測器の設定をDataContractのXMLで複写し、複写した計測器には新しいIDを付ける
 			var serializer = new DataContractSerializer(source.MonitoringDevice.GetType());
-			var document = new XDocument();
-			using (var writer = document.CreateWriter())
-			{
-				serializer.WriteObject(writer, source.MonitoringDevice);
-			}
+			using var stream = new MemoryStream();
+			serializer.WriteObject(stream, source.MonitoringDevice);
+			stream.Position = 0;
+			var document = XDocument.Load(stream);
 
 			document.Root!.Elements().First(element => element.Name.LocalName == nameof(Entity.Id)).Value = Guid.NewGuid().ToString();
 			using var reader = document.CreateReader();
 			var monitoringDevice = (IMonitoringDevice)serializer.ReadObject(reader)!;
+			ProjectService.InitializeLoadedDevice(monitoringDevice);
 
 			((IMachineAndMonitoringDevicesService)this).AddNewItem(newMachineName, monitoringDevice);
 		}

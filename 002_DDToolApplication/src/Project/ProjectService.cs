@@ -2,6 +2,7 @@ using DDTool.Application.Common.ExtensionMethod;
 using DDTool.Application.Common.Interface;
 using DDTool.Application.Config;
 using DDTool.Application.MachineAndMonitoringDevices;
+using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Domain.MonitoringDevice.K7DD;
@@ -209,35 +210,7 @@ public class ProjectService : IProjectService, IApplicationService
             foreach (MachineAndMonitoringDevice mamd
                 in project.MachineAndMonitoringDevices.ItemsSource)
             {
-                if (mamd.MonitoringDevice is K7dd k7dd)
-                {
-                    k7dd.InitializeFeatures();
-                }
-                else if (mamd.MonitoringDevice is K6cm k6cm)
-                {
-                    k6cm.InitializeDevIpAddress();
-                    k6cm.InitializeAllLoggingFeaturesAndStatuses();
-                    k6cm.InitializeLoggingTargetInfo();
-                }
-                else if (mamd.MonitoringDevice is K6pm k6pm)
-                {
-                    k6pm.InitializeAllDataNeeded();
-                    k6pm.InitializeAllLoggingFeaturesAndStatuses();
-                    k6pm.InitializeLoggingTargetInfo();
-                }
-                else if (mamd.MonitoringDevice is K7ge k7ge)
-                {
-                    k7ge.InitializeAllLoggingFeaturesAndStatuses();
-                }
-                else if (mamd.MonitoringDevice is K7tm k7tm)
-                {
-                    k7tm.InitializeAllLoggingFeaturesAndStatuses();
-                    k7tm.SetDefaultValueToNewAddedParameters();
-                }
-                else if (mamd.MonitoringDevice is Km km)
-                {
-                    km.InitializeFeaturesAndStatuses();
-                }
+                InitializeLoadedDevice(mamd.MonitoringDevice);
             }
 
             SetValueCurrentMachineConditionData();
@@ -253,6 +226,42 @@ public class ProjectService : IProjectService, IApplicationService
         }
 
         return true;
+    }
+
+    /// <summary>
+    /// Sets up what a device read from a file does not hold: its features, statuses and logging targets.
+    /// </summary>
+    internal static void InitializeLoadedDevice(IMonitoringDevice monitoringDevice)
+    {
+        if (monitoringDevice is K7dd k7dd)
+        {
+            k7dd.InitializeFeatures();
+        }
+        else if (monitoringDevice is K6cm k6cm)
+        {
+            k6cm.InitializeDevIpAddress();
+            k6cm.InitializeAllLoggingFeaturesAndStatuses();
+            k6cm.InitializeLoggingTargetInfo();
+        }
+        else if (monitoringDevice is K6pm k6pm)
+        {
+            k6pm.InitializeAllDataNeeded();
+            k6pm.InitializeAllLoggingFeaturesAndStatuses();
+            k6pm.InitializeLoggingTargetInfo();
+        }
+        else if (monitoringDevice is K7ge k7ge)
+        {
+            k7ge.InitializeAllLoggingFeaturesAndStatuses();
+        }
+        else if (monitoringDevice is K7tm k7tm)
+        {
+            k7tm.InitializeAllLoggingFeaturesAndStatuses();
+            k7tm.SetDefaultValueToNewAddedParameters();
+        }
+        else if (monitoringDevice is Km km)
+        {
+            km.InitializeFeaturesAndStatuses();
+        }
     }
 
     private void SetValueCurrentMachineConditionData()

@@ -2,8 +2,10 @@ using DDTool.Application.Common.ExtensionMethod;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Application.Machine;
 using DDTool.Application.Project;
+using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K7DD;
 using DDTool.Domain.MonitoringDevice.K7TM;
+using DDTool.Domain.MonitoringDevice.KM;
 using DDTool.Infrastructure.Utilities;
 using Xunit;
 
@@ -94,10 +96,24 @@ public sealed class ProjectJobsTests : IDisposable
         Assert.NotEqual(k7tm.Id, copiedDevice.Id);
         Assert.Equal(150, copiedDevice.ChannelParameters[0].TemperatureSetPoint.Value);
         Assert.NotEmpty(copy.Machine.AbnormalConditions.Items);
+        Assert.NotEmpty(copiedDevice.AllLoggingFeatures);
+
+        devicesService.AddNewItem("Press", new K6cm(K6cmModels.VB));
+        devicesService.AddNewItem("Panel", new Km());
+        foreach (var name in new[] { "Press", "Panel" })
+        {
+            devicesService.DuplicateAndAddNewItem(devicesService.GetItemsCopy().Single(i => i.Machine.Name == name).Id, name + " 2");
+        }
+
+        var items = devicesService.GetItemsCopy();
+        var k6cmCopy = Assert.IsType<K6cm>(items.Single(i => i.Machine.Name == "Press 2").MonitoringDevice);
+        Assert.Equal(K6cmModels.VB, k6cmCopy.Model);
+        Assert.NotEmpty(k6cmCopy.AllLoggingFeatures);
+        Assert.NotEmpty(Assert.IsType<Km>(items.Single(i => i.Machine.Name == "Panel 2").MonitoringDevice).AllLoggingFeatures);
 
         RunUpToRecycleBin(() => devicesService.DeleteItem(copy.Id));
 
-        Assert.Equal("Heater", Assert.Single(devicesService.GetItemsCopy()).Machine.Name);
+        Assert.DoesNotContain(devicesService.GetItemsCopy(), i => i.Machine.Name == "Heater 2");
     }
 
     [Fact]

@@ -20,12 +20,17 @@ public class PasswordProtectableDeviceTests
         Assert.NotEqual(data, PasswordProtectableDevice.GetDataForUnlock("Secret-123", [4, 3, 2, 1]));
     }
 
+    public static TheoryData<string, bool, bool> Passwords => new()
+    {
+        { "Secret-123", true, true },
+        { PasswordProtectableDevice.DefaultPasswordText, false, true },
+        { "short", false, false },
+        { "パスワード12345678", false, false },
+        { "with space 123", false, false },
+    };
+
     [Theory]
-    [InlineData("Secret-123", true, true)]
-    [InlineData("Omron123", false, true)]
-    [InlineData("short", false, false)]
-    [InlineData("パスワード12345678", false, false)]
-    [InlineData("with space 123", false, false)]
+    [MemberData(nameof(Passwords))]
     public void PasswordRules(string password, bool validForLock, bool validForUnlock)
     {
         Assert.Equal(validForLock, PasswordProtectableDevice.IsValidPasswordForLock(password));

@@ -175,7 +175,7 @@ public partial class Textbox : UserControl
         nameof(MaxLength),
         typeof(int),
         typeof(Textbox),
-        new PropertyMetadata(null));
+        new PropertyMetadata(0));
 
     public int? MaxLength
     {

@@ -1,9 +1,11 @@
 /*
- * Popup that adds a machine with a new monitoring device of the chosen model, or, given the entry
+ * Popup that adds a machine with a new monitoring device of the chosen model (the selectable
+ * models of MonitoringDeviceService, with their texts), or, given the entry
  * to copy, adds a duplicate of that machine and device under a new name. OK is enabled while the
  * name can be added and the device count is not at its maximum.
  */
 using DDTool.Application.MachineAndMonitoringDevices;
+using DDTool.Application.MonitoringDevices;
 using DDTool.Application.Properties;
 using DDTool.Domain.MonitoringDevice;
 using DDTool.Domain.MonitoringDevice.K6CM;
@@ -23,15 +25,15 @@ namespace DDTool.UI.Home.List.ModalPopup
         private readonly IMachineAndMonitoringDevicesService machineAndMonitoringDevicesService;
         private readonly Guid? sourceId;
         private string machineName = string.Empty;
-        private Models selectedModel = Models.K7DD;
+        private Enum selectedModel = K7ddModels.PQ;
 
         public string Title => sourceId is null ? Resources.AddMachineAndMonitoringDevice : Resources.DuplicateAndAdd;
 
         public bool IsModelSelectable => sourceId is null;
 
-        public IReadOnlyList<Models> SelectableModels { get; } = [Models.K7DD, Models.K6PM, Models.K6CM, Models.K7TM, Models.K7GE, Models.KM];
+        public IReadOnlyDictionary<Enum, string> SelectableModels => MonitoringDeviceService.MonitoringDevicesDictionary;
 
-        public Models SelectedModel
+        public Enum SelectedModel
         {
             get => selectedModel;
             set => SetProperty(ref selectedModel, value);
@@ -76,14 +78,14 @@ namespace DDTool.UI.Home.List.ModalPopup
             RaiseCloseRequest(CloseReasons.Ok);
         }
 
-        internal static IMonitoringDevice CreateDevice(Models model) => model switch
+        internal static IMonitoringDevice CreateDevice(Enum model) => model switch
         {
-            Models.K6PM => new K6pm(),
-            Models.K6CM => new K6cm(),
-            Models.K7TM => new K7tm(),
-            Models.K7GE => new K7ge(),
-            Models.KM => new Km(),
-            _ => new K7dd(),
+            K6pmModels k6pmModel => new K6pm(k6pmModel),
+            K6cmModels k6cmModel => new K6cm(k6cmModel),
+            K7tmModels k7tmModel => new K7tm(k7tmModel),
+            K7geModels k7geModel => new K7ge(k7geModel),
+            KmModels kmModel => new Km(kmModel),
+            _ => new K7dd((K7ddModels)model),
         };
     }
 }
