@@ -858,22 +858,11 @@ public class K6pmCommunicationService : IK6pmCommunicationService
     bool ICommunicationService.CanRepeatReadingDeviceLog(CommunicationResults results, SequentialReadModel sequentialReadModel) => false;
 
     /// <summary>
-    /// 警報設定の読み込み。K6PMの警報しきい値はセンサごとに ReadThreshold で読み込むため、ここで読み込む値はない。
+    /// 警報設定の読み書き。K6PMの警報しきい値はセンサごとに ReadThreshold / WriteThreshold で読み書きするため、対応しない。
     /// </summary>
-    async Task<CommunicationResults> IK6pmCommunicationService.ReadAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId)
-    {
-        await Task.CompletedTask;
-        return new CommunicationResults(true, false, false, false);
-    }
+    Task<CommunicationResults> IK6pmCommunicationService.ReadAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId) => throw new NotSupportedException();
 
-    /// <summary>
-    /// 警報設定の反映。K6PMの警報しきい値はセンサごとに WriteThreshold で反映するため、ここで書き込む値はない。
-    /// </summary>
-    async Task<CommunicationResults> IK6pmCommunicationService.WriteAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId)
-    {
-        await Task.CompletedTask;
-        return new CommunicationResults(true, false, false, false);
-    }
+    Task<CommunicationResults> IK6pmCommunicationService.WriteAlarmSettings(IPAddress iPAddress, K6pm k6pm, Guid cancelId) => throw new NotSupportedException();
 
     #endregion
 }

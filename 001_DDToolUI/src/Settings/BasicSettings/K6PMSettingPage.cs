@@ -16,6 +16,7 @@ namespace DDTool.UI.Settings.BasicSettings
     {
         public SensorAlarmSettingsViewModel sensorAlarmSettingsViewModel;
         public SettingSensorViewModel settingSensorViewModel;
+        public DetailSensorAlarmSettingsViewModel detailSensorAlarmSettingsViewModel;
         private IMonitoringDevice monitoringDevice;
         public IMonitoringDevice MonitoringDevice
         {
@@ -32,7 +33,7 @@ namespace DDTool.UI.Settings.BasicSettings
             get => dicSettingPages;
             set => dicSettingPages = value;
         }
-        public bool CanWrite => sensorAlarmSettingsViewModel.CanWrite;
+        public bool CanWrite => detailSensorAlarmSettingsViewModel.CanWrite;
 
         public K6pmSettingPage(IMonitoringDevice k6pm)
         {
@@ -87,7 +88,7 @@ namespace DDTool.UI.Settings.BasicSettings
             temp.Add(BasicSettingsPagesK6pm.Initial, new InitialSettingsK6PMViewModel(serviceContainer, machineAndDeviceId));
             temp.Add(BasicSettingsPagesK6pm.SensorSetting, settingSensorViewModel = new SettingSensorViewModel(serviceContainer, machineAndDeviceId));
             temp.Add(AlarmSettingsPagesK6pm.AlarmSettings, sensorAlarmSettingsViewModel = new SensorAlarmSettingsViewModel(serviceContainer, machineAndDeviceId));
-            temp.Add(AlarmSettingsPagesK6pm.DetailAlarmSettings, new DetailSensorAlarmSettingsViewModel(serviceContainer, machineAndDeviceId));
+            temp.Add(AlarmSettingsPagesK6pm.DetailAlarmSettings, detailSensorAlarmSettingsViewModel = new DetailSensorAlarmSettingsViewModel(serviceContainer, machineAndDeviceId));
             DicSettingPages = temp;
             return temp;
         }

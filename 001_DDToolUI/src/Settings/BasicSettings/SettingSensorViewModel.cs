@@ -1,12 +1,15 @@
 /*
  * The K6PM sensor settings page: the device's sensors, each opened in the detail popup
- * (DetailSettingSensorViewModel) for its thermal image and position registration.
+ * (DetailSettingSensorViewModel) for its thermal image and position registration. Read asks the
+ * device which sensors have completed settings.
  */
 using DDTool.Application.Project;
+using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice.K6PM;
 using DDTool.Infrastructure.Utilities;
 using DDTool.UI.Common.Binding;
 using DDTool.UI.Common.PopupWindow;
+using DDTool.UI.Communication;
 using DDTool.UI.Settings.BasicSettings.ModalPopup;
 
 namespace DDTool.UI.Settings.BasicSettings
@@ -51,7 +54,16 @@ namespace DDTool.UI.Settings.BasicSettings
         }
 
         public void SetDefaultValues() { }
-        public void OnReadClicked() => RaisePropertyChanged(nameof(Sensors));
+        public async void OnReadClicked()
+        {
+            var response = await new CommunicationViewModel(serviceContainer, k6pm).ShowCommunicatingWith(
+                cancelId => serviceContainer.GetItem<IK6pmCommunicationService>().ReadStatus(k6pm, cancelId));
+            if (!response.IsAnyErrorOccured && response.Option is not null)
+            {
+                k6pm.RefleshSensorBasicSettingsStatus(response.Option);
+            }
+            RaisePropertyChanged(nameof(Sensors));
+        }
         public void OnWriteClicked() { }
         public void PostExecuteOnGoHome() { }
         public void PostExecuteOnBack() { }

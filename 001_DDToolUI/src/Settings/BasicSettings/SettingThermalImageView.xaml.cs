@@ -26,7 +26,6 @@ namespace DDTool.UI.Settings.BasicSettings
         {
             InitializeComponent();
             photo.Source = ImageHelper.GetBitmapImage(imagePath);
-            thermalImage.Freeze();
             this.thermalImage.Source = thermalImage;
             Title = string.IsNullOrEmpty(currentOpticalImagePath) ? Path.GetFileName(imagePath) : Path.GetFileName(currentOpticalImagePath);
         }

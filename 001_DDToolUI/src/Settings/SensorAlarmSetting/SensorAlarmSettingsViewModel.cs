@@ -1,7 +1,8 @@
 /*
  * The K6PM alarm settings pages. The first lists the device's sensors; the chosen sensor becomes
  * the device's CurrentSensorNo when the user goes forward. The detail page reads and writes that
- * sensor's caution thresholds through IK6pmCommunicationService.
+ * sensor's caution thresholds through IK6pmCommunicationService; a written sensor counts as one
+ * with completed alarm settings.
  */
 using DDTool.Application.Project;
 using DDTool.Domain.Communication;
@@ -42,9 +43,6 @@ namespace DDTool.UI.Settings.SensorAlarmSetting
             OnClickHyperLinkSetting?.Invoke(this, EventArgs.Empty);
         });
 
-        /// <summary>The page object asks this for both pages: a chosen sensor's thresholds can be written.</summary>
-        public bool CanWrite => SelectedSensor is not null;
-
         public bool CanForward => SelectedSensor is not null;
 
         internal SensorAlarmSettingsViewModel(SharedInstanceContainer serviceContainer, Guid machineAndDeviceId)
@@ -83,6 +81,9 @@ namespace DDTool.UI.Settings.SensorAlarmSetting
 
         public bool CanForward => Threshold is not null;
 
+        /// <summary>The page object asks this for both pages: only the detail page writes, once its thresholds are read.</summary>
+        public bool CanWrite => Threshold is not null;
+
         internal DetailSensorAlarmSettingsViewModel(SharedInstanceContainer serviceContainer, Guid machineAndDeviceId)
         {
             k6pm = (K6pm)serviceContainer.GetItem<IProjectService>().Project.MachineAndMonitoringDevices.GetItem(machineAndDeviceId)!.MonitoringDevice;
@@ -103,6 +104,10 @@ namespace DDTool.UI.Settings.SensorAlarmSetting
             if (Threshold is null) return;
             var results = await communicationViewModel.ShowCommunicatingWith(cancelId => k6pmCommunicationService.WriteThreshold(Threshold, k6pm, cancelId));
             k6pm.IsAlarmSettingsCompleted = !results.IsAnyErrorOccured;
+            if (k6pm.IsAlarmSettingsCompleted && !k6pm.ListSensorSettingAlarmCompleted.Contains(k6pm.CurrentSensorNo))
+            {
+                k6pm.ListSensorSettingAlarmCompleted.Add(k6pm.CurrentSensorNo);
+            }
         }
 
         public void PostExecuteOnGoHome() { }
