@@ -2,7 +2,7 @@
  * Holds a K6CM device's warning and critical limits for a WPF settings screen and keeps track of
  * whether they still match the device. Each limit setter writes through to the shared K6cm object,
  * then clears the "matches device" and "completed" flags so forwarding is blocked until a read or
- * write succeeds. For the DX model, a separate chain of combo-box and text-box setters fills
+ * write succeeds. For the VB model, a separate chain of combo-box and text-box setters fills
  * suggested acceleration and velocity limits. Acceleration comes from shaft diameter times speed
  * (or speed derived from drive frequency and pole count), and velocity from a class table picked
  * by measurement target, capacity and installation. The set-value command then copies those
@@ -355,7 +355,7 @@ namespace DDTool.UI.Settings.AlarmSettings
         private DelegateCommand onClickReferCommand = null;
         /// <summary>
         /// Created lazily on first read and always executable; OnRefer itself returns early unless
-        /// the device is a DX.
+        /// the device is a VB.
         /// </summary>
         public DelegateCommand OnClickReferCommand => onClickReferCommand ??= new DelegateCommand(()=> {  OnRefer(); }, () => true);
 
@@ -665,7 +665,7 @@ namespace DDTool.UI.Settings.AlarmSettings
             {
                 k6cm.SelectedNumberOfPoles = value;
                 RaisePropertyChanged(nameof(SelectedMotorPoles));
-                if (k6cm.Model == K6cmModels.DX)
+                if (k6cm.Model == K6cmModels.VB)
                 {
                     SetAccResult();
                 }
@@ -796,7 +796,7 @@ namespace DDTool.UI.Settings.AlarmSettings
             // The combo sources must be filled on k6cm before the selection setters below run,
             // because those setters compare against these entries.
             k6cm.RotationOrDrive = new List<string>() { Resources.VBThComboFrequency, Resources.VBThComboRoTation };
-            k6cm.MeasureTargetSource = new List<string>() { Resources.Motor, Resources.Machine };
+            k6cm.MeasureTargetSource = new List<string>() { Application.Properties.Resources.VBThComboMotor, Application.Properties.Resources.VBThComboMachine };
             // Goes through the setter, so this also clears settingsMatchToDevice and attempts an
             // acceleration suggestion.
             MotorShaftDiameter = "0";
@@ -891,14 +891,14 @@ namespace DDTool.UI.Settings.AlarmSettings
         }
 
         /// <summary>
-        /// Builds the DX acceleration suggestion. Both text inputs must parse as integers,
+        /// Builds the VB acceleration suggestion. Both text inputs must parse as integers,
         /// otherwise the previous suggestion and flag stay unchanged. Rotation mode uses the typed
         /// value directly as frequency; frequency mode converts it with the pole count. If the mode
         /// matches neither entry, diameter and frequency stay 0 and column 0 is used.
         /// </summary>
         private void SetAccResult()
         {
-            if (k6cm.Model != K6cmModels.DX)
+            if (k6cm.Model != K6cmModels.VB)
             {
                 return;
             }
@@ -1013,7 +1013,7 @@ namespace DDTool.UI.Settings.AlarmSettings
         /// </summary>
         private void SetVelResult(int index)
         {
-            if (k6cm.Model != K6cmModels.DX)
+            if (k6cm.Model != K6cmModels.VB)
             {
                 return;
             }
@@ -1037,12 +1037,12 @@ namespace DDTool.UI.Settings.AlarmSettings
 
 
         /// <summary>
-        /// For the DX model, opens Explorer with the reference PDF selected from the application
+        /// For the VB model, opens Explorer with the reference PDF selected from the application
         /// folder; a missing folder or file returns silently, and start-up failures are swallowed.
         /// </summary>
         private void OnRefer()
         {
-            if (k6cm.Model != K6cmModels.DX)
+            if (k6cm.Model != K6cmModels.VB)
             {
                 return;
             }
@@ -1160,7 +1160,7 @@ namespace DDTool.UI.Settings.AlarmSettings
             }
             // With a "0" speed the product is 0, so column 0 gives 0.03 and 0.16 (e^0 = 1,
             // rounded) for any diameter.
-            if (k6cm.Model == K6cmModels.DX)
+            if (k6cm.Model == K6cmModels.VB)
             {
                 SetAccResult();
             }
@@ -1179,7 +1179,7 @@ namespace DDTool.UI.Settings.AlarmSettings
             if (mode)
             {
                 MotorPolesSource = K6cm.DefaultMotorPolesSources;
-                // Goes through the SelectedMotorPoles setter, which already recalculates the DX
+                // Goes through the SelectedMotorPoles setter, which already recalculates the VB
                 // acceleration suggestion with the default pole count.
                 SelectedMotorPoles = K6cm.DefaultNumberOfPoles;
             }

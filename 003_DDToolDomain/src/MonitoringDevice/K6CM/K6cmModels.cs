@@ -15,8 +15,5 @@ public enum K6cmModels
     VB,
     [EnumMember(Value = "K6CM-IS")]
     [Description("K6CM-IS")]
-    IS,
-    [EnumMember(Value = "K6CM-DX")]
-    [Description("K6CM-DX")]
-    DX
+    IS
 }
