@@ -3,7 +3,7 @@
  * "communicating" wait popup with its cancel button while the communication runs, then the
  * result notification when it failed. GetMachineConditionData runs the device's log capture
  * sequence (prepare, start, wait for the buffer with the collecting popup, read every record,
- * stop) and hands back one list of samples per feature with the capture time.
+ * stop; a failed or cancelled wait stops the log too) and hands back one list of samples per feature with the capture time.
  */
 using DDTool.Application.Communication;
 using DDTool.Application.UserInteraction;
@@ -74,14 +74,13 @@ namespace DDTool.UI.Communication
             modalPopupService.ClearModalPopup();
             var captureDateTime = DateTime.Now;
 
-            if (waited.Option.Item2 is IDeviceStatus deviceStatus)
+            var deviceStatus = waited.Option.Item2 as IDeviceStatus;
+            if (deviceStatus is not null || waited.IsAnyErrorOccured || waited.IsCanceled)
             {
-                modalPopupService.ShowModalPopup(this, new DeviceStatusErrorViewModel(deviceStatus));
-                return (null, null);
-            }
-            if (waited.IsAnyErrorOccured || waited.IsCanceled)
-            {
-                communicationService.ShowCommunicationResult(waited, false);
+                // The device would otherwise go on logging.
+                await service.StopDeviceLog(ipAddress, unitId, Guid.NewGuid());
+                if (deviceStatus is not null) modalPopupService.ShowModalPopup(this, new DeviceStatusErrorViewModel(deviceStatus));
+                else communicationService.ShowCommunicationResult(waited, false);
                 return (null, null);
             }
 

@@ -26,7 +26,6 @@ namespace DDTool.UI.FeaturesAnalysis
 {
     internal class FeaturesAnalysisViewModel : PropertyChangeNotifier
     {
-        private const string CsvFilter = "CSV(*.csv)|*.csv";
         private readonly IProjectService projectService;
         private readonly IMachineConditionDataService machineConditionDataService;
         private readonly IFeaturesAnalysisService featuresAnalysisService;
@@ -53,8 +52,8 @@ namespace DDTool.UI.FeaturesAnalysis
 
         public AbnormalCondition AbnormalCondition => Machine.AbnormalConditions.GetItem(abnormalConditionId)!;
 
-        /// <summary>The features the analysis gave; IsSelected is the user's choice.</summary>
-        public IReadOnlyList<FeaturesAnalysisResult> FeaturesAnalysisResults => AbnormalCondition.FeaturesAnalysisResults.Items;
+        /// <summary>The features the analysis gave, in a new list each time the analysis refills them; IsSelected is the user's choice.</summary>
+        public IReadOnlyList<FeaturesAnalysisResult> FeaturesAnalysisResults => AbnormalCondition.FeaturesAnalysisResults.Items.ToList();
 
         private DelegateCommand? registerNormalDataFromDeviceCommand;
         public DelegateCommand RegisterNormalDataFromDeviceCommand => registerNormalDataFromDeviceCommand ??= new DelegateCommand(
@@ -79,7 +78,7 @@ namespace DDTool.UI.FeaturesAnalysis
                 k7ddCommunicationService.ReadMaxMinValues(K7dd.IpAddress, (byte)K7dd.SlaveAddress, K7dd, cancelId));
             if (results.IsAnyErrorOccured || results.Option.maxValues is null || results.Option.minValues is null) return;
             featuresAnalysisService.RegisterValuesMemorizedInMonitoringDevice(AbnormalCondition, results.Option.minValues, results.Option.maxValues);
-            RaisePropertyChanged(null);
+            Refresh();
         });
 
         private DelegateCommand? clearMinMaxValuesCommand;
@@ -98,7 +97,7 @@ namespace DDTool.UI.FeaturesAnalysis
         public DelegateCommand AnalyzeCommand => analyzeCommand ??= new DelegateCommand(() =>
         {
             featuresAnalysisService.AnalyzeManually(AbnormalCondition);
-            RaisePropertyChanged(null);
+            Refresh();
         });
 
         private DelegateCommand? registerNormalDataFromFileCommand;
@@ -119,7 +118,11 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private DelegateCommand? completeFeaturesSelectionCommand;
         public DelegateCommand CompleteFeaturesSelectionCommand => completeFeaturesSelectionCommand ??= new DelegateCommand(
-            () => featuresAnalysisService.CompleteFeaturesSelection(Machine, abnormalConditionId),
+            () =>
+            {
+                featuresAnalysisService.CompleteFeaturesSelection(Machine, abnormalConditionId);
+                Refresh();
+            },
             () => featuresAnalysisService.CanStartFeaturesAnalysis(machineAndDeviceId));
 
         private DelegateCommand? finishCommand;
@@ -156,27 +159,35 @@ namespace DDTool.UI.FeaturesAnalysis
             async void Register()
             {
                 await register();
-                RaisePropertyChanged(null);
+                Refresh();
             }
             if (!featuresAnalysisService.NeedDataChangeConfirmation(Machine, abnormalConditionId, isNormalDataChanged))
             {
                 Register();
                 return;
             }
+            // Subscribed after showing, so that the slot is emptied before a capture's wait popup is shown.
             var confirmation = new DataChangeConfirmationViewModel();
+            modalPopupService.ShowModalPopup(this, confirmation);
             confirmation.CloseRequested += (s, e) =>
             {
                 if (e?.CloseReason == CloseReasons.Ok) Register();
             };
-            modalPopupService.ShowModalPopup(this, confirmation);
         }
 
         private Task WithFile(Action<string> register)
         {
-            var path = CommonDialog.OpenFileDialog("Select File", CsvFilter);
+            var path = CommonDialog.OpenFeaturesFileDialog();
             if (!string.IsNullOrEmpty(path)) register(path);
-            RaisePropertyChanged(null);
+            Refresh();
             return Task.CompletedTask;
+        }
+
+        /// <summary>Shows the results again after a registration, an analysis or a change of the selection.</summary>
+        internal void Refresh()
+        {
+            RaisePropertyChanged(null);
+            ThresholdCalculationViewModel.RaisePropertyChanged(nameof(ThresholdCalculationViewModel.FeaturesAnalysisResults));
         }
     }
 }

@@ -162,6 +162,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
 
                     abnormalCondition.MinValues = new List<double>(minValues);
                     abnormalCondition.MaxValues = new List<double>(maxValues);
+                    abnormalCondition.AbnormalDataClassification = AbnormalDataClassifications.ValuesMemorizedInMonitoringDevice;
 
                     if (machineAndDevice.Machine.IsNormalDataRegistered)
                     {
@@ -230,6 +231,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
                     if (data == null || !data.FeaturesIds.Any()) return;
 
                     abnormalCondition.ApplicationSettingFileData = data;
+                    abnormalCondition.AbnormalDataClassification = AbnormalDataClassifications.ApplicationSettingFile;
 
                     string folderPath = projectService.Project.GetAbnormalFolderPath(machineAndDevice.Machine.Id, abnormal.Id);
                     dataFileService.DeleteAllApplicationSettingFile(folderPath);

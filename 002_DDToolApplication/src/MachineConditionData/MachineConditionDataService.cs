@@ -11,6 +11,7 @@
  */
 using DDTool.Application.Common.Interface;
 using DDTool.Application.DataFile;
+using DDTool.Application.FeaturesAnalysis;
 using DDTool.Application.MachineAndMonitoringDevices;
 using DDTool.Application.Project;
 using DDTool.Domain.Common.ExtensionMethod;
@@ -219,6 +220,7 @@ public class MachineConditionDataService
 		{
 			return;
 		}
+		abnormalCondition.AbnormalDataClassification = AbnormalDataClassifications.MachineConditionData;
 
 		// Abnormal files go into a per-condition folder under the machine, keyed by machine Id and
 		// abnormal condition Id.
@@ -255,6 +257,7 @@ public class MachineConditionDataService
 		{
 			return;
 		}
+		abnormalCondition.AbnormalDataClassification = AbnormalDataClassifications.MachineConditionData;
 
 		this.dataFileService.ExportMachineConditionDataFile(
 			this.projectService.Project.GetAbnormalFolderPath(machineAndDevice.Machine.Id, abnormalConditionId),

@@ -117,10 +117,14 @@ public sealed class AnalysisJobsTests : StandInTests
         Assert.True(abnormal.FeaturesAnalysisResults.IsAlarmThresholdCalculationCompleted);
     }
 
-    /// <summary>Job 33: the device's memorized maximum and minimum values are read and stored in the abnormal condition's MinMax file.</summary>
+    /// <summary>
+    /// Job 33: the device's memorized maximum and minimum values are read, stored in the abnormal condition's MinMax
+    /// file and analysed against the normal data.
+    /// </summary>
     [Fact]
     public async Task MemorizedMinMaxValuesAreRegistered()
     {
+        program.MachineConditionData.RegisterNormalData(entry.Id, await CaptureFeatures(), DateTime.Now);
         var k7dd = (K7dd)entry.MonitoringDevice;
         IK7ddCommunicationService service = new K7ddCommunicationService(modbus);
 
@@ -131,6 +135,7 @@ public sealed class AnalysisJobsTests : StandInTests
 
         program.FeaturesAnalysis.RegisterValuesMemorizedInMonitoringDevice(abnormal, read.Option.minValues, read.Option.maxValues);
         Assert.True(File.Exists(program.FeaturesAnalysis.GetFilePathOfValuesMemorizedInMonitoringDevice(abnormal)));
+        Assert.NotEmpty(abnormal.FeaturesAnalysisResults.Items);
     }
 
     /// <summary>
