@@ -64,9 +64,9 @@ public sealed class DeviceStandIn : IDisposable
     //   when UU:AAAA = V set UU:BBBB = W [after S]   a write of V to AAAA sets BBBB to W, S seconds later if given
     //   window UU:FROM-TO COUNT SSSS             a read of 2 + COUNT words at an address from FROM to TO answers
     //                                            [records, record index, COUNT samples]: records is register SSSS, the
-    //                                            samples are the registers after it; the record index of each address
-    //                                            counts up per read and wraps at records
-    //   index UU:AAAA                            a write to AAAA sets the record index of the unit's windows
+    //                                            records' samples follow it, record after record; the record index of
+    //                                            each address counts up per read and wraps at records
+    //   index UU:AAAA                            a write to AAAA sets the record index of the next read of the unit's windows
     private void Seed(string seedText)
     {
         foreach (var rawLine in seedText.Split('\n'))
@@ -208,9 +208,11 @@ public sealed class DeviceStandIn : IDisposable
         }
 
         var records = registers[window.Source];
-        var recordIndex = window.RecordIndexes.GetValueOrDefault(address);
+        var recordIndex = window.NextRecordIndex ?? window.RecordIndexes.GetValueOrDefault(address);
+        window.NextRecordIndex = null;
         window.RecordIndexes[address] = (ushort)(records == 0 ? 0 : (recordIndex + 1) % records);
-        return [records, recordIndex, .. Enumerable.Range(window.Source + 1, window.SampleCount).Select(a => registers[(ushort)a])];
+        var first = window.Source + 1 + recordIndex * window.SampleCount;
+        return [records, recordIndex, .. Enumerable.Range(first, window.SampleCount).Select(a => registers[(ushort)a])];
     }
 
     private void Write(byte unitId, ushort address, ushort value)
@@ -222,7 +224,7 @@ public sealed class DeviceStandIn : IDisposable
             {
                 foreach (var window in windows.Where(w => w.Unit == unitId))
                 {
-                    window.RecordIndexes.Keys.ToList().ForEach(key => window.RecordIndexes[key] = value);
+                    window.NextRecordIndex = value;
                 }
             }
             else if (rule.AfterSeconds <= 0)
@@ -256,5 +258,7 @@ public sealed class DeviceStandIn : IDisposable
     private sealed record Window(byte Unit, ushort From, ushort To, int SampleCount, ushort Source)
     {
         public Dictionary<ushort, ushort> RecordIndexes { get; } = new();
+
+        public ushort? NextRecordIndex { get; set; }
     }
 }

@@ -7,7 +7,6 @@ namespace ScottPlot.Plottable
     public interface IPlottable
     {
         bool IsVisible { get; set; }
-        int XAxisIndex { get; set; }
         int YAxisIndex { get; set; }
         AxisLimits GetAxisLimits();
     }
@@ -15,7 +14,6 @@ namespace ScottPlot.Plottable
     public abstract class PlottableBase : IPlottable
     {
         public bool IsVisible { get; set; } = true;
-        public int XAxisIndex { get; set; }
         public int YAxisIndex { get; set; }
         public Color Color { get; set; }
         public string? Label { get; set; }
@@ -97,7 +95,6 @@ namespace ScottPlot.Plottable
     {
         public double X1 { get; set; }
         public double X2 { get; set; }
-        public LineStyle BorderLineStyle { get; set; } = LineStyle.Solid;
         public override AxisLimits GetAxisLimits() => new(Math.Min(X1, X2), Math.Max(X1, X2), double.NaN, double.NaN);
     }
 

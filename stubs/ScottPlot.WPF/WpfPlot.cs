@@ -10,9 +10,9 @@ using ScottPlot.Plottable;
 
 namespace ScottPlot
 {
-    public enum LineStyle { None, Solid, Dash, Dot }
+    public enum LineStyle { None, Solid }
 
-    public enum MarkerShape { none, filledCircle, openCircle, filledSquare, openSquare }
+    public enum MarkerShape { filledCircle }
 
     public struct AxisLimits
     {
@@ -121,14 +121,14 @@ namespace ScottPlot
             Y(yAxisIndex).Dims.Max = yMax;
         }
 
-        /// <summary>Fits each axis to the visible plottables on it, with a margin on each side.</summary>
+        /// <summary>Fits the first X axis to the visible plottables and each Y axis to those on it, with a margin on each side.</summary>
         public void AxisAuto(double horizontalMargin = .05, double verticalMargin = .1)
         {
+            var xs = plottables.Where(p => p.IsVisible).Select(p => p.GetAxisLimits()).ToList();
+            Fit(XAxis, xs.Select(l => l.XMin).Concat(xs.Select(l => l.XMax)), horizontalMargin);
             foreach (var index in new[] { 0, 1 })
             {
-                var xs = plottables.Where(p => p.IsVisible && p.XAxisIndex == index).Select(p => p.GetAxisLimits()).ToList();
                 var ys = plottables.Where(p => p.IsVisible && p.YAxisIndex == index).Select(p => p.GetAxisLimits()).ToList();
-                Fit(X(index), xs.Select(l => l.XMin).Concat(xs.Select(l => l.XMax)), horizontalMargin);
                 Fit(Y(index), ys.Select(l => l.YMin).Concat(ys.Select(l => l.YMax)), verticalMargin);
             }
         }
@@ -148,7 +148,7 @@ namespace ScottPlot
             => ((float)((x - XAxis.Dims.Min) / (XAxis.Dims.Max - XAxis.Dims.Min) * Width),
                 (float)((YAxis.Dims.Max - y) / (YAxis.Dims.Max - YAxis.Dims.Min) * Height));
 
-        public (double X, double Y) GetCoordinate(float xPixel, float yPixel)
+        internal (double X, double Y) GetCoordinate(float xPixel, float yPixel)
             => (XAxis.Dims.Min + xPixel / Width * (XAxis.Dims.Max - XAxis.Dims.Min),
                 YAxis.Dims.Max - yPixel / Height * (YAxis.Dims.Max - YAxis.Dims.Min));
 

@@ -24,6 +24,12 @@ public sealed class AnalysisJobsTests : StandInTests
         abnormal = entry.Machine.AbnormalConditions.Items.Single(x => x.PartsName == "Bearing");
     }
 
+    public override void Dispose()
+    {
+        program.Dispose();
+        base.Dispose();
+    }
+
     private string AbnormalFolder => program.Project.Project.GetAbnormalFolderPath(entry.Machine.Id, abnormal.Id);
 
     private async Task<List<List<short>>> CaptureFeatures()

@@ -101,7 +101,7 @@ public sealed class DeviceCommunicationTestTests : StandInTests
 
         Assert.Equal(6, model.TotalCount);
         Assert.Equal([-9, 61, 1411], model.Data.Keys.Order());
-        Assert.All(model.Data.Values, samples => Assert.Equal(Enumerable.Range(100, 64).Concat(Enumerable.Range(100, 64)).Select(v => (short)v), samples));
+        Assert.All(model.Data.Values, samples => Assert.Equal(Enumerable.Range(100, 64).Concat(Enumerable.Range(200, 64)).Select(v => (short)v), samples));
     }
 
     /// <summary>Job 26: a K7TM channel shows evaluating after the registration start, then registration success.</summary>

@@ -94,6 +94,7 @@ public sealed class HomeJobsTests : StandInTests
         var firstRecord = File.ReadAllLines(path)[2].Split(',');
         Assert.Equal(["100", Scaled(25, k7tm.GetFeaturesDecimalPlace("RRVCR", 1)), Scaled(200, k7tm.GetFeaturesDecimalPlace("VOLV", 1)), Scaled(10, k7tm.GetFeaturesDecimalPlace("CURV", 1))],
             firstRecord.Take(4));
+        Directory.Delete(folder, true);
     }
 
     private static string Scaled(int raw, int decimalPlace) => (raw / Math.Pow(10, decimalPlace)).ToString();

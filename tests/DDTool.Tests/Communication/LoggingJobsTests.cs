@@ -13,8 +13,14 @@ namespace DDTool.Tests.Communication;
 /// <summary>Logging jobs (34, 35): the logging targets chosen, then every model logged from the stand-ins and saved.</summary>
 public sealed class LoggingJobsTests : StandInTests
 {
-    private static bool HasCell(string file, double expected) =>
-        File.ReadAllLines(file).Skip(2).Any(line => line.Split(',').Any(cell => double.TryParse(cell, out var value) && value == expected));
+    /// <summary>Whether a data line holds the value, in the named column where one is given.</summary>
+    private static bool HasCell(string file, double expected, string? column = null)
+    {
+        var lines = File.ReadAllLines(file);
+        var index = column is null ? -1 : Array.IndexOf(lines[1].Split(','), column);
+        return lines.Skip(2).Select(line => line.Split(','))
+            .Any(cells => cells.Where((cell, i) => column is null || i == index).Any(cell => double.TryParse(cell, out var value) && value == expected));
+    }
 
     [Fact]
     public async Task ChosenTargetsAreLoggedForEveryModelAndSaved()
@@ -48,6 +54,11 @@ public sealed class LoggingJobsTests : StandInTests
         Assert.True(HasCell(k7ddLog, 150 / Math.Pow(10, k7dd.GetDecimalPlace(iRms))));
         var kmLog = Assert.Single(Directory.GetFiles(program.MachineFolder(kmEntry), "Logging_*.csv"));
         Assert.True(HasCell(kmLog, 3100 / Math.Pow(10, KmFeaturesSource.GetDecimalPlace(KmFeaturesSource.GetVoltageMeasurements(((Km)kmEntry.MonitoringDevice).PhaseAndWireType)[0]))));
-        Assert.All(others, entry => Assert.Single(Directory.GetFiles(program.MachineFolder(entry), "Logging_*.csv")));
+        // The other four models' seeds hold a value each: K6CM 12.3, K6PM the monitoring mode status, K7GE 12.4, K7TM 12.5.
+        var otherLogs = others.Select(entry => Assert.Single(Directory.GetFiles(program.MachineFolder(entry), "Logging_*.csv"))).ToList();
+        Assert.True(HasCell(otherLogs[0], 12.3));
+        Assert.True(HasCell(otherLogs[1], 1, "MonitoringMode"));
+        Assert.True(HasCell(otherLogs[2], 12.4));
+        Assert.True(HasCell(otherLogs[3], 12.5));
     }
 }

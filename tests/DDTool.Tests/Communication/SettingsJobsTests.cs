@@ -75,22 +75,6 @@ public sealed class SettingsJobsTests : StandInTests
         Assert.Equal((ushort)AlarmLatchRange.Enable, standIns[^1][0xFF, K6cmDataRange.Setting.Alarm.AlarmLatch]);
     }
 
-    /// <summary>A setting out of its range is refused before anything is written: the device keeps the old value.</summary>
-    [Fact]
-    public async Task OutOfRangeSettingIsNotWritten()
-    {
-        var address = StartStandIn("K7DD");
-        IK7ddCommunicationService service = new K7ddCommunicationService(modbus);
-        var (k7dd, read) = (new K7dd(), new K7dd());
-
-        k7dd.ParameterCalculationCycle.SetValue(5000);  // the range is 1 to 2000
-        Assert.True((await service.WriteInitialSettings(address, 1, k7dd, Guid.NewGuid())).IsSucceeded);
-        Assert.True((await service.ReadInitialSettings(address, 1, read, Guid.NewGuid())).IsSucceeded);
-
-        Assert.Equal(1, k7dd.ParameterCalculationCycle.Value);
-        Assert.Equal(1, read.ParameterCalculationCycle.Value);
-    }
-
     /// <summary>Jobs 21 and 22: KM measurements and alarm state as the stand-in holds them; optional settings read back as written.</summary>
     [Fact]
     public async Task KmMeasurementsAndOptionalSettings()

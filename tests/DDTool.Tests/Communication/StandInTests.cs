@@ -17,7 +17,7 @@ public abstract class StandInTests : IDisposable
     protected readonly IModbusCommunicationService modbus =
         new ModbusCommunicationService(new ModbusTcpClient(TestUserConfig.Create(new XmlSerializer())));
 
-    public void Dispose() => standIns.ForEach(standIn => standIn.Dispose());
+    public virtual void Dispose() => standIns.ForEach(standIn => standIn.Dispose());
 
     /// <summary>Starts a stand-in with the model's seed on a free loopback address (port 502, as the client uses).</summary>
     protected IPAddress StartStandIn(string seedName)

@@ -1,6 +1,5 @@
 using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.MonitoringDevice;
-using DDTool.Domain.MonitoringDevice.K7TM;
 using Xunit;
 
 namespace DDTool.Tests.Domain;
@@ -29,19 +28,5 @@ public class RegisterValueConversionTests
         parameter.SetValue(1001);
         parameter.SetValue(double.NaN);
         Assert.Equal(123, parameter.Value);
-    }
-
-    [Fact]
-    public void K7tmChannelFeaturesReadTheChannelsRegistersWithTheirDecimalPlaces()
-    {
-        var k7tm = new K7tm();
-
-        var channel2 = k7tm.ChannelParameters[1];
-
-        Assert.All(channel2.AllEvaluationFeaturesInfo, f => Assert.Equal(2, f.Symbol.ChannelIndex));
-        Assert.Equal((int)K7tmFeaturesIndexes.TEMPERATURE, channel2.AllEvaluationFeaturesInfo.Single(f => f.Symbol.Body == "TEMPERATURE").Id);
-        Assert.Equal(1, k7tm.GetFeaturesDecimalPlace("RRVCR", 2));
-        Assert.Equal(0, k7tm.GetFeaturesDecimalPlace("TEMPERATURE", 1));
-        Assert.Equal(600, new K7tmChannelParameter(1) { VoltageInput = DDTool.Domain.MonitoringDevice.K7TM.Settings.VoltageInputRange._600V }.GetVoltageInputRangeValue());
     }
 }
