@@ -147,6 +147,7 @@ namespace DDTool.UI.FeaturesAnalysis
             this.abnormalConditionId = abnormalConditionId;
             this.shownPage = shownPage;
             ThresholdCalculationViewModel = new ThresholdCalculationViewModel(serviceContainer, machineAndDeviceId, abnormalConditionId);
+            ThresholdCalculationViewModel.AlarmLevelChanged += (s, e) => RaisePropertyChanged(null);
             communicationViewModel = new CommunicationViewModel(serviceContainer, K7dd);
         }
 

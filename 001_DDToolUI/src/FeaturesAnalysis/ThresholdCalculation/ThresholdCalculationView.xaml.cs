@@ -1,8 +1,9 @@
 /*
  * Code-behind for the threshold calculation screen; the constructor only loads its XAML, a grid
- * holding a border named mask.
+ * holding a border named mask. An edited threshold runs AlarmCountUpDownExecutedCommand.
  */
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace DDTool.UI.FeaturesAnalysis.ThresholdCalculation
 {
@@ -17,6 +18,11 @@ namespace DDTool.UI.FeaturesAnalysis.ThresholdCalculation
         public ThresholdCalculationView()
         {
             this.InitializeComponent();
+        }
+
+        private void Thresholds_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            (this.DataContext as ThresholdCalculationViewModel)?.AlarmCountUpDownExecutedCommand.Execute(null);
         }
     }
 }
