@@ -180,6 +180,7 @@ namespace ScottPlot
 
         public WpfPlot()
         {
+            Background = System.Windows.Media.Brushes.Transparent;
             RightClicked += DefaultRightClickEvent;
             SizeChanged += (s, e) => { Plot.Width = (float)ActualWidth; Plot.Height = (float)ActualHeight; };
             MouseMove += (s, e) => mousePosition = e.GetPosition(this);

@@ -89,7 +89,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
 
         public string DateTimeRangeText => GetDateTimeRange();
 
-        public DDTool.Application.DigitalMaintenanceLog.DigitalMaintenanceLog? DigitalMaintenanceLog => digitalMaintenanceLogs?.Items.ElementAtOrDefault(SelectedAbnormalIndex);
+        public DDTool.Application.DigitalMaintenanceLog.DigitalMaintenanceLog? DigitalMaintenanceLog => digitalMaintenanceLogs?.Items.FirstOrDefault(x => x.AbnormalConditionId == AbnormalConditions.ElementAtOrDefault(SelectedAbnormalIndex)?.AbnormalId);
 
         public bool HideMemo
         {
@@ -353,7 +353,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
 
             var targetAbnormalIndex = SelectedAbnormalIndex;
 
-            var targetDigitalMaintenanceLog = digitalMaintenanceLogs?.Items.ElementAtOrDefault(SelectedAbnormalIndex);
+            var targetDigitalMaintenanceLog = DigitalMaintenanceLog;
             var targetCaptureDateTime = targetDigitalMaintenanceLog?.CaptureDateTimes.ElementAtOrDefault(selectedIndex);
             if(targetCaptureDateTime is null) return;
 

@@ -83,7 +83,11 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private DelegateCommand? clearMinMaxValuesCommand;
         public DelegateCommand ClearMinMaxValuesCommand => clearMinMaxValuesCommand ??= new DelegateCommand(
-            () => featuresAnalysisService.ClearValuesMemorizedInMonitoringDevice(AbnormalCondition));
+            () =>
+            {
+                featuresAnalysisService.ClearValuesMemorizedInMonitoringDevice(AbnormalCondition);
+                Refresh();
+            });
 
         private DelegateCommand? registerApplicationSettingFileCommand;
         public DelegateCommand RegisterApplicationSettingFileCommand => registerApplicationSettingFileCommand ??= new DelegateCommand(
@@ -91,7 +95,11 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private DelegateCommand? deleteApplicationSettingFileCommand;
         public DelegateCommand DeleteApplicationSettingFileCommand => deleteApplicationSettingFileCommand ??= new DelegateCommand(
-            () => featuresAnalysisService.DeleteApplicationSettingFile(AbnormalCondition));
+            () =>
+            {
+                featuresAnalysisService.DeleteApplicationSettingFile(AbnormalCondition);
+                Refresh();
+            });
 
         private DelegateCommand? analyzeCommand;
         public DelegateCommand AnalyzeCommand => analyzeCommand ??= new DelegateCommand(() =>
@@ -110,11 +118,19 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private DelegateCommand? unregisterNormalDataCommand;
         public DelegateCommand UnregisterNormalDataCommand => unregisterNormalDataCommand ??= new DelegateCommand(
-            () => machineConditionDataService.UnregisterNormalData(machineAndDeviceId));
+            () =>
+            {
+                machineConditionDataService.UnregisterNormalData(machineAndDeviceId);
+                Refresh();
+            });
 
         private DelegateCommand? unregisterAbnormalDataCommand;
         public DelegateCommand UnregisterAbnormalDataCommand => unregisterAbnormalDataCommand ??= new DelegateCommand(
-            () => machineConditionDataService.UnregisterAbnormalData(machineAndDeviceId, abnormalConditionId));
+            () =>
+            {
+                machineConditionDataService.UnregisterAbnormalData(machineAndDeviceId, abnormalConditionId);
+                Refresh();
+            });
 
         private DelegateCommand? completeFeaturesSelectionCommand;
         public DelegateCommand CompleteFeaturesSelectionCommand => completeFeaturesSelectionCommand ??= new DelegateCommand(
@@ -184,7 +200,7 @@ namespace DDTool.UI.FeaturesAnalysis
             return Task.CompletedTask;
         }
 
-        /// <summary>Shows the results again after a registration, an analysis or a change of the selection.</summary>
+        /// <summary>Shows the results again after a registration, a removal, an analysis or a change of the selection.</summary>
         internal void Refresh()
         {
             RaisePropertyChanged(null);

@@ -241,7 +241,7 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
             return false;
         }
 
-        AddLog(machine, normalData, currentData);
+        AddLog(machine, machine.DigitalMaintenanceLogs.Items, normalData, currentData);
         return true;
     }
 
@@ -249,8 +249,9 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
     /// 計測器から受け取ったすべての生データをもとにログを生成する
     /// </summary>
     /// <param name="machine">機械</param>
+    /// <param name="log">追加先のログ</param>
     /// <returns>保存する必要があるかどうか</returns>
-    private bool TryAddLogByAllData(Machine.Machine machine)
+    private bool TryAddLogByAllData(Machine.Machine machine, DigitalMaintenanceLog log)
     {
         var normalData = machine.NormalMachineConditionData;
         if (normalData == null)
@@ -264,13 +265,14 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
             {
                 return false;
             }
-            AddLog(machine, normalData, currentData);
+            AddLog(machine, new[] { log }, normalData, currentData);
         }
         return true;
     }
 
     private void AddLog(
-        Machine.Machine machine, MachineConditionData.MachineConditionData normalData, MachineConditionData.MachineConditionData currentData)
+        Machine.Machine machine, IEnumerable<DigitalMaintenanceLog> logs,
+        MachineConditionData.MachineConditionData normalData, MachineConditionData.MachineConditionData currentData)
     {
         // 進行度を計算して登録するためのログを収集
 
@@ -312,7 +314,7 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
             currentAverages.Add(validCurrentValues.Average());
         }
 
-        foreach (var log in machine.DigitalMaintenanceLogs.Items)
+        foreach (var log in logs)
         {
             log.CaptureDateTimes.Add(currentData.CaptureDateTime);
             log.Memos.Add(string.Empty);
@@ -472,11 +474,21 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
         var maintenanceStatistics = new MaintenanceStatistics(values);
         maintenanceStatistics.ChangeRateLogs.AddRange(changeRateLogs);
         var log = new DigitalMaintenanceLog(abnormal.Id, maintenanceStatistics);
-        machine.DigitalMaintenanceLogs.ItemsSource.Add(log);
+        var logs = machine.DigitalMaintenanceLogs.ItemsSource;
+        var index = logs.FindIndex(item => item.AbnormalConditionId == abnormal.Id);
+        if (index >= 0)
+        {
+            DeleteDigitalMaintenanceLogFile(machine, abnormal);
+            logs[index] = log;
+        }
+        else
+        {
+            logs.Add(log);
+        }
         var path = projectService.Project.GetAbnormalFolderPath(machine.Id, abnormal.Id);
         dataFileService.ExportMaintenanceLogFile(path, log);
 
-        TryAddLogByAllData(machine);
+        TryAddLogByAllData(machine, log);
         projectService.Save();
     }
 

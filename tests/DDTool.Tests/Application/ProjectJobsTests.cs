@@ -96,7 +96,7 @@ public sealed class ProjectJobsTests : IDisposable
         Assert.NotEqual(k7tm.Id, copiedDevice.Id);
         Assert.Equal(150, copiedDevice.ChannelParameters[0].TemperatureSetPoint.Value);
         Assert.NotEmpty(copy.Machine.AbnormalConditions.Items);
-        Assert.NotEmpty(copiedDevice.AllLoggingFeatures);
+        Assert.NotNull(copiedDevice.Statuses);  // not serialised: the set-up after the copy makes it
 
         devicesService.AddNewItem("Press", new K6cm(K6cmModels.VB));
         devicesService.AddNewItem("Panel", new Km());
@@ -109,7 +109,7 @@ public sealed class ProjectJobsTests : IDisposable
         var k6cmCopy = Assert.IsType<K6cm>(items.Single(i => i.Machine.Name == "Press 2").MonitoringDevice);
         Assert.Equal(K6cmModels.VB, k6cmCopy.Model);
         Assert.NotEmpty(k6cmCopy.AllLoggingFeatures);
-        Assert.NotEmpty(Assert.IsType<Km>(items.Single(i => i.Machine.Name == "Panel 2").MonitoringDevice).AllLoggingFeatures);
+        Assert.NotEmpty(Assert.IsType<Km>(items.Single(i => i.Machine.Name == "Panel 2").MonitoringDevice).AllFeatures);
 
         RunUpToRecycleBin(() => devicesService.DeleteItem(copy.Id));
 

@@ -1,3 +1,4 @@
+using DDTool.Application.DigitalMaintenanceLog;
 using DDTool.Application.FeaturesAnalysis;
 using DDTool.Application.Machine;
 using DDTool.Application.MachineAndMonitoringDevices;
@@ -141,7 +142,24 @@ public sealed class AnalysisJobsTests : StandInTests
 
         program.FeaturesAnalysis.RegisterValuesMemorizedInMonitoringDevice(abnormal, read.Option.minValues, read.Option.maxValues);
         Assert.True(File.Exists(program.FeaturesAnalysis.GetFilePathOfValuesMemorizedInMonitoringDevice(abnormal)));
-        Assert.NotEmpty(abnormal.FeaturesAnalysisResults.Items);
+        var result = abnormal.FeaturesAnalysisResults.Items[0];
+        Assert.Equal((read.Option.minValues[0], read.Option.maxValues[0]), (result.AbnormalDataMin, result.AbnormalDataMax));
+    }
+
+    /// <summary>Job 33: an application setting file registered for the condition selects its feature and sets its thresholds.</summary>
+    [Fact]
+    public async Task ApplicationSettingFileIsRegistered()
+    {
+        program.MachineConditionData.RegisterNormalData(entry.Id, await CaptureFeatures(), DateTime.Now);
+        var features = ((K7dd)entry.MonitoringDevice).AllFeatures[0];
+        var path = Path.Combine(program.Location, "ApplicationSettingFile_Press.csv");
+        File.WriteAllLines(path, ["FeaturesId,AlarmClassification,Logic,Warning,Critical", $"{K7ddFeaturesIndex.GetFeaturesIndex(features)},0,percent,10,20"]);
+
+        program.FeaturesAnalysis.RegisterApplicationSettingFile(abnormal, path);
+
+        var result = abnormal.FeaturesAnalysisResults.Items.Single(x => x.Features == features);
+        Assert.True(result.IsSelected);
+        Assert.Equal(result.NormalData!.Average() * 1.1, result.CalculatedAlarmThresholds.WarningLevel, 6);
     }
 
     /// <summary>
@@ -160,10 +178,26 @@ public sealed class AnalysisJobsTests : StandInTests
         program.MaintenanceLog.CreateLogFromFile(entry.Id, abnormalFile);
         program.MaintenanceLog.CreateLog(entry.Id, await CaptureFeatures(), DateTime.Now);
 
-        var log = Assert.Single(entry.Machine.DigitalMaintenanceLogs.Items, x => x.AbnormalConditionId == abnormal.Id);
-        Assert.Equal(2, log.CaptureDateTimes.Count);
-        Assert.True(log.Progresses[0] > log.Progresses[1]);  // the abnormal-like entry is further on
-        Assert.NotEmpty(Directory.GetFiles(AbnormalFolder, "DigitalMaintenanceLog*.csv"));
+        DigitalMaintenanceLog Log() => Assert.Single(entry.Machine.DigitalMaintenanceLogs.Items, x => x.AbnormalConditionId == abnormal.Id);
+        var logFile = Assert.Single(Directory.GetFiles(AbnormalFolder, "DigitalMaintenanceLog*.csv"));
+        void AssertTwoEntries()
+        {
+            Assert.Equal(2, Log().CaptureDateTimes.Count);
+            Assert.Equal(3 + 2, File.ReadAllLines(logFile).Length);  // three header lines, then one line an entry
+        }
+        AssertTwoEntries();
+        Assert.True(Log().Progresses[0] > Log().Progresses[1]);  // the abnormal-like entry is further on
+
+        // A second condition's data leaves the first condition's log as it was; registering the first condition's
+        // data again replaces its log (the old file would go to the recycle bin).
+        program.Machines.AddAbnormalCondition(entry.Machine.Id, "Motor", "Heat");
+        var second = entry.Machine.AbnormalConditions.Items.Single(x => x.PartsName == "Motor");
+        program.MachineConditionData.RegisterAbnormalDataFromFile(entry.Id, second.Id, abnormalFile);
+        AssertTwoEntries();
+        File.Delete(logFile);
+        program.MachineConditionData.RegisterAbnormalDataFromFile(entry.Id, abnormal.Id, abnormalFile);
+        AssertTwoEntries();
+        var log = Log();
 
         // The entry's data and log files would go to the recycle bin, which only Windows offers; without them the entry
         // is removed before the entry's data file, which the save wrote again, is reached.
