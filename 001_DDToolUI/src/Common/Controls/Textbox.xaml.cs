@@ -173,13 +173,13 @@ public partial class Textbox : UserControl
 
     public static readonly DependencyProperty MaxLengthProperty = DependencyProperty.Register(
         nameof(MaxLength),
-        typeof(int),
+        typeof(int?),
         typeof(Textbox),
         new PropertyMetadata(0));
 
     public int? MaxLength
     {
-        get { return (int)GetValue(MaxLengthProperty); }
+        get { return (int?)GetValue(MaxLengthProperty); }
         set
         {
             SetValue(MaxLengthProperty, value);
