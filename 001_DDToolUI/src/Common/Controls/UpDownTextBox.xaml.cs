@@ -372,7 +372,7 @@ public partial class UpDownTextBox : UserControl
         // The last decimalPlace characters become the fraction. The rest, zeros included, becomes
         // the integer part.
         string dec = Right(src, decimalPlace);
-        string real = Left(src, src.Length - decimalPlace) + "." + dec;
+        string real = Left(src, src.Length - decimalPlace) + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + dec;
 
         if (double.TryParse(real, out double doubleValue) == true)
         {
@@ -442,7 +442,7 @@ public partial class UpDownTextBox : UserControl
         // Counts the current text, not the incoming character. With "123456" a seventh character
         // is allowed, but once seven are present all further input is refused, including input
         // that would replace a selection.
-        if (this.textBox.Text.Replace(".", string.Empty).Replace(".", string.Empty).Count() > 6)
+        if (this.textBox.Text.Replace(this.decimalSeparator, string.Empty).Replace(this.thousandsSeparator, string.Empty).Count() > 6)
         {
             e.Handled = true;
             return;
@@ -540,8 +540,8 @@ public partial class UpDownTextBox : UserControl
         var x = Int32ToDouble(intValue, this.DecimalPlace);
         // Min and Max are converted the same way, so the range check compares exact integers at
         // the displayed precision. With Min 0 and Max 100 at one digit, the limits are 0 and 1000.
-        int minIntValue = int.Parse(this.Min.ToString($"N{this.DecimalPlace}").Replace(this.decimalSeparator, "").Replace(this.thousandsSeparator, ""));
-        int maxIntValue = int.Parse(this.Max.ToString($"N{this.DecimalPlace}").Replace(this.decimalSeparator, "").Replace(this.thousandsSeparator, ""));
+        int minIntValue = double.IsNaN(this.Min) == true ? int.MinValue : int.Parse(this.Min.ToString($"N{this.DecimalPlace}").Replace(this.decimalSeparator, "").Replace(this.thousandsSeparator, ""));
+        int maxIntValue = double.IsNaN(this.Max) == true ? int.MaxValue : int.Parse(this.Max.ToString($"N{this.DecimalPlace}").Replace(this.decimalSeparator, "").Replace(this.thousandsSeparator, ""));
 
         // An out-of-range entry, such as "150" (1500 units against 1000), only shows SourceValue
         // again. SourceValue is not changed.
