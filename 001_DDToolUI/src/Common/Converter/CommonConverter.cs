@@ -22,7 +22,7 @@ namespace DDTool.UI.Common.Converter
                 // False maps to Collapsed, so the element also gives up its layout space.
                 return (bool)value ? Visibility.Visible : Visibility.Collapsed;
             }
-            return false;
+            return Visibility.Collapsed;
         }
 
         public object ConvertBack(object? value, Type targetType, object parameter, CultureInfo culture)
