@@ -152,9 +152,10 @@ namespace DDTool.UI.Common.PageView
             // triangle items.
             var triangleCount = pageView.NamePlates.Count(x => !x.IsCollapsed) - 1;
 
-            // With zero or one visible plate the count is below one, and no items are assigned.
+            // With zero or one visible plate the count is below one, and the triangle items are cleared.
             if (triangleCount < 1)
             {
+                pageView.triangleItemsControl.ItemsSource = null;
                 return;
             }
 
