@@ -233,7 +233,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
 
         private string GetTargetName()
         {
-            if (machine == null || selectedAbnormalIndex < 0) return string.Empty;
+            if (machine == null || selectedAbnormalIndex < 0 || selectedAbnormalIndex >= AbnormalConditions.Count) return string.Empty;
 
             return $"{machine.Name} / {AbnormalConditions[selectedAbnormalIndex].PartsName} / {AbnormalConditions[selectedAbnormalIndex].AbnormalName}";
         }
