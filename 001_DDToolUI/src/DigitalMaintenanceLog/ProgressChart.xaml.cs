@@ -229,7 +229,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
             DDTool.Application.DigitalMaintenanceLog.DigitalMaintenanceLog source = control?.Source;
             // Changes are ignored while RecentDataCountText is null or empty. In that case
             // toggling the line neither draws it nor clears ExpectedDateText.
-            if (control == null || source == null || control.RecentDataCountText == null || control.RecentDataCountText == string.Empty)
+            if (control == null || source == null || !source.CaptureDateTimes.Any() || control.RecentDataCountText == null || control.RecentDataCountText == string.Empty)
             {
                 return;
             }
@@ -257,7 +257,7 @@ namespace DDTool.UI.DigitalMaintenanceLog
             DDTool.Application.DigitalMaintenanceLog.DigitalMaintenanceLog source = control?.Source;
             // Redraws only when the trend line is on and the new text is non-empty. Any other edit
             // takes effect at the next redraw.
-            if (control == null || source == null || !control.ShowExpectationLine || control.RecentDataCountText == null || control.RecentDataCountText == string.Empty)
+            if (control == null || source == null || !source.CaptureDateTimes.Any() || !control.ShowExpectationLine || control.RecentDataCountText == null || control.RecentDataCountText == string.Empty)
             {
                 return;
             }
