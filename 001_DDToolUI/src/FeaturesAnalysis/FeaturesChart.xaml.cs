@@ -29,7 +29,7 @@ namespace DDTool.UI.FeaturesAnalysis
         /// hidden item source, single chart for partial signal data
         /// </summary>
         public static readonly DependencyProperty HiddenItemsSourceProperty = DependencyProperty.Register(nameof(HiddenItemsSource),
-            typeof(List<double>), typeof(FeaturesChart), new PropertyMetadata(null));
+            typeof(List<double>), typeof(FeaturesChart), new PropertyMetadata(null, OnItemsSourceChanged));
 
         /// <summary>
         /// features values data
@@ -62,10 +62,11 @@ namespace DDTool.UI.FeaturesAnalysis
         /// <param name="e"></param>
         private static void OnItemsSourceChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            if (!(obj is FeaturesChart ctrl) || !(ctrl.ItemsSource is List<double> featureValues))
+            if (!(obj is FeaturesChart ctrl))
                 return;
 
-            if (featureValues.Any() == false)
+            var featureValues = ctrl.ItemsSource;
+            if (featureValues == null || featureValues.Any() == false)
                 ctrl.wpfPlot.Plot.Clear();
             else
                 ctrl.RedrawAll(featureValues);
