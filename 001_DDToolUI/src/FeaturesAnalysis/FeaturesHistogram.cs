@@ -33,7 +33,7 @@ namespace DDTool.UI.FeaturesAnalysis
         /// </summary>
         private VLine? mouseLine;
         /// <summary>
-        /// Bars and alarm lines added by the last redraw, kept so RedrawAll can remove exactly
+        /// Bars, cursor line and alarm lines added by the last redraw, kept so RedrawAll can remove exactly
         /// these from the plot.
         /// </summary>
         private readonly List<IPlottable> plottables = new();
@@ -331,14 +331,14 @@ namespace DDTool.UI.FeaturesAnalysis
             }
 
             // Histogram returns heights plus bin edges, with one more edge than heights. Dropping
-            // the last edge leaves one left edge per height as bar positions. The heights are
+            // the last edge and shifting by half a bin leaves one bin center per height as bar positions. The heights are
             // normalized because the density flag is set.
             if (ItemsSource.Any())
             {
                 (double[] histValue, double[] hist) = ScottPlot.Statistics.Common.Histogram(ItemsSource.ToArray(), histMin, histMax, accuracy, true);
 
                 // 次の要素を取るために要素数を少なくする
-                var hist2 = hist.Take(hist.Length - 1).ToArray();
+                var hist2 = hist.Take(hist.Length - 1).Select(x => x + accuracy / 2).ToArray();
 
                 // Bar width equals bin width so neighbouring bars touch; the full set is added
                 // first, so the subset bars added later are drawn over it.
@@ -358,7 +358,7 @@ namespace DDTool.UI.FeaturesAnalysis
                 (double[] hightValues, double[] hist2) = ScottPlot.Statistics.Common.Histogram(HighlightItemsSource.ToArray(), histMin, histMax, accuracy, true);
 
                 // 次の要素を取るために要素数を少なくする
-                var hist3 = hist2.Take(hist2.Length - 1).ToArray();
+                var hist3 = hist2.Take(hist2.Length - 1).Select(x => x + accuracy / 2).ToArray();
 
                 var hip = wpfPlot.Plot.AddBar(hightValues, hist3);
                 hip.BarWidth = accuracy;
@@ -372,11 +372,13 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private void DrawMouseLine()
         {
+            mouseLine = null;
             if (IsMouseLineVisible)
             {
                 // The line starts hidden at x = 0; MouseEnter shows it and MouseMove positions it.
                 mouseLine = wpfPlot.Plot.AddVerticalLine(0, color: selectedBlue, lineWidth: 1, style: LineStyle.Solid);// 出力グラフ色
                 mouseLine.IsVisible = false;
+                plottables.Add(mouseLine);
             }
         }
 
@@ -411,7 +413,7 @@ namespace DDTool.UI.FeaturesAnalysis
 
         private void SetAxisLimits()
         {
-            if (ItemsSource is null || HighlightItemsSource is null)
+            if (ItemsSource is null || ItemsSource.Any() is false || HighlightItemsSource is null || HighlightItemsSource.Any() is false)
             {
                 return;
             }
@@ -440,12 +442,12 @@ namespace DDTool.UI.FeaturesAnalysis
 
             var ysMin = xMin - ls * 0.1;
             var ysMax = xMax + ls * 0.1;
-            // A zero span would give no padding, so half the magnitude is added on each side
+            // A zero span would give no padding, so ten bin widths are added on each side
             // instead; 5 becomes 2.5..7.5.
             if (xMin == xMax)
             {
-                ysMin = xMin - (Math.Abs(xMin) / this.stepCount * 10);
-                ysMax = xMax + (Math.Abs(xMax) / this.stepCount * 10);
+                ysMin = xMin - (accuracy * (this.stepCount / 2.0));
+                ysMax = xMax + (accuracy * (this.stepCount / 2.0));
             }
 
             // The y axis runs from 0 to 10% above the taller histogram; the same limits are
