@@ -490,7 +490,8 @@ namespace DDTool.UI.Logging.Chart
         /// Draw plotted line of data indicates measuring result values.
         private void DrawData(bool isSelectionUpdate = false)
         {
-            // Unbound collections draw nothing and leave dataPlot as it was.
+            // Unbound collections draw nothing and leave dataPlot null.
+            dataPlot = null;
             if (TimeStamps == null || ItemsSource == null)
             {
                 return;
@@ -523,6 +524,9 @@ namespace DDTool.UI.Logging.Chart
         /// Auto refresh vlines exist in the valid data.
         private void DrawChangeCalculationVLine()
         {
+            startPointVLine = null;
+            endPointVLine = null;
+            hSpanForVLines = null;
             // The ruler starts on the last two samples; with five samples it spans indexes 3 and
             // 4. The ^ indexing needs a List and at least two values.
             if (!IsDataAdding && ValueChangeCalculationEnabled == true && TimeStamps is List<DateTime> timeStampList && HasSomeData)
