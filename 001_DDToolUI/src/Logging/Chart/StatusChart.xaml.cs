@@ -286,12 +286,12 @@ namespace DDTool.UI.Logging.Chart
 			// above the second series, which stays at 0 and 1.
 			var ys1_2 = ItemsSource1.Select(y => (double)y + 2).ToArray();
 
-			DrawStatusLine(xs1, ys1_2, 0);
+			DrawStatusLine(xs1, ys1_2, 1);
 
 			var xs2 = TimeStamps2.Select(t => t.ToOADate()).ToArray();
 			var ys2 = ItemsSource2.Select(y => (double)y + 0).ToArray();
 
-			DrawStatusLine(xs2, ys2, 1);
+			DrawStatusLine(xs2, ys2, 0);
 
 			// The range -1 to 4 leaves one unit of margin below 0 and above 3.
 			wpfPlot.Plot.SetAxisLimitsY(-1, 4);
