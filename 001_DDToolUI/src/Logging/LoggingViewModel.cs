@@ -682,6 +682,11 @@ namespace DDTool.UI.Logging
                 this.targetK7tm = k7tm2;
                 this.deviceModel = Models.K7TM;
             }
+            else if (target.MonitoringDevice is K7ge k7ge2)
+            {
+                this.targetK7ge = k7ge2;
+                this.deviceModel = Models.K7GE;
+            }
             else if (target.MonitoringDevice is K6cm k6cm2)
             {
                 this.targetK6cm = k6cm2;
