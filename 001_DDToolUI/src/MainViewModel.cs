@@ -543,11 +543,12 @@ namespace DDTool.UI
                 };
             };
 
-            // Empties only the first slot. Raising PropertyChanged with a null name tells WPF
+            // Empties both slots. Raising PropertyChanged with a null name tells WPF
             // bindings that every property may have changed.
             modalPopupService.PopupWindowClearRequested +=
             (s, e) =>
             {
+                ModalPopup2ViewModel = null;
                 ModalPopupViewModel = null;
                 RaisePropertyChanged(nameof(IsModalPopupShown));
                 RaisePropertyChanged(null!);
@@ -562,6 +563,7 @@ namespace DDTool.UI
             (s, e) =>
             {
                 ModalPopupViewModel = null;
+                RaisePropertyChanged(nameof(IsModalPopupShown));
                 ContentViewModel = homeViewModel;
                 RaisePropertyChanged(nameof(WindowTitleBarText));
             };

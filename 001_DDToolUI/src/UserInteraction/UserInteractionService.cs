@@ -47,7 +47,7 @@ namespace DDTool.UI.UserInteraction
         }
 
         /// <summary>
-        /// Delegates to the popup service, which empties the main window's first popup slot.
+        /// Delegates to the popup service, which empties the main window's popup slots.
         /// </summary>
         void IUserInteractionService.Clear()
         {
