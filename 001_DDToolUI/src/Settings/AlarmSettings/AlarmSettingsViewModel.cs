@@ -278,12 +278,13 @@ internal class AlarmSettingsViewModel : PropertyChangeNotifier, ISettingsPageVie
             this.LoadMargedItems();
             if (this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId is not null && this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId.Any())
             {
-                for (int i = 0; i < this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId.Count; i++)
+                var conditionIds = this.GetGroupedAbnormalConditionIds();
+                for (int i = 0; i < conditionIds.Count; i++)
                 {
                     var targetFeatures = this.GroupesFromFeaturesAnalysis?.ElementAtOrDefault(i);
-                    if (targetFeatures is not null)
+                    var targetList = this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId.GetValueOrDefault(conditionIds[i]);
+                    if (targetFeatures is not null && targetList is not null)
                     {
-                        var targetList = this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId.ElementAt(i).Value;
                         for (int j = 0; j < targetList.Count; j++)
                         {
                             var item = targetFeatures.AlarmInfoItems.FirstOrDefault(x => x.AlarmInfo?.Features.Symbol == targetList[j].Symbol);
@@ -653,14 +654,27 @@ internal class AlarmSettingsViewModel : PropertyChangeNotifier, ISettingsPageVie
     }
 
     /// <summary>
+    /// Ids of the abnormal conditions that SetGroupesFromFeaturesAnalysis makes a group for, in
+    /// group order.
+    /// </summary>
+    private List<Guid> GetGroupedAbnormalConditionIds()
+    {
+        return this.featuresPickingInfo.PickedFeatureAnalysisIndexesWithAbnormalId
+            .Select(d => this.machine.AbnormalConditions.Items.FirstOrDefault(c => c.Id == d.Key))
+            .Where(c => c is not null && c.FeaturesAnalysisResults.Items.Any(x => x.IsSelected))
+            .Select(c => c!.Id).ToList();
+    }
+
+    /// <summary>
     /// マージ対象の条件を記録する
     /// </summary>
     private void MemorySelectedCondition()
     {
         this.alarmSettingsInfo.MargeTargetFeaturesWithAbnormalId = [];
+        var conditionIds = this.GetGroupedAbnormalConditionIds();
         for (int i = 0; i < this.GroupesFromFeaturesAnalysis?.Count; i++)
         {
-            var id = this.machine.AbnormalConditions.Items[i].Id;
+            var id = conditionIds[i];
             var targetList = this.GroupesFromFeaturesAnalysis[i].AlarmInfoItems.Where(x => x.IsMargeTarget);
             if (targetList.Any())
             {
