@@ -518,6 +518,7 @@ namespace DDTool.UI.Settings.BasicSettings
                         }
                         this.isCommunicateSucess = true;
                         this.VisibleBodySetting = Visibility.Visible;
+                        RaisePropertyChanged(nameof(this.CanForward));
                         return;
                     }
                 }
@@ -587,6 +588,7 @@ namespace DDTool.UI.Settings.BasicSettings
                         }
                         this.isCommunicateSucess = true;
                         this.VisibleBodySetting = Visibility.Visible;
+                        RaisePropertyChanged(nameof(this.CanForward));
                     }
                 }
             }
