@@ -314,6 +314,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 this.CommunicationTestResult = "OK : " + this.k7ge.Model.GetAttributeOfType<DescriptionAttribute>()?.Description + " Ver." + this.k7ge.Version;
                 this.k7ge.CommunicationTestResult = this.CommunicationTestResult;
             }
+            this.RaisePropertyChanged(nameof(this.CanForward));
         }
 
         private void ShowCommunicationConfirmationNG(CommunicationConfirmContents confirmContent)
