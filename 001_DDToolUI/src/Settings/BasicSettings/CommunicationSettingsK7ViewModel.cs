@@ -276,6 +276,7 @@ namespace DDTool.UI.Settings.BasicSettings
 				{ 
 					this.k7dd.SetVersion(ma, mi);
 					this.CommunicationTestResult = "OK : " + EnumHelper.GetAttributeOfType<DescriptionAttribute>(this.k7dd.Model)?.Description + " Ver." + this.k7dd.Version;
+					RaisePropertyChanged(nameof(CanForward));
 				}
 			}
 		}
