@@ -235,7 +235,6 @@ namespace DDTool.UI.Settings.BasicSettings
                 TimeStampIndexes is not IEnumerable<int> timeStampIndexes ||
                 ItemsSource is not IEnumerable<double> itemSource)
             {
-                wpfPlot.Plot.Clear();
                 return;
             }
 
@@ -245,7 +244,6 @@ namespace DDTool.UI.Settings.BasicSettings
 
             if (timeStampCount < dataCount || timeStampIndexesCount != dataCount)
             {
-                wpfPlot.Plot.Clear();
                 return;
             }
 
