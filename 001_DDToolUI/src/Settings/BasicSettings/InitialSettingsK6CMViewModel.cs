@@ -340,6 +340,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
@@ -370,6 +371,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
