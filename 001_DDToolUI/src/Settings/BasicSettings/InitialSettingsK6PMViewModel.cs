@@ -256,6 +256,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
@@ -284,6 +285,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
