@@ -211,6 +211,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
@@ -236,6 +237,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 // not cahnged in the device
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsInitialSettingsCompleted = false;
+                this.RaisePropertyChanged(nameof(this.CanForward));
                 return;
             }
 
