@@ -176,6 +176,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 settingsMatchToDevice = false;
                 MonitoringDevice.IsInitialSettingsCompleted = false;
+                RaisePropertyChanged(nameof(CanForward));
                 return;
             }
 
@@ -196,6 +197,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 settingsMatchToDevice = false;
                 MonitoringDevice.IsInitialSettingsCompleted = false;
+                RaisePropertyChanged(nameof(CanForward));
                 return;
             }
 
