@@ -684,6 +684,7 @@ namespace DDTool.UI.Settings.BasicSettings
             {
                 settingsMatchToDevice = false;
                 MonitoringDevice.IsInitialSettingsCompleted = false;
+                RaisePropertyChanged(nameof(CanForward));
                 return;
             }
 
