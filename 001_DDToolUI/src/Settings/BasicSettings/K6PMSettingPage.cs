@@ -126,17 +126,19 @@ namespace DDTool.UI.Settings.BasicSettings
                 {
                     MonitoringDevice.IsTriggerSettingsCompleted = true;
                     if (MonitoringDevice is not K6pm k6pm) return;
+                    bool alarmEntriesMatch = false;
                     try
                     {
                         if (k6pm.ListSensorSettingBasicCompleted == null || k6pm.ListSensorSettingBasicCompleted.Count == 0 || k6pm.ListSensorSettingAlarmCompleted == null || k6pm.ListSensorSettingAlarmCompleted.Count == 0) { MonitoringDevice.IsAlarmSettingsCompleted = false; return; }
                         if (k6pm.ListSensorSettingBasicCompleted.Count != k6pm.ListSensorSettingAlarmCompleted.Count) { MonitoringDevice.IsAlarmSettingsCompleted = false; return; }
                         foreach (int x in k6pm.ListSensorSettingBasicCompleted)
                             if (!k6pm.ListSensorSettingAlarmCompleted.Contains(x.ToString("D2"))) { MonitoringDevice.IsAlarmSettingsCompleted = false; return; }
+                        alarmEntriesMatch = true;
 
                     }
                     finally
                     {
-                        if (!MonitoringDevice.IsAlarmSettingsCompleted)
+                        if (!alarmEntriesMatch && !MonitoringDevice.IsAlarmSettingsCompleted)
                             k6pm.ListSensorSettingAlarmCompleted?.Clear();
                     }
 
