@@ -59,6 +59,7 @@ namespace DDTool.UI.Settings.BasicSettings
 
         public object GetPageFromIndex(bool isBasicSettings, int index)
         {
+            if (!isBasicSettings) return (AlarmSettingsPages)Enum.ToObject(typeof(AlarmSettingsPages), index);
             return (BasicSettingsPages)Enum.ToObject(typeof(BasicSettingsPages), index);
         }
 
