@@ -112,6 +112,8 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
         /// </summary>
         private bool canBack = true;
 
+        private bool isClosed;
+
         public DelegateCommand CloseCommand
         {
             get => closeCommand ?? (closeCommand = new DelegateCommand(() => OnCloseClicked(), () => canBack));
@@ -135,6 +137,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
         /// </summary>
         public void Onloaded()
         {
+            isClosed = false;
             ChangeButtonsState(false);
             Dispatcher.CurrentDispatcher.BeginInvoke(async () =>
             {
@@ -191,11 +194,12 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
         /// </summary>
         private async void ExecuteMonitoring()
         {
+            CancellationTokenSource? monitoringSource = cancelTokenForMonitoring;
             isConnectedForCyclicReading = false;
             cancelIdForCyclicReading = Guid.NewGuid();
-            // The loop ends when cancellation is requested. It also ends if the field is null,
-            // because null == false is false.
-            while (cancelTokenForMonitoring?.IsCancellationRequested == false)
+            // The loop ends when cancellation is requested. It also ends if the source taken at
+            // start is null, because null == false is false.
+            while (monitoringSource?.IsCancellationRequested == false)
             {
                 if (!isConnectedForCyclicReading)
                 {
@@ -334,7 +338,10 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             {
                 ChangeButtonsState(true);
             }
-            Onloaded();
+            if (!isClosed)
+            {
+                Onloaded();
+            }
         }
 
         /// <summary>
@@ -346,6 +353,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             try
             {
                 ChangeButtonsState(false);
+                isClosed = true;
                 CancelAll();
                 RaiseCloseRequest();
             }
@@ -373,6 +381,7 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
                 isConnectedForCyclicReading = false;
                 k6pmCommunicationService.CancelRepetitionProcess(cancelID);
                 cancelTokenForMonitoring?.Dispose();
+                cancelTokenForMonitoring = null;
             }
             catch (Exception)
             {
