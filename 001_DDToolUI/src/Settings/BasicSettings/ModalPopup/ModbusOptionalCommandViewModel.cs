@@ -312,10 +312,19 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
             }
 
 
+            byte[] data;
+            try
+            {
+                data = GetBytes(Data);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentException)
+            {
+                return;
+            }
+
             // The busy flag and dot timer start before the await, and the post step stops them
             // before the outcome is written.
             OnCommunicationPreExecuted();
-            var data = GetBytes(Data);
             // Carries this popup's cancel ID, so Close can abort the send while it is awaited.
             var results = await modbusCommunicationService.SendAsync(monitoringDevice.IpAddress, unitId, functionCode, data, communicationCancelId);
             OnCommunicationPostExecuted(results);
