@@ -864,6 +864,10 @@ namespace DDTool.UI.Settings.BasicSettings
             SetRegistrationResults(-1, K7tmRegistrationStatus.Canceled);
             IsStopRegistration = true;
             var results = await communicationService.StopRegistrationReferenceResistance(MonitoringDevice.IpAddress, (byte)ModbusRtuSlave.SlaveAddress, communicationCancelId, stepNumber);
+            if (results.IsAnyErrorOccured)
+            {
+                modalPopupService.ShowModalPopup(this, new CommunicationErrorViewModel(results));
+            }
             if (IsRegistrationProcessing)
             {
                 IsRegistrationProcessing = false;
@@ -1188,7 +1192,7 @@ namespace DDTool.UI.Settings.BasicSettings
                     }
                 }
             }
-            return isSuceess;
+            return isSuceess || device.HasRegistarionTarget;
         }
 
 
