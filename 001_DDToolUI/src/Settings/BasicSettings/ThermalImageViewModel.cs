@@ -582,7 +582,8 @@ namespace DDTool.UI.Settings.BasicSettings
                             }
                             catch (Exception)
                             {
-                                this.CurrentThImage.Unlock();
+                                // 書き込めないセルは描画をスキップし、ロックはループ後に解除する
+                                continue;
                             }
                         }
                     }
