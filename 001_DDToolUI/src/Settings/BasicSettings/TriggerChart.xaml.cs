@@ -679,7 +679,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 measuredCountsOnLevel.Add(sumOfMeasuredCountOnLevel);
                 // The loop's increment then lands on the first sample after the section, so the
                 // next trigger search starts after it.
-                i = startOfMeasure - 1;
+                i = Math.Max(startOfMeasure, i + 1) - 1;
             }
             // New list instances are assigned so each assignment counts as a change for the bound
             // properties.
@@ -752,6 +752,7 @@ namespace DDTool.UI.Settings.BasicSettings
                     var measureCount = MeasuredCountsOnLevel[i];
                     // Sections are cut at the end of the data, e.g. start 98 with count 5 on 100
                     // samples draws 2 samples.
+                    if (startOfIndex > itemsSource.Count) continue;
                     if (startOfIndex + measureCount > itemsSource.Count) measureCount = itemsSource.Count - startOfIndex;
                     var xAxisTimeList = Enumerable.Range(startOfIndex, measureCount).Select(x => (double)x * SamplingInterval / 1000);
                     var yAxisOutputList = itemsSource.Skip(startOfIndex).Take(measureCount);
