@@ -88,12 +88,14 @@ namespace DDTool.UI.Settings.BasicSettings
         /// <inheritdoc/>
         void ISettingsPageViewModel.SetDefaultValues()
         {
-            // Only the four properties named below are re-read after defaults. The flags are
-            // cleared only when SetDefaultValuesToTriggerSettings reports true.
+            // The four properties named below are re-read after defaults, and CanForward too when
+            // the flags are cleared. The flags are cleared only when SetDefaultValuesToTriggerSettings
+            // reports true.
             if (this.k7ge.SetDefaultValuesToTriggerSettings() == true)
             {
                 this.settingsMatchToDevice = false;
                 this.MonitoringDevice.IsTriggerSettingsCompleted = false;
+                RaisePropertyChanged(nameof(CanForward));
             }
             RaisePropertyChanged(nameof(MotorStopWatingTimeValue));
             RaisePropertyChanged(nameof(TimeToWaitToStabilizeValue));
