@@ -122,6 +122,8 @@ internal class ProjectCreationViewModel : PopupViewModelBase
             _ = Directory.CreateDirectory(projectFolderLocation);
         }
 
+        DisposeFileSystemWatcher();
+
         fileSystemWatcher = new()
         {
             Path = projectFolderLocation,
