@@ -27,7 +27,7 @@ namespace DDTool.Application.Common.ExtensionMethod
             for (int index = 0; index < dateTimes.Count(); index++)
             {
                 //日にち合致しているかどうかテストする
-                if (dateTimes.ElementAt(index).Day != target.Day)
+                if (dateTimes.ElementAt(index).Date != target.Date)
                 {
                     continue;
                 }
