@@ -232,7 +232,7 @@ namespace DDTool.Application.DataFile
 
                         if (existLoggingFiles != null && existLoggingFiles.Length > 0)
                         {
-                            recentFileNameLocalData = Path.GetFileName(existLoggingFiles.Last());
+                            recentFileNameLocalData = Path.GetFileName(existLoggingFiles.OrderBy(x => x).Last());
                         }
 
                         var statusesPerSensor = k6pmStatuses.SensorStatuses[symbol];
