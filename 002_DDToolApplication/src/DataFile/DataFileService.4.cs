@@ -101,17 +101,17 @@ namespace DDTool.Application.DataFile
                 int amplitudeFileIndex = k7tmStatuses.MonitoringStatuses[0].LastOrDefault() == null ?
                     0 : (int)Math.Floor((double)(k7tmStatuses.MonitoringStatuses[0].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                 int spectrumFileIndex = k7tmStatuses.MonitoringStatuses[1].LastOrDefault() == null ?
-                    0 : (int)Math.Floor((double)(k7tmStatuses.MonitoringStatuses[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
+                    0 : (int)Math.Ceiling((double)(k7tmStatuses.MonitoringStatuses[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
 
                 int amplitudeMeasureFileIndex = k7tmStatuses.MeasureStatuses[0].LastOrDefault() == null ?
                     0 : (int)Math.Floor((double)(k7tmStatuses.MeasureStatuses[0].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                 int spectrumMeasureFileIndex = k7tmStatuses.MeasureStatuses[1].LastOrDefault() == null ?
-                    0 : (int)Math.Floor((double)(k7tmStatuses.MeasureStatuses[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
+                    0 : (int)Math.Ceiling((double)(k7tmStatuses.MeasureStatuses[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
 
                 int amplitudeAlarmFileIndex = k7tmStatuses.AlarmStatus[0].LastOrDefault() == null ?
                     0 : (int)Math.Floor((double)(k7tmStatuses.AlarmStatus[0].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
                 int spectrumAlarmFileIndex = k7tmStatuses.AlarmStatus[1].LastOrDefault() == null ?
-                    0 : (int)Math.Floor((double)(k7tmStatuses.AlarmStatus[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
+                    0 : (int)Math.Ceiling((double)(k7tmStatuses.AlarmStatus[1].Last().TimeStampIndex + 1) / loggingFileMaxDataCount);
 
                 //振幅・スペクトルそれぞれのデータ数が異なるため、それぞれでステータス用のリストに格納する
                 for (int i = 0; i < columnBaseRowData.Count; i++)
@@ -292,7 +292,7 @@ namespace DDTool.Application.DataFile
                 lineContent.Add(GetTimeStringAsMillisecondsOrder(timeStamps[rowIndex]));
                 foreach (LoggingParameter parameter in loggingData)
                 {
-                    double? value = parameter.Values?.ElementAtOrDefault(rowIndex);
+                    double? value = parameter.Values?.Select(v => (double?)v).ElementAtOrDefault(rowIndex);
                     if (value.HasValue)
                     {
                         lineContent.Add(value.GetValueOrDefault().ToString(CultureInfo.InvariantCulture));
