@@ -42,7 +42,7 @@ namespace DDTool.Application.DataFile
                     List<string> valuesLine = new List<string>();
                     foreach (var p in parameters)
                     {
-                        if(p.Values == null){
+                        if(p.Values == null || i >= p.Values.Count){
                             valuesLine.Add(string.Empty);
                         }else{
                             valuesLine.Add(p.Values[i].ToString(CultureInfo.InvariantCulture));
@@ -419,7 +419,7 @@ namespace DDTool.Application.DataFile
             // ヘッダ情報
             output.Add(csvSeperatorDefinition);
             output.Add(timeStampHeader + "," + string.Join(csvSeparator, maintenanceLog.MaintenanceStatistics.ChangeRateLogs.Select(log => log.Features.Symbol.GetSymbolText())));
-            output.Add("-" + csvSeparator + string.Join(csvSeparator, maintenanceLog.MaintenanceStatistics.NormalToAbnormalTValues));
+            output.Add("-" + csvSeparator + string.Join(csvSeparator, maintenanceLog.MaintenanceStatistics.NormalToAbnormalTValues.Select(v => v.ToString(CultureInfo.InvariantCulture))));
 
             if (maintenanceLog.CaptureDateTimes.Any())
             {
@@ -428,9 +428,13 @@ namespace DDTool.Application.DataFile
                     var str = maintenanceLog.CaptureDateTimes[i].ToString(CultureInfo.InvariantCulture);
                     foreach (var log in maintenanceLog.MaintenanceStatistics.ChangeRateLogs)
                     {
-                        if (log.ChangeRates != null && log.ChangeRates.Count >= maintenanceLog.CaptureDateTimes.Count)
+                        if (log.ChangeRates != null && log.ChangeRates.Count > i)
                         {
-                            str = $"{str},{log.ChangeRates[i]}";
+                            str = string.Format(CultureInfo.InvariantCulture, "{0},{1}", str, log.ChangeRates[i]);
+                        }
+                        else
+                        {
+                            str = $"{str},";
                         }
                     }
                     output.Add(str);

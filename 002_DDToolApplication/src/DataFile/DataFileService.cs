@@ -392,7 +392,7 @@ public partial class DataFileService(
         var t = maintenanceLog.CaptureDateTimes.LastOrDefault().ToString(CultureInfo.InvariantCulture);
         foreach (ChangeRateLog changeRateLog in maintenanceLog.MaintenanceStatistics.ChangeRateLogs)
         {
-            t = $"{t},{changeRateLog.ChangeRates?.LastOrDefault()}";
+            t = string.Format(CultureInfo.InvariantCulture, "{0},{1}", t, changeRateLog.ChangeRates?.LastOrDefault());
         }
 
         texts.Add(t);
