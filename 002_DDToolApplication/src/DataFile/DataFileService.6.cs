@@ -228,6 +228,8 @@ namespace DDTool.Application.DataFile
             var lines = csvReader.ReadLines(recentFilePath);
             if (lines == null || !lines.Any())
                 return null;
+            if (lines.Last().IndexOf(csvSeparator) < 0)
+                return null;
             if (DateTime.TryParse(lines.Last().Substring(0, lines.Last().IndexOf(csvSeparator)),
                 CultureInfo.InvariantCulture, DateTimeStyles.None, out var timeStamp))
             {
@@ -334,6 +336,10 @@ namespace DDTool.Application.DataFile
                     lineItems.Add(k7geStatuses.DeviceStatuses[row].AutomaticMeasurementInProgress ? "1" : "0");
                     lineItems.Add(k7geStatuses.DeviceStatuses[row].RunningTime ? "1" : "0");
                     lineItems.Add(k7geStatuses.DeviceStatuses[row].TriggerInputContacts ? "1" : "0");
+                }
+                else
+                {
+                    for (int i = 0; i < 7; i++) lineItems.Add(string.Empty);
                 }
 
                 if(k7geStatuses.CH1MeasureStatuses.Count > 0)
