@@ -31,7 +31,7 @@ public partial class DataFileService(
         try
         {
             if (string.IsNullOrEmpty(path)
-                && !File.Exists(path))
+                || (!File.Exists(path) && !Directory.Exists(path)))
             {
                 return;
             }
@@ -532,6 +532,11 @@ public partial class DataFileService(
     /// <param name="fileLocation">ロギングデータファイル格納ディレクトリ。</param>
     void IDataFileService.DeleteLoggingFile(string fileLocation)
     {
+        if (!Directory.Exists(fileLocation))
+        {
+            return;
+        }
+
         var targetFiles = Directory.GetFiles(fileLocation, $"{loggingDataFileNameHeader}*.{dataFileExtension}");
         foreach (var file in targetFiles)
         {
