@@ -347,7 +347,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
         {
             if (result.AlarmClassification == AlarmClassifications.Lower)
             {
-                double differBetweenNormalAndAbnormalData = Math.Abs(Math.Abs(result.AbnormalDataMin) - Math.Abs(result.NormalDataMin));
+                double differBetweenNormalAndAbnormalData = Math.Abs(result.AbnormalDataMin - result.NormalDataMin);
 
                 double warningLevel = result.NormalDataMin - (differBetweenNormalAndAbnormalData * warningRatio);
                 double criticalLevel = result.NormalDataMin - (differBetweenNormalAndAbnormalData * criticalRatio);
@@ -365,7 +365,7 @@ public class FeaturesAnalysisService : IFeaturesAnalysisService, IApplicationSer
             }
             else
             {
-                double differBetweenNormalAndAbnormalData = Math.Abs(Math.Abs(result.AbnormalDataMax) - Math.Abs(result.NormalDataMax));
+                double differBetweenNormalAndAbnormalData = Math.Abs(result.AbnormalDataMax - result.NormalDataMax);
 
                 double warningLevel = result.NormalDataMax + (differBetweenNormalAndAbnormalData * warningRatio);
                 double criticalLevel = result.NormalDataMax + (differBetweenNormalAndAbnormalData * criticalRatio);
