@@ -49,7 +49,17 @@ namespace DDTool.Application.Logging
 
 				var pingTimer = new System.Timers.Timer(this.pingInterval);
 				AddTargetWithLock(ipAddress, pingTimer);
-				StartToKeepConnection(ipAddress, pingTimer);
+				lock (lockObject)
+				{
+					if (targets.Any(x => x.Item1.Equals(ipAddress) && x.Item2 == pingTimer))
+					{
+						StartToKeepConnection(ipAddress, pingTimer);
+					}
+					else
+					{
+						pingTimer.Dispose();
+					}
+				}
 
 				return true;
 			}
@@ -63,7 +73,11 @@ namespace DDTool.Application.Logging
 		{
 			try
 			{
-				var item = targets.FirstOrDefault(x => x.Item1.Equals(ipAddress));
+				(IPAddress, System.Timers.Timer) item;
+				lock (lockObject)
+				{
+					item = targets.FirstOrDefault(x => x.Item1.Equals(ipAddress));
+				}
 				if (item.Item1 != null && item.Item2 != null)
 				{
 					var pingTimer = item.Item2;
@@ -84,7 +98,11 @@ namespace DDTool.Application.Logging
 		{
 			try
 			{
-				var item = targets.FirstOrDefault(x => x.Item1.Equals(ipAddress));
+				(IPAddress, System.Timers.Timer) item;
+				lock (lockObject)
+				{
+					item = targets.FirstOrDefault(x => x.Item1.Equals(ipAddress));
+				}
 				if (item.Item1 == null || item.Item2 == null)
 				{
 					return;
