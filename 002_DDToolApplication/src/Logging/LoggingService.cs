@@ -445,7 +445,14 @@ namespace DDTool.Application.Logging
                     var elapsedTime = startTime.Add(interval);
                     if (DateTime.Now < elapsedTime)
                     {
-                        await Task.Delay(elapsedTime - DateTime.Now, this.loggingWaitCancellationTokenSource.Token);
+                        try
+                        {
+                            await Task.Delay(elapsedTime - DateTime.Now, this.loggingWaitCancellationTokenSource.Token);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            break;
+                        }
                     }
                 }
 
@@ -2328,6 +2335,7 @@ namespace DDTool.Application.Logging
             }
             catch (Exception)
             {
+                return new CommunicationResults<List<short>>(false, false, false, false, null);
             }
             return new CommunicationResults<List<short>>(true, false, false, false, currentValues);
         }
@@ -2473,8 +2481,6 @@ namespace DDTool.Application.Logging
             return new CommunicationResults<DDTool.Domain.MonitoringDevice.K7GE.DeviceStatus>(results, results.Option as DDTool.Domain.MonitoringDevice.K7GE.DeviceStatus);
         }
 
-        public static int channelIndex = 2;
-
         /// <summary>
         /// ターゲットのデバイスの測定ステータスをK7GEから読み込む
         /// </summary>
@@ -2484,7 +2490,7 @@ namespace DDTool.Application.Logging
         private async Task<CommunicationResults<List<DDTool.Domain.MonitoringDevice.K7GE.MeasureStatus>>> ReadK7geMeasureStatusCurrentValue(K7ge k7ge, Guid cancelId)
         {
             var statuses = new List<DDTool.Domain.MonitoringDevice.K7GE.MeasureStatus>();
-            channelIndex = 2;
+            var channelIndex = 2;
 
             if (this.isLoggingCancelRequested)
             {
