@@ -8,6 +8,8 @@ internal class SingleEntryQueue<T> {
 
     private readonly ConcurrentQueue<Guid> queue = new ConcurrentQueue<Guid>();
 
+    private readonly object syncRoot = new object();
+
     /// <summary>
     /// インスタンスを初期化
     /// </summary>
@@ -23,13 +25,15 @@ internal class SingleEntryQueue<T> {
     /// <returns>実行成功したか</returns>
     public bool Entry(Guid yourId) {
         try {
-            if(this.queue.Contains(yourId)) {
-                // 既にキュー内に存在しているとき
-                return false;
-            }
-            this.queue.Enqueue(yourId); // 末尾にエントリー
+            lock(this.syncRoot) {
+                if(this.queue.Contains(yourId)) {
+                    // 既にキュー内に存在しているとき
+                    return false;
+                }
+                this.queue.Enqueue(yourId); // 末尾にエントリー
 
-            return true;
+                return true;
+            }
         }
         catch(Exception) {
             return false;
@@ -57,10 +61,12 @@ internal class SingleEntryQueue<T> {
     /// <returns>実行成功したか</returns>
     public bool Exit(Guid yourId) {
         try {
-            if(this.IsHead(yourId)) {
-                return this.queue.TryDequeue(out _); // ここでキューから除去
+            lock(this.syncRoot) {
+                if(this.IsHead(yourId)) {
+                    return this.queue.TryDequeue(out _); // ここでキューから除去
+                }
+                return false;
             }
-            return false;
         }
         catch(Exception) {
             return false;
@@ -81,10 +87,12 @@ internal class SingleEntryQueue<T> {
     /// </summary>
     /// <param name="yourId">処理ごとのID</param>
     public void Remove(Guid yourId) {
-        var remaining = this.queue.Where(x => !x.Equals(yourId)).ToList();
-        this.queue.Clear();
-        foreach(var id in remaining) {
-            this.queue.Enqueue(id);
+        lock(this.syncRoot) {
+            var remaining = this.queue.Where(x => !x.Equals(yourId)).ToList();
+            this.queue.Clear();
+            foreach(var id in remaining) {
+                this.queue.Enqueue(id);
+            }
         }
     }
 }
