@@ -107,15 +107,17 @@ public class MachineConditionDataService
 			return;
 		}
 
-		// The result is assigned before it is checked, so a row count that does not match the
-		// device's features leaves the machine with no normal data, and nothing is exported or
+		// The result is checked before it is assigned, so a row count that does not match the
+		// device's features keeps the existing normal data, and nothing is exported or
 		// saved.
-		machineAndDevice.Machine.NormalMachineConditionData = TryGetMachineConditionData(data, k7dd);
+		var normalData = TryGetMachineConditionData(data, k7dd);
 
-		if (machineAndDevice.Machine.NormalMachineConditionData == null)
+		if (normalData == null)
 		{
 			return;
 		}
+
+		machineAndDevice.Machine.NormalMachineConditionData = normalData;
 
 		// The normal file goes into the machine folder; its name is chosen by the data file
 		// service from the data and the Normal classification.
@@ -212,14 +214,16 @@ public class MachineConditionDataService
 			return;
 		}
 
-		// On mismatch the condition's data is replaced with null before returning, so previous
-		// abnormal data is dropped in memory.
-		abnormalCondition.Data = TryGetMachineConditionData(data, k7dd);
+		// On mismatch the method returns before assigning, so previous abnormal data is kept
+		// in memory.
+		var abnormalData = TryGetMachineConditionData(data, k7dd);
 
-		if (abnormalCondition.Data == null)
+		if (abnormalData == null)
 		{
 			return;
 		}
+
+		abnormalCondition.Data = abnormalData;
 		abnormalCondition.AbnormalDataClassification = AbnormalDataClassifications.MachineConditionData;
 
 		// Abnormal files go into a per-condition folder under the machine, keyed by machine Id and

@@ -78,6 +78,12 @@ public sealed class AnalysisJobsTests : StandInTests
         Assert.True(abnormal.IsAbnormalDataRegistered);
         Assert.Single(Directory.GetFiles(AbnormalFolder, "Abnormal_*.csv"));
 
+        // A capture of the wrong shape leaves the registered data as it is.
+        program.MachineConditionData.RegisterNormalData(entry.Id, [[1, 2]], DateTime.Now);
+        program.MachineConditionData.RegisterAbnormalData(entry.Id, abnormal.Id, [[1, 2]], DateTime.Now);
+        Assert.True(entry.Machine.IsNormalDataRegistered);
+        Assert.True(abnormal.IsAbnormalDataRegistered);
+
         // The files would go to the recycle bin, which only Windows offers; without them (each save writes them
         // again) the services clear the data.
         void DeleteDataFiles() => Directory.GetFiles(program.MachineFolder(entry), "*.csv", SearchOption.AllDirectories).ToList().ForEach(File.Delete);
