@@ -250,7 +250,7 @@ public class MonitoringDeviceService : IMonitoringDeviceService, IApplicationSer
                 return quantityParameter.ValueAsDecimal != doubleValue;
             }
         }
-        return beforeValue != value;
+        return !object.Equals(beforeValue, value);
     }
 
     private static void SetValueObject<T>(object? obj, string propertyName, object? value,
@@ -276,6 +276,6 @@ public class MonitoringDeviceService : IMonitoringDeviceService, IApplicationSer
 
     private static bool WillBeModifiedObject<T>(object? obj, string propertyName, object? value)
     {
-        return typeof(T).GetProperty(propertyName)?.GetValue(obj) != value;
+        return !object.Equals(typeof(T).GetProperty(propertyName)?.GetValue(obj), value);
     }
 }

@@ -75,6 +75,19 @@ public sealed class SettingsJobsTests : StandInTests
         Assert.Equal((ushort)AlarmLatchRange.Enable, standIns[^1][0xFF, K6cmDataRange.Setting.Alarm.AlarmLatch]);
     }
 
+    /// <summary>Job 20: choosing the initial setting a completed device already holds asks nothing and keeps it completed.</summary>
+    [Fact]
+    public void ChoosingTheHeldInitialSettingKeepsTheDeviceCompleted()
+    {
+        using var program = new TestProgram(modbus);
+        var k7ge = new K7ge { IsInitialSettingsCompleted = true };
+        var entry = program.AddMachine("Fan", k7ge, System.Net.IPAddress.Loopback);
+
+        Assert.False(program.MonitoringDevices.NeedInitialSettingsChangeConfirmation(k7ge, nameof(K7ge.AlarmPolarity), k7ge.AlarmPolarity));
+        program.MonitoringDevices.ModifyInitialSettings(k7ge, nameof(K7ge.AlarmPolarity), k7ge.AlarmPolarity, entry.Id);
+        Assert.True(k7ge.IsInitialSettingsCompleted);
+    }
+
     /// <summary>Jobs 21 and 22: KM measurements and alarm state as the stand-in holds them; optional settings read back as written.</summary>
     [Fact]
     public async Task KmMeasurementsAndOptionalSettings()
