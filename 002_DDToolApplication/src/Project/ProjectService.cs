@@ -89,10 +89,13 @@ public class ProjectService : IProjectService, IApplicationService
 
         string previousProjectFilePath = project.FilePath;
         string previousProjectFolderPath = project.FolderPath;
+        string previousProjectName = project.Name;
         project.ChangeProjectName(newName, alsoProjectFolderName);
 
         if (!Save(true, previousProjectFolderPath))
         {
+            project.ChangeProjectName(previousProjectName, alsoProjectFolderName);
+            project.FilePath = previousProjectFilePath;
             return;
         }
 
