@@ -201,6 +201,7 @@ namespace DDTool.Application.SecureCommunication
 				{
 					passwordProtectableDeviceCommunicationService.Disconnect(ipAddress, cancelId);
                     ShowCommunicationResult(new CommunicationResults(false, false, false, false),false,null);
+					WriteProcessFinished?.Invoke(this, WriteProcessResults.Failed);
 					return;
 				}
 				var communicationResult = await ExecuteCommunicationWithUserInteraction(writeMethodWithoutConnectionOpen, cancelMethod, needCompleteNotification, okActionAfterFinalNotified);
@@ -284,6 +285,10 @@ namespace DDTool.Application.SecureCommunication
 			else if (lockResult.IsAnyErrorOccured)
 			{
 				WriteProcessFinished?.Invoke(this, WriteProcessResults.Failed);
+			}
+			else
+			{
+				WriteProcessFinished?.Invoke(this, WriteProcessResults.Canceled);
 			}
 		}
 
