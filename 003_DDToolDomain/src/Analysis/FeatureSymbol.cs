@@ -59,7 +59,7 @@ namespace DDTool.Domain.Analysis
             if (Subscript != null && Index != null)
             {
                 return Body.GetHashCode() ^ Subscript.GetHashCode()
-                    ^ Index.GetHashCode() ^ ChannelIndex.GetHashCode();
+                    ^ ChannelIndex.GetHashCode();
             }
             else if (Subscript != null && Index == null)
             {
@@ -68,7 +68,7 @@ namespace DDTool.Domain.Analysis
             }
             else if (Subscript == null && Index != null)
             {
-                return Body.GetHashCode() ^ Index.GetHashCode()
+                return Body.GetHashCode()
                     ^ ChannelIndex.GetHashCode();
             }
             else
