@@ -81,7 +81,7 @@ namespace DDTool.Domain.Analysis
         /// <returns>ハッシュ値</returns>
         public override int GetHashCode()
         {
-            return Name.GetHashCode() ^ Symbol.GetHashCode();
+            return HashCode.Combine(Symbol.Body, Symbol.Subscript, Symbol.ChannelIndex);
         }
     }
 }
