@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -75,7 +76,7 @@ namespace DDTool.Domain.Common.ExtensionMethod
 
             var paddedNum = new string('0', decimalPlace) + text;
             var decimalPartNum = paddedNum.Substring(paddedNum.Length - decimalPlace);
-            if (double.TryParse($"{paddedNum.Substring(0, paddedNum.Length - decimalPartNum.Length)}.{decimalPartNum}", out var result))
+            if (double.TryParse($"{paddedNum.Substring(0, paddedNum.Length - decimalPartNum.Length)}.{decimalPartNum}", NumberStyles.Float, CultureInfo.InvariantCulture, out var result))
             {
                 return isMinus ? result * -1.0 : result;
             }
@@ -90,7 +91,7 @@ namespace DDTool.Domain.Common.ExtensionMethod
         /// <returns></returns>
         public static double ToDecimalValue(this Int16 input, int decimalPlace)
         {
-            return ToDecimalValue(input.ToString(), decimalPlace);
+            return ToDecimalValue(input.ToString(CultureInfo.InvariantCulture), decimalPlace);
         }
 
         /// <summary>
@@ -101,7 +102,7 @@ namespace DDTool.Domain.Common.ExtensionMethod
         /// <returns></returns>
         public static double ToDecimalValue(this int input, int decimalPlace)
         {
-            return ToDecimalValue(input.ToString(), decimalPlace);
+            return ToDecimalValue(input.ToString(CultureInfo.InvariantCulture), decimalPlace);
         }
 
         /// <summary>

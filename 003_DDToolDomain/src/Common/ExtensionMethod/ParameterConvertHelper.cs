@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace DDTool.Domain.Common.ExtensionMethod
 {
@@ -18,7 +19,7 @@ namespace DDTool.Domain.Common.ExtensionMethod
             }
 
             var decimalText = Right(text, decimalPlace);
-            bool isParse = double.TryParse($"{Left(text, text.Length - decimalPlace)}.{decimalText}", out var result);
+            bool isParse = double.TryParse($"{Left(text, text.Length - decimalPlace)}.{decimalText}", NumberStyles.Float, CultureInfo.InvariantCulture, out var result);
             return isParse ? isMinus ? result * (-1) : result : double.NaN;
         }
 
@@ -28,7 +29,7 @@ namespace DDTool.Domain.Common.ExtensionMethod
 
             var text = $"0000{value}";
             var decimalText = Right(text, decimalPlace);
-            bool isParse = double.TryParse($"{Left(text, text.Length - decimalPlace)}.{decimalText}", out var result);
+            bool isParse = double.TryParse($"{Left(text, text.Length - decimalPlace)}.{decimalText}", NumberStyles.Float, CultureInfo.InvariantCulture, out var result);
             return isParse ? result : double.NaN;
         }
 
