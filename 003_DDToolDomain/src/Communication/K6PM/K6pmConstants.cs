@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using DDTool.Domain.MonitoringDevice.K6PM.Settings;
 
 namespace DDTool.Domain.Communication.K6PM
@@ -105,7 +106,7 @@ namespace DDTool.Domain.Communication.K6PM
         /// <returns></returns>
         public static bool IsMinorityDigits(double value, int digit)
         {
-            string strValue = value.ToString();
+            string strValue = value.ToString("0." + new string('#', 339), CultureInfo.InvariantCulture);
             int dotPos = strValue.IndexOf('.');
             if (dotPos == -1)
             {
