@@ -53,6 +53,7 @@ namespace DDTool.Domain.Communication.K6PM
         {
             if (data != null)
             {
+                this.RegStatusList.Clear();
                 for (int i = 0; i < data.Length / 2; i++)
                 {
                     var st = this.byteToUInt16(data, i * 2);
@@ -72,6 +73,7 @@ namespace DDTool.Domain.Communication.K6PM
         {
             if (data != null)
             {
+                this.RegStatusList.Clear();
                 for (int i = 0; i < data.Length; i++)
                 {
                     if (data[i] == (ushort)0)
