@@ -362,7 +362,7 @@ namespace DDTool.Domain.Communication.K6PM
         {
             if (regSt is null) return;
 
-            for (int i = 0; i < regSt.RegStatusList.Count; i++)
+            for (int i = 0; i < regSt.RegStatusList.Count && i < this.StatusList.Count; i++)
             {
                 this.StatusList[i].IsValid = regSt.RegStatusList[i];
             }
