@@ -470,6 +470,7 @@ namespace DDTool.Domain.Communication
                             CommunicationResults currentResults = await this.modbusCommunicationService.WriteValuesAsyncKeepingConnection(iPAddress, unitID, registerAddress, (ushort)value.Length, value, cancelId);
                             if (currentResults.IsAnyErrorOccured)
                             {
+                                modbusCommunicationService.Disconnect(iPAddress, cancelId);
                                 return currentResults;
                             }
                         }
@@ -490,6 +491,7 @@ namespace DDTool.Domain.Communication
                             CommunicationResults currentResults = await this.modbusCommunicationService.WriteValuesAsyncKeepingConnection(iPAddress, unitID, registerAddress, (ushort)value.Length, value, cancelId);
                             if (currentResults.IsAnyErrorOccured)
                             {
+                                modbusCommunicationService.Disconnect(iPAddress, cancelId);
                                 return currentResults;
                             }
                         }
@@ -512,6 +514,7 @@ namespace DDTool.Domain.Communication
                             CommunicationResults currentResults = await this.modbusCommunicationService.WriteValuesAsyncKeepingConnection(iPAddress, unitID, registerAddress, (ushort)value.Length, value, cancelId);
                             if (currentResults.IsAnyErrorOccured)
                             {
+                                modbusCommunicationService.Disconnect(iPAddress, cancelId);
                                 return currentResults;
                             }
                         }
