@@ -116,8 +116,9 @@ namespace DDTool.Domain.Communication
                 orderCode = 0x02FF;
             }
 
+            var results = await this.modbusCommunicationService.OrderAsync(iPAddress, unitId, 0xD005, orderCode, cancelId);
             this.IsInCommunicationProcess = false;
-            return await this.modbusCommunicationService.OrderAsync(iPAddress, unitId, 0xD005, orderCode, cancelId);
+            return results;
         }
 
         async Task<CommunicationResults> ICommunicationService.StopDeviceLog(IPAddress iPAddress, byte unitId, Guid cancelId)
