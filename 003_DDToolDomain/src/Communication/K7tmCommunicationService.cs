@@ -908,6 +908,7 @@ namespace DDTool.Domain.Communication
                     var readData = await modbusCommunicationService.ReadValuesAsyncKeepingConnection(iPAddress, unitId, startAddress, numOfElement, cancelId);
                     if (readData.IsAnyErrorOccured || readData.Option.Length != numOfElement)
                     {
+                        await EndLogRead(iPAddress, unitId, dataAddress, cancelId);
                         return readData;
                     }
                     logOfReferenceResistanceValueChangeRates.Add(readData.Option);
@@ -917,6 +918,7 @@ namespace DDTool.Domain.Communication
                     readData = await modbusCommunicationService.ReadValuesAsyncKeepingConnection(iPAddress, unitId, startAddress, numOfElement, cancelId);
                     if (readData.IsAnyErrorOccured || readData.Option.Length != numOfElement)
                     {
+                        await EndLogRead(iPAddress, unitId, dataAddress, cancelId);
                         return readData;
                     }
                     logOfVoltageValues.Add(readData.Option);
@@ -926,6 +928,7 @@ namespace DDTool.Domain.Communication
                     readData = await modbusCommunicationService.ReadValuesAsyncKeepingConnection(iPAddress, unitId, startAddress, numOfElement, cancelId);
                     if (readData.IsAnyErrorOccured || readData.Option.Length != numOfElement)
                     {
+                        await EndLogRead(iPAddress, unitId, dataAddress, cancelId);
                         return readData;
                     }
                     logOfCurrentValues.Add(readData.Option);
@@ -936,6 +939,7 @@ namespace DDTool.Domain.Communication
                     readData = await modbusCommunicationService.ReadValuesAsyncKeepingConnection(iPAddress, unitId, startAddress, numOfElement, cancelId);
                     if (readData.IsAnyErrorOccured || readData.Option.Length != numOfElement)
                     {
+                        await EndLogRead(iPAddress, unitId, dataAddress, cancelId);
                         return readData;
                     }
                     logOfRecordTimes.Add(readData.Option);
@@ -999,6 +1003,15 @@ namespace DDTool.Domain.Communication
             {
                 IsInCommunicationProcess = false;
             }
+        }
+
+        /// <summary>
+        /// ログ読み出しを終了する（切断と終了命令）
+        /// </summary>
+        private async Task EndLogRead(IPAddress iPAddress, byte unitId, ushort dataAddress, Guid cancelId)
+        {
+            modbusCommunicationService.Disconnect(iPAddress, cancelId);
+            await modbusCommunicationService.OrderAsync(iPAddress, unitId, dataAddress, 0x0101, cancelId);
         }
 
         /// <summary>
