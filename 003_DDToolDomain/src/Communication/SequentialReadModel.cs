@@ -31,7 +31,7 @@ namespace DDTool.Domain.Communication
             {
                 this.doneCount = value;
                 var now = DateTime.Now;
-                this.rapTime = now - this.updateTime;
+                this.rapTime = this.updateTime == default ? TimeSpan.Zero : now - this.updateTime;
                 this.updateTime = now;
             }
         }
