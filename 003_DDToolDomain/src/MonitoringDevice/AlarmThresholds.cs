@@ -55,7 +55,7 @@ public class AlarmThresholds
         }
         else
         {
-            return this.WarningLevel == a.WarningLevel && this.CriticalLevel == a.CriticalLevel;
+            return this.WarningLevel.Equals(a.WarningLevel) && this.CriticalLevel.Equals(a.CriticalLevel);
         }
     }
 
