@@ -639,7 +639,7 @@ namespace DDTool.Domain.MonitoringDevice.K6CM
             {
                 return 3;
             }
-            else if (features.Symbol.Body == "IS_I0cPV" ||
+            else if (features.Symbol.Body == "IS_I0rPV" ||
                      features.Symbol.Body == "IS_I0rMin" ||
                      features.Symbol.Body == "IS_I0rMax" ||
                      features.Symbol.Body == "IS_I0cPV")
