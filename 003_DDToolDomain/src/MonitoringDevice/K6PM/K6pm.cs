@@ -459,8 +459,7 @@ namespace DDTool.Domain.MonitoringDevice.K6PM
         {
             if (int.TryParse(this.MajorRevision, out int majorRev)
                 && int.TryParse(this.MinorRevision, out int minorRev)
-                && majorRev >= 1
-                && minorRev >= 1)
+                && (majorRev > 1 || (majorRev == 1 && minorRev >= 1)))
             {
                 return true;
             }
