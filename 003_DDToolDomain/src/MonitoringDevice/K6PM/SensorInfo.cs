@@ -182,7 +182,7 @@ namespace DDTool.Domain.MonitoringDevice.K6PM
             bool temperatureRangeExceeded, int timeStampIndexes) : base(0)
         {
             StatusBits.Set(0, monitorTarget);
-            StatusBits.Set(5, isSensorType32x32);
+            StatusBits.Set(4, isSensorType32x32);
             StatusBits.Set(8, communicationError);
             StatusBits.Set(9, angleDeviation);
             StatusBits.Set(10, temperatureRangeExceeded);
