@@ -1173,6 +1173,12 @@ namespace DDTool.Domain.Properties {
             }
         }
 
+        public static string Fahrenheit {
+            get {
+                return ResourceManager.GetString("Fahrenheit", resourceCulture);
+            }
+        }
+
         public static string Fall {
             get {
                 return ResourceManager.GetString("Fall", resourceCulture);

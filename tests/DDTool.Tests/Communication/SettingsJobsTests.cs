@@ -64,6 +64,8 @@ public sealed class SettingsJobsTests : StandInTests
         Assert.True((await k6pmService.WriteInitialSettings(k6pmAddress, k6pm, Guid.NewGuid())).IsSucceeded);
         Assert.True((await k6pmService.ReadInitialSettings(k6pmAddress, k6pmRead, Guid.NewGuid())).IsSucceeded);
         Assert.Equal(DDTool.Domain.MonitoringDevice.K6PM.Settings.AlarmLatchRange.Off, k6pmRead.CurrentAlarmLatch);
+        Assert.Equal("Fahrenheit", System.ComponentModel.TypeDescriptor.GetConverter(typeof(DDTool.Domain.MonitoringDevice.K6PM.Settings.TemperatureUnitRange))
+            .ConvertToString(DDTool.Domain.MonitoringDevice.K6PM.Settings.TemperatureUnitRange.Fahrenheit));
 
         var k6cmAddress = StartStandIn("K6CM");
         IK6cmCommunicationService k6cmService = new K6cmCommunicationService(modbus);

@@ -11,7 +11,7 @@ namespace DDTool.Domain.MonitoringDevice.K6PM.Settings
         [Display(Name = "Celcius", ResourceType = typeof(Resources))]
         Celcius = 0,
 
-        [Display(Name = "Kelvin", ResourceType = typeof(Resources))]
+        [Display(Name = "Fahrenheit", ResourceType = typeof(Resources))]
         Fahrenheit
     }
 }
