@@ -518,7 +518,8 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
         public bool SetDefaultValuesToInitialSettings()
         {
             var isChanged = false;
-            if (WiringMethod != Measurement.WiringMethods._3P3W2M || CurrentInputRange != CurrentInputRanges._0to5A || VoltageInputRange != VoltageInputRanges._0to150V)
+            if (WiringMethod != Measurement.WiringMethods._3P3W2M || CurrentInputRange != CurrentInputRanges._0to5A || VoltageInputRange != VoltageInputRanges._0to150V ||
+                ParameterCalculationCycle.Value != ParameterCalculationCycle.InitialValue)
             {
                 isChanged = true;
             }
@@ -636,6 +637,7 @@ namespace DDTool.Domain.MonitoringDevice.K7DD
             {
                 feature.Values?.Clear();
             }
+            OuterTriggerSignalSource = new();
             TriggerFeaturesCaptureDateTime = null;
         }
 
