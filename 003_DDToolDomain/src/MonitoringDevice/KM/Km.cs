@@ -567,7 +567,8 @@ namespace DDTool.Domain.MonitoringDevice.KM
         {
             bool changed = this.TariffOnOff != defaultTariffOnOff
                 || this.CurrentTariff != CurrentTariffs.T1
-                || this.ConversionFactor.Value != this.ConversionFactor.InitialValue;
+                || this.ConversionFactor.Value != this.ConversionFactor.InitialValue
+                || this.ConversionDisplayUnits != DDTool.Domain.MonitoringDevice.KM.Km.defaultConversionDisplayUnits;
 
             this.TariffOnOff = defaultTariffOnOff;
             this.CurrentTariff = CurrentTariffs.T1;
