@@ -92,7 +92,7 @@ public class QuantityParameter
     {
         if (this.DecimalPlace == 0)
         {
-            return 0;
+            return value;
         }
 
         return value.Int32ToDouble(this.DecimalPlace);

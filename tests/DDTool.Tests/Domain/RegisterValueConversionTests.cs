@@ -1,3 +1,4 @@
+using System.Globalization;
 using DDTool.Domain.Common.ExtensionMethod;
 using DDTool.Domain.MonitoringDevice;
 using Xunit;
@@ -17,6 +18,22 @@ public class RegisterValueConversionTests
     }
 
     [Fact]
+    public void RegisterValueIsScaledTheSameUnderACommaDecimalCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(-12.34, ((short)-1234).ToDecimalValue(2), 6);
+            Assert.Equal(12.34, 1234.Int32ToDouble(2), 6);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void QuantityParameterRoundsToItsDecimalPlaceAndIgnoresOutOfRange()
     {
         var parameter = new QuantityParameter("P", InitialValue: 100, MinimumValue: 0, MaximumValue: 1000, DecimalPlace: 1);
@@ -28,5 +45,8 @@ public class RegisterValueConversionTests
         parameter.SetValue(1001);
         parameter.SetValue(double.NaN);
         Assert.Equal(123, parameter.Value);
+
+        var integerParameter = new QuantityParameter("I", InitialValue: 7, MinimumValue: 0, MaximumValue: 99, DecimalPlace: 0);
+        Assert.Equal(7, integerParameter.ValueAsDecimal);
     }
 }
