@@ -73,10 +73,10 @@ namespace DDTool.Infrastructure.Communication
             var command = CreateModbusTcpCommand(payload);
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
 
             return result;
@@ -96,10 +96,10 @@ namespace DDTool.Infrastructure.Communication
             var command = CreateModbusTcpCommand(CreateReadCommand(unitId, dataAddress, numberOfElement));
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
             return result;
         }
@@ -120,10 +120,10 @@ namespace DDTool.Infrastructure.Communication
             ));
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
             return result;
         }
@@ -144,10 +144,10 @@ namespace DDTool.Infrastructure.Communication
             ));
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
             return result;
         }
@@ -169,10 +169,10 @@ namespace DDTool.Infrastructure.Communication
             ));
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
             return result;
         }
@@ -192,10 +192,10 @@ namespace DDTool.Infrastructure.Communication
             var command = CreateModbusTcpCommand(CreateOrderCommand(unitId, dataAddress, data));
             var result = await SendReceive(iPAddress, command, cts.Token);
 
-            if (this.cancellationTokenSources.TryRemove(cancelId, out var target))
+            if (this.cancellationTokenSources.TryRemove(new KeyValuePair<Guid, CancellationTokenSource>(cancelId, cts)))
             {
-                target.Cancel(false);
-                target.Dispose();
+                cts.Cancel(false);
+                cts.Dispose();
             }
             return result;
         }
@@ -348,17 +348,7 @@ namespace DDTool.Infrastructure.Communication
                     return new CommunicationResults<byte[]>(writeWaitResults, Array.Empty<byte>());
                 }
 
-                var buffer = new byte[1024];
-                var readWaitResults = await WaitAsync(stream.ReadAsync(buffer, 0, buffer.Length, cancellationToken), cancellationToken);
-                var readLength = readWaitResults.Option;
-                var result = buffer.Skip(ModbusTcpClient.modbusTcpHeaderLength).Take(readLength - ModbusTcpClient.modbusTcpHeaderLength).ToArray();
-
-                if (readWaitResults.IsAnyErrorOccured)
-                {
-                    return new CommunicationResults<byte[]>(readWaitResults, Array.Empty<byte>());
-                }
-
-                return new CommunicationResults<byte[]>(readWaitResults, result);
+                return await ReadResponse(stream, cancellationToken);
             }
             catch (Exception)
             {
@@ -391,24 +381,45 @@ namespace DDTool.Infrastructure.Communication
                     return new CommunicationResults<byte[]>(writeWaitResults, Array.Empty<byte>());
                 }
 
-                var buffer = new byte[1024];
-                var readWaitResults = await WaitAsync(stream.ReadAsync(buffer, 0, buffer.Length, cancellationToken), cancellationToken);
-                var readLength = readWaitResults.Option;
-                var result = buffer.Skip(ModbusTcpClient.modbusTcpHeaderLength)
-                    .Take(readLength - ModbusTcpClient.modbusTcpHeaderLength).ToArray();
-
-                if (readWaitResults.IsAnyErrorOccured)
-                {
-                    return new CommunicationResults<byte[]>(readWaitResults, Array.Empty<byte>());
-                }
-
-
-                return new CommunicationResults<byte[]>(readWaitResults, result);
+                return await ReadResponse(stream, cancellationToken);
             }
             catch (Exception)
             {
             }
             return new CommunicationResults<byte[]>(false, false, false, false, Array.Empty<byte>());
+        }
+
+        /// <summary>
+        /// Reads until the response holds as many bytes as its header's length field names, since
+        /// a response may come in several TCP segments. A response cut short, by the peer closing
+        /// the connection, is a failure.
+        /// </summary>
+        private async Task<CommunicationResults<byte[]>> ReadResponse(NetworkStream stream, CancellationToken cancellationToken)
+        {
+            var buffer = new byte[1024];
+            var readLength = 0;
+            CommunicationResults<int> readWaitResults;
+            do
+            {
+                readWaitResults = await WaitAsync(stream.ReadAsync(buffer, readLength, buffer.Length - readLength, cancellationToken), cancellationToken);
+                if (readWaitResults.IsAnyErrorOccured || readWaitResults.Option == 0)
+                    break;
+                readLength += readWaitResults.Option;
+            }
+            while (readLength < ModbusTcpClient.modbusTcpHeaderLength + (readLength < ModbusTcpClient.modbusTcpHeaderLength ? 0 : ((buffer[4] << 8) | buffer[5])));
+
+            if (readWaitResults.IsAnyErrorOccured)
+            {
+                return new CommunicationResults<byte[]>(readWaitResults, Array.Empty<byte>());
+            }
+
+            if (readLength < ModbusTcpClient.modbusTcpHeaderLength || readLength < ModbusTcpClient.modbusTcpHeaderLength + ((buffer[4] << 8) | buffer[5]))
+            {
+                return new CommunicationResults<byte[]>(false, false, false, false, Array.Empty<byte>());
+            }
+
+            var result = buffer.Skip(ModbusTcpClient.modbusTcpHeaderLength).Take(readLength - ModbusTcpClient.modbusTcpHeaderLength).ToArray();
+            return new CommunicationResults<byte[]>(readWaitResults, result);
         }
 
         private static byte[] CreateReadCommand(byte unitId, ushort dataAddress, ushort numberOfElement)

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using DDTool.Domain.Communication;
 using DDTool.Domain.MonitoringDevice.K6CM;
 using DDTool.Domain.MonitoringDevice.K6PM;
@@ -87,6 +88,56 @@ public sealed class DeviceCommunicationTestTests : StandInTests
 
         IK7ddCommunicationService k7dd = new K7ddCommunicationService(modbus);
         Assert.Null((await k7dd.CommunicationTest(StartStandIn("K7TM"), 1, Guid.NewGuid())).Option.Item1);
+    }
+
+    /// <summary>
+    /// A response that comes in two TCP segments is read whole, on a connection per request and on a kept
+    /// connection alike.
+    /// </summary>
+    [Fact]
+    public async Task ResponseInTwoSegmentsIsReadWhole()
+    {
+        TcpListener listener;
+        IPAddress address;
+        do
+        {
+            address = IPAddress.Parse($"127.0.{Random.Shared.Next(1, 250)}.{Random.Shared.Next(2, 250)}");
+            listener = new TcpListener(address, 502);
+            try { listener.Start(); } catch (SocketException) { listener = null!; }
+        }
+        while (listener is null);
+        _ = Task.Run(async () =>
+        {
+            while (true)
+            {
+                var client = await listener.AcceptTcpClientAsync();
+                _ = Task.Run(async () =>
+                {
+                    var stream = client.GetStream();
+                    var request = new byte[12];
+                    while (await stream.ReadAsync(request) == request.Length)
+                    {
+                        byte[] response = [request[0], request[1], 0, 0, 0, 7, request[6], 0x03, 4, 0x12, 0x34, 0x56, 0x78];
+                        await stream.WriteAsync(response.AsMemory(0, 9));
+                        await Task.Delay(200);
+                        await stream.WriteAsync(response.AsMemory(9));
+                    }
+                });
+            }
+        });
+
+        try
+        {
+            Assert.Equal(new ushort[] { 0x1234, 0x5678 }, (await modbus.ReadValuesAsync(address, 1, 0, 2, Guid.NewGuid())).Option);
+            var cancelId = Guid.NewGuid();
+            Assert.True(await modbus.ConnectAsync(address, cancelId));
+            Assert.Equal(new ushort[] { 0x1234, 0x5678 }, (await modbus.ReadValuesAsyncKeepingConnection(address, 1, 0, 2, cancelId)).Option);
+            modbus.Disconnect(address, cancelId);
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 
     /// <summary>
