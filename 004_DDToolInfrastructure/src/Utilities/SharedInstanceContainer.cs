@@ -47,10 +47,10 @@ namespace DDTool.Infrastructure.Utilities
         /// ジェネリック型から文字列を取得
         /// </summary>
         /// <typeparam name="T">ジェネリック型</typeparam>
-        /// <returns>Type.Name</returns>
+        /// <returns>Type.FullName</returns>
         private static string GetInstanceTypeName<T>()
         {
-            return typeof(T).Name;
+            return typeof(T).FullName ?? typeof(T).ToString();
         }
     }
 }
