@@ -583,7 +583,6 @@ namespace DDTool.UI.Settings.BasicSettings
                             catch (Exception)
                             {
                                 // 書き込めないセルは描画をスキップし、ロックはループ後に解除する
-                                continue;
                             }
                         }
                     }
