@@ -132,8 +132,8 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
         /// <summary>
         /// Disables the buttons and then re-enables Close after 2 seconds even if the device never
         /// answers, so the popup can always be closed. Registration stays off until the first good
-        /// read. The token is only checked by the loop itself, which reads the field, so CancelAll
-        /// stops it by cancelling that field.
+        /// read. The token is only checked by the loop itself, which keeps the source that was
+        /// current when it started, so CancelAll stops it by cancelling that source.
         /// </summary>
         public void Onloaded()
         {
@@ -318,9 +318,9 @@ namespace DDTool.UI.Settings.BasicSettings.ModalPopup
 
         /// <summary>
         /// Stops polling and waits 1 second before registering, so the registration call does not
-        /// overlap the cyclic reads. The finally block re-enables the buttons. Onloaded then
-        /// disables them again, reloads the photo and starts a new loop with a new token source,
-        /// since CancelAll disposed the old one.
+        /// overlap the cyclic reads. The finally block re-enables the buttons. Unless the popup was
+        /// closed meanwhile, Onloaded then disables them again, reloads the photo and starts a new
+        /// loop with a new token source, since CancelAll disposed the old one.
         /// </summary>
         private async void OnLocationRegistrationClicked()
         {
