@@ -413,7 +413,9 @@ namespace DDTool.Infrastructure.Communication
                 return new CommunicationResults<byte[]>(readWaitResults, Array.Empty<byte>());
             }
 
-            if (readLength < ModbusTcpClient.modbusTcpHeaderLength || readLength < ModbusTcpClient.modbusTcpHeaderLength + ((buffer[4] << 8) | buffer[5]))
+            // The loop only stops early on a read of no bytes: the peer closed before the whole
+            // response came.
+            if (readWaitResults.Option == 0)
             {
                 return new CommunicationResults<byte[]>(false, false, false, false, Array.Empty<byte>());
             }
