@@ -193,9 +193,9 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
                     log.Progresses.RemoveAt(index);
                     log.CaptureDateTimes.RemoveAt(index);
                 }
-                var path = projectService.Project.GetAbnormalFolderPath(machine.Id, log.AbnormalConditionId);
-                dataFileService.ExportMaintenanceLogFile(path, log);
             }
+            var path = projectService.Project.GetAbnormalFolderPath(machine.Id, log.AbnormalConditionId);
+            dataFileService.ExportMaintenanceLogFile(path, log);
         }
 
         projectService.Save();
@@ -456,6 +456,9 @@ public class DigitalMaintenanceLogService : IDigitalMaintenanceLogService
             if (normalValues == null || !normalValues.Any() ||
                  abnormalValues == null || !abnormalValues.Any())
             {
+                // Kept in the list as 0 and not significant, so the lists stay one entry a feature.
+                values.Add(0);
+                changeRateLogs.Add(new ChangeRateLog(machine.NormalMachineConditionData.Data[i].Features, false));
                 continue;
             }
 

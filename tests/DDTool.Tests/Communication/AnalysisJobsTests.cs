@@ -207,9 +207,33 @@ public sealed class AnalysisJobsTests : StandInTests
 
         // The entry's data and log files would go to the recycle bin, which only Windows offers; without them the entry
         // is removed before the entry's data file, which the save wrote again, is reached.
-        Directory.GetFiles(program.MachineFolder(entry), "*.csv", SearchOption.AllDirectories)
+        void DeleteEntryFiles() => Directory.GetFiles(program.MachineFolder(entry), "*.csv", SearchOption.AllDirectories)
             .Where(f => Path.GetFileName(f).StartsWith("Current_") || Path.GetFileName(f).StartsWith("DigitalMaintenanceLog")).ToList().ForEach(File.Delete);
-        TestProgram.RunUpToRecycleBin(() => program.MaintenanceLog.DeleteLog(entry.Id, abnormal.Id, log.CaptureDateTimes[0]));
+        var captureDateTime = log.CaptureDateTimes[0];
+        DeleteEntryFiles();
+        TestProgram.RunUpToRecycleBin(() => program.MaintenanceLog.DeleteLog(entry.Id, abnormal.Id, captureDateTime));
         Assert.Single(log.CaptureDateTimes);
+
+        // Deleting that entry from every condition writes each log file again, also the one that no longer holds it.
+        DeleteEntryFiles();
+        TestProgram.RunUpToRecycleBin(() => program.MaintenanceLog.DeleteLog(entry.Id, null, captureDateTime));
+        Assert.Equal(3 + 1, File.ReadAllLines(logFile).Length);
+    }
+
+    /// <summary>A feature without values in the registered data leaves the others' progress and change rates to the log.</summary>
+    [Fact]
+    public async Task MaintenanceLogGoesOnPastAFeatureWithoutValues()
+    {
+        var normal = await CaptureFeatures();
+        normal[0].Clear();
+        var doubled = normal.Select(values => values.Select(v => (short)(v * 2)).ToList()).ToList();
+        program.MachineConditionData.RegisterNormalData(entry.Id, normal, DateTime.Now);
+        program.MachineConditionData.RegisterAbnormalData(entry.Id, abnormal.Id, doubled, DateTime.Now.AddSeconds(1));
+
+        program.MaintenanceLog.CreateLog(entry.Id, doubled, DateTime.Now.AddSeconds(2));
+
+        var log = Assert.Single(entry.Machine.DigitalMaintenanceLogs.Items);
+        Assert.True(Assert.Single(log.Progresses) > 0);
+        Assert.All(log.MaintenanceStatistics.ChangeRateLogs, x => Assert.Single(x.ChangeRates!));
     }
 }
