@@ -49,7 +49,15 @@ public class MonitoringDeviceService : IMonitoringDeviceService, IApplicationSer
             return;
         }
 
-        typeof(T).GetProperty(propertyName)?.SetValue(monitoringDevice, value);
+        var propertyInfo = typeof(T).GetProperty(propertyName);
+        if (propertyInfo?.GetValue(monitoringDevice) is QuantityParameter quantityParameter && value is int intValue)
+        {
+            quantityParameter.SetValue(intValue);
+        }
+        else
+        {
+            propertyInfo?.SetValue(monitoringDevice, value);
+        }
         monitoringDevice.IsCommunicationSettingsCompleted = false;
     }
 

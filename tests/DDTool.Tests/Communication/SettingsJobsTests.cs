@@ -90,6 +90,21 @@ public sealed class SettingsJobsTests : StandInTests
         Assert.True(k7ge.IsInitialSettingsCompleted);
     }
 
+    /// <summary>Job 18: a new slave address for a completed device is confirmed first, then applied by the confirmation.</summary>
+    [Fact]
+    public void ConfirmedSlaveAddressIsApplied()
+    {
+        using var program = new TestProgram(modbus);
+        var k7tm = new K7tm { IsCommunicationSettingsCompleted = true };
+        program.AddMachine("Oven", k7tm, System.Net.IPAddress.Loopback);
+
+        Assert.False(program.MonitoringDevices.NeedCommunicationSettingsChangeConfirmation(k7tm, nameof(K7tm.SlaveAddress), k7tm.SlaveAddress.Value));
+        Assert.True(program.MonitoringDevices.NeedCommunicationSettingsChangeConfirmation(k7tm, nameof(K7tm.SlaveAddress), 5));
+        program.MonitoringDevices.ModifyCommunicationSettings(k7tm, nameof(K7tm.SlaveAddress), 5);
+        Assert.Equal(5, k7tm.SlaveAddress.Value);
+        Assert.False(k7tm.IsCommunicationSettingsCompleted);
+    }
+
     /// <summary>Jobs 21 and 22: KM measurements and alarm state as the stand-in holds them; optional settings read back as written.</summary>
     [Fact]
     public async Task KmMeasurementsAndOptionalSettings()

@@ -126,7 +126,6 @@ namespace DDTool.UI.Settings.BasicSettings
                         {
                             ShowSettingsConfirmation(nameof(this.MonitoringDevice.IpAddress), address);
                             IsCheckShowPopupIPAddress = true;
-                            this.MonitoringDevice.IpAddress = address;
                             RaisePropertyChanged(nameof(this.MonitoringDevice.IpAddress));
                             CheckDuplicateIP();
                             this.isCommunicateSucess = false;
@@ -147,7 +146,6 @@ namespace DDTool.UI.Settings.BasicSettings
                         {
                             ShowSettingsConfirmation(nameof(this.MonitoringDevice.IpAddress), address);
                             IsCheckShowPopupIPAddress = true;
-                            this.MonitoringDevice.IpAddress = address;
                             RaisePropertyChanged(nameof(this.MonitoringDevice.IpAddress));
                             CheckDuplicateIP();
                             this.isCommunicateSucess = false;
@@ -751,6 +749,8 @@ namespace DDTool.UI.Settings.BasicSettings
             }
 
             this.RaisePropertyChanged(propertyName);
+            // The IP address is raised too, so the view shows the device's address after a cancel.
+            this.RaisePropertyChanged(nameof(this.IpAddressBytes));
         }
         #endregion
     }

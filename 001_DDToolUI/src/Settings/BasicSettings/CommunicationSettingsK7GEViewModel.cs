@@ -71,7 +71,7 @@ namespace DDTool.UI.Settings.BasicSettings
                 return this.MonitoringDevice.IpAddress.GetAddressBytes();
             }
             // IPAddress accepts 4 or 16 bytes and throws ArgumentException otherwise. In the
-            // confirmation branch the address is still written to the device at once, and
+            // confirmation branch the device takes the address only on an Ok close, and
             // IsCheckShowPopupIPAddress keeps the duplicate highlight off until the popup close
             // handler clears it.
             set
@@ -81,12 +81,8 @@ namespace DDTool.UI.Settings.BasicSettings
                 {
                     ShowSettingsConfirmation(nameof(this.MonitoringDevice.IpAddress), ipaddress);
                     IsCheckShowPopupIPAddress = true;
-                    this.MonitoringDevice.IpAddress = ipaddress;
                     this.RaisePropertyChanged(nameof(this.MonitoringDevice.IpAddress));
                     CheckDuplicateIP();
-                    // After the IP change the valid slave addresses are read again, and the slave
-                    // address moves to the first valid one if the current one is no longer listed.
-                    ChangeIpAddress();
                 }
                 else
                 {
@@ -139,16 +135,13 @@ namespace DDTool.UI.Settings.BasicSettings
                 this.RaisePropertyChanged(nameof(IsEnabledDuplicateAddress));
                 return this.ModbusRtuSlave.SlaveAddress.Value;
             }
-            // The value is written to the device before the confirmation check, so the device
-            // holds it in both branches; the confirmation popup is given no property name and no
-            // value.
+            // Where a confirmation is needed, the device takes the value only when the popup is
+            // closed with Ok.
             set
             {
-                this.ModbusRtuSlave.SlaveAddress.SetValue(value);
-
-                if (this.monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation(this.MonitoringDevice, nameof(this.SlaveAddress)))
+                if (this.monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation(this.MonitoringDevice, nameof(this.SlaveAddress), value))
                 {
-                    ShowSettingsConfirmation("", null);
+                    ShowSettingsConfirmation(nameof(this.SlaveAddress), value);
                 }
                 else
                 {
@@ -374,19 +367,22 @@ namespace DDTool.UI.Settings.BasicSettings
             RaisePropertyChanged(nameof(IsIpAddressTextBox));
         }
         /// <summary>
-        /// Only an Ok close applies the change through ModifyCommunicationSettings and clears the
-        /// result. The property is raised in either case so the view reloads the device's value; in
-        /// WPF a null or empty name refreshes all bindings.
+        /// Only an Ok close applies the change through ModifyCommunicationSettings, checks the
+        /// slave address against the addresses valid after it, and clears the result. The
+        /// property and the IP address are raised in either case so the view reloads the device's
+        /// values.
         /// </summary>
         public override void OnConfirmationClosed(PopupWindowCloseEvnetArgs args, string propertyName, object value)
         {
             if (args?.CloseReason == CloseReasons.Ok)
             {
                 this.monitoringDeviceService.ModifyCommunicationSettings(this.MonitoringDevice, propertyName, value);
+                ChangeIpAddress();
                 this.CommunicationTestResult = string.Empty;
             }
 
             this.RaisePropertyChanged(propertyName);
+            this.RaisePropertyChanged(nameof(this.IpAddressBytes));
         }
         private void ChangeIpAddress()
         {

@@ -81,8 +81,8 @@ namespace DDTool.UI.Settings.BasicSettings
                 return this.MonitoringDevice.IpAddress.GetAddressBytes();
             }
             // IPAddress throws ArgumentException unless given 4 or 16 bytes. The confirmation
-            // branch still stores the address on the device at once and marks the IP popup as
-            // pending, which keeps the duplicate highlight off.
+            // branch leaves the address to an Ok close and marks the IP popup as pending, which
+            // keeps the duplicate highlight off.
             set
             {
                 var ipaddress = new IPAddress(value);
@@ -90,11 +90,8 @@ namespace DDTool.UI.Settings.BasicSettings
                 {
                     ShowSettingsConfirmation(nameof(this.MonitoringDevice.IpAddress), ipaddress);
                     IsCheckShowPopupIPAddress = true;
-                    this.MonitoringDevice.IpAddress = ipaddress;
                     this.RaisePropertyChanged(nameof(this.MonitoringDevice.IpAddress));
                     CheckDuplicateIP();
-                    // Re-validates the slave address against the list read after the IP change.
-                    ChangeIpAddress();
                 }
                 else
                 {
@@ -147,13 +144,10 @@ namespace DDTool.UI.Settings.BasicSettings
             }
             set
             {
-                // The device takes the value before the confirmation check, so it holds the new
-                // address even when the confirmation popup opens.
-                this.ModbusRtuSlave.SlaveAddress.SetValue(value);
-
-                if (this.monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation(this.MonitoringDevice, nameof(this.SlaveAddress)))
+                // Where a confirmation is needed, the device takes the value only on an Ok close.
+                if (this.monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation(this.MonitoringDevice, nameof(this.SlaveAddress), value))
                 {
-                    ShowSettingsConfirmation("", null);
+                    ShowSettingsConfirmation(nameof(this.SlaveAddress), value);
                 }
                 else
                 {
@@ -374,16 +368,18 @@ namespace DDTool.UI.Settings.BasicSettings
         }
         public override void OnConfirmationClosed(PopupWindowCloseEvnetArgs args, string propertyName, object value)
         {
-            // The change is applied and the result cleared only on an Ok close. The raise happens
-            // either way so the view reloads the device's value; a null or empty name refreshes
-            // all bindings in WPF.
+            // The change is applied, the slave address checked against the addresses valid after
+            // it, and the result cleared only on an Ok close. The raises happen either way so the
+            // view reloads the device's values.
             if (args?.CloseReason == CloseReasons.Ok)
             {
                 this.monitoringDeviceService.ModifyCommunicationSettings(this.MonitoringDevice, propertyName, value);
+                ChangeIpAddress();
                 this.CommunicationTestResult = string.Empty;
             }
 
             this.RaisePropertyChanged(propertyName);
+            this.RaisePropertyChanged(nameof(this.IpAddressBytes));
         }
         private void ChangeIpAddress()
         {

@@ -59,14 +59,12 @@ namespace DDTool.UI.Settings.BasicSettings
 				if (monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation<Domain.MonitoringDevice.K7DD.K7dd>(MonitoringDevice, nameof(Domain.MonitoringDevice.K7DD.K7dd.IpAddress), ip))
 				{
 					this.ShowSettingsConfirmation(nameof(Domain.MonitoringDevice.K7DD.K7dd.IpAddress), ip);
-					// Confirmation path: the address is still assigned here, and
+					// Confirmation path: the address is left to an Ok close, and
 					// IsCheckShowPopupIPAddress makes CheckDuplicateIP keep IsIpAddressTextBox
 					// false while the popup is pending.
 					IsCheckShowPopupIPAddress = true;
-					MonitoringDevice.IpAddress = ip;
 					RaisePropertyChanged(nameof(Domain.MonitoringDevice.K7DD.K7dd.IpAddress));
 					CheckDuplicateIP();
-					ChangeIpAddress();
                 }
 				else
 				{
@@ -116,12 +114,10 @@ namespace DDTool.UI.Settings.BasicSettings
 			}
 			set 
 			{
-				this.ModbusRtuSlave.SlaveAddress.SetValue(value);
-				if(monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation<Domain.MonitoringDevice.K7DD.K7dd>(MonitoringDevice,nameof(Domain.MonitoringDevice.IModbusRtuSlave.SlaveAddress)))
+				if(monitoringDeviceService.NeedCommunicationSettingsChangeConfirmation<Domain.MonitoringDevice.K7DD.K7dd>(MonitoringDevice,nameof(Domain.MonitoringDevice.IModbusRtuSlave.SlaveAddress), value))
 				{
-                    // Passes an empty property name and a null value, which OnConfirmationClosed
-                    // forwards unchanged.
-                    this.ShowSettingsConfirmation("", null);
+                    // The device takes the value only when OnConfirmationClosed sees an Ok close.
+                    this.ShowSettingsConfirmation(nameof(Domain.MonitoringDevice.IModbusRtuSlave.SlaveAddress), value);
                 }
 				else
 				{
@@ -302,14 +298,17 @@ namespace DDTool.UI.Settings.BasicSettings
 
 		public override void OnConfirmationClosed(PopupWindowCloseEvnetArgs? args, string propertyName, object? value)
 		{
-			// Only Ok applies the value; any other reason, or null args, leaves the device as it
-			// is. The property is still re-raised so the view reloads it.
+			// Only Ok applies the value and checks the slave address against the addresses valid
+			// after it; any other reason, or null args, leaves the device as it is. The property
+			// and the IP address are still re-raised so the view reloads them.
 			if (args?.CloseReason == CloseReasons.Ok)
 			{
 				this.monitoringDeviceService.ModifyCommunicationSettings<Domain.MonitoringDevice.K7DD.K7dd>(MonitoringDevice, propertyName, value);
+				ChangeIpAddress();
 				this.CommunicationTestResult = string.Empty;
 			}
 			RaisePropertyChanged(propertyName);
+			RaisePropertyChanged(nameof(IpAddressBytes));
 		}
         private void ChangeIpAddress()
 		{
