@@ -1,8 +1,7 @@
 /*
  * Hosts four resistance charts in a two-by-two grid and forwards the view's Loaded event to its
- * view model. All four charts send AxisLimitsChanged to one handler. That handler finds which
- * chart raised the event and applies the new limits to that same chart through
- * SetAxisLimitsXWithoutEvent.
+ * view model. All four charts send AxisLimitsChanged to one handler. That handler applies the
+ * new limits to every other chart through SetAxisLimitsXWithoutEvent.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -27,22 +26,22 @@ public partial class ReferenceResistanceSettingsK7TMView : UserControl
 
     private void OnAxisLimitsChanged(object? sender, AxisLimits e)
     {
-        // A null sender matches no chart, so the handler returns early.
+        // A null sender is ignored; the sender keeps its own limits.
         if (sender == null) return;
 
-        if (sender == featuresChart1)
+        if (sender != featuresChart1)
         {
             featuresChart1.SetAxisLimitsXWithoutEvent(e);
         }
-        else if (sender == otherChart1)
+        if (sender != otherChart1)
         {
             otherChart1.SetAxisLimitsXWithoutEvent(e);
         }
-        else if (sender == featuresChart2)
+        if (sender != featuresChart2)
         {
             featuresChart2.SetAxisLimitsXWithoutEvent(e);
         }
-        else if (sender == otherChart2)
+        if (sender != otherChart2)
         {
             otherChart2.SetAxisLimitsXWithoutEvent(e);
         }
