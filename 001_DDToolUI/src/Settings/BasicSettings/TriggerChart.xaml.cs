@@ -174,8 +174,6 @@ namespace DDTool.UI.Settings.BasicSettings
             var triggerChart = obj as TriggerChart;
             var itemsSource = triggerChart?.ItemsSource;
             if (triggerChart == null || itemsSource == null || itemsSource.Count == 0) return;
-            // While DecimalPlace is 0, a level change does not start a redraw.
-            if (triggerChart.DecimalPlace == 0) return;
             triggerChart.RedrawAll(itemsSource);
             triggerChart.wpfPlot.Refresh();
         }
