@@ -381,7 +381,24 @@ namespace DDTool.Infrastructure.Communication
                     return new CommunicationResults<byte[]>(writeWaitResults, Array.Empty<byte>());
                 }
 
-                return await ReadResponse(stream, cancellationToken);
+                var response = await ReadResponse(stream, cancellationToken);
+                if (response.IsTimeout)
+                {
+                    // The read that timed out stays pending and would take the device's late answer,
+                    // so the kept connection is opened anew for the requests that follow. A failed
+                    // connect leaves the timeout as the result.
+                    tcpclient.Close();
+                    var newTcpClient = new TcpClient();
+                    tcpClientsForKeepingConnection[iPAddress] = newTcpClient;
+                    try
+                    {
+                        await WaitAsync(newTcpClient.ConnectAsync(iPAddress, this.modbusPortNumber, cancellationToken).AsTask(), cancellationToken);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                return response;
             }
             catch (Exception)
             {

@@ -90,12 +90,8 @@ public sealed class DeviceCommunicationTestTests : StandInTests
         Assert.Null((await k7dd.CommunicationTest(StartStandIn("K7TM"), 1, Guid.NewGuid())).Option.Item1);
     }
 
-    /// <summary>
-    /// A response that comes in two TCP segments is read whole, on a connection per request and on a kept
-    /// connection alike.
-    /// </summary>
-    [Fact]
-    public async Task ResponseInTwoSegmentsIsReadWhole()
+    /// <summary>A device on a free loopback address that answers each request on a connection as <paramref name="answer"/> does.</summary>
+    private static (TcpListener listener, IPAddress address) StartDevice(Func<NetworkStream, byte[], Task> answer)
     {
         TcpListener listener;
         IPAddress address;
@@ -117,13 +113,27 @@ public sealed class DeviceCommunicationTestTests : StandInTests
                     var request = new byte[12];
                     while (await stream.ReadAsync(request) == request.Length)
                     {
-                        byte[] response = [request[0], request[1], 0, 0, 0, 7, request[6], 0x03, 4, 0x12, 0x34, 0x56, 0x78];
-                        await stream.WriteAsync(response.AsMemory(0, 9));
-                        await Task.Delay(200);
-                        await stream.WriteAsync(response.AsMemory(9));
+                        await answer(stream, request);
                     }
                 });
             }
+        });
+        return (listener, address);
+    }
+
+    /// <summary>
+    /// A response that comes in two TCP segments is read whole, on a connection per request and on a kept
+    /// connection alike.
+    /// </summary>
+    [Fact]
+    public async Task ResponseInTwoSegmentsIsReadWhole()
+    {
+        var (listener, address) = StartDevice(async (stream, request) =>
+        {
+            byte[] response = [request[0], request[1], 0, 0, 0, 7, request[6], 0x03, 4, 0x12, 0x34, 0x56, 0x78];
+            await stream.WriteAsync(response.AsMemory(0, 9));
+            await Task.Delay(200);
+            await stream.WriteAsync(response.AsMemory(9));
         });
 
         try
@@ -132,6 +142,37 @@ public sealed class DeviceCommunicationTestTests : StandInTests
             var cancelId = Guid.NewGuid();
             Assert.True(await modbus.ConnectAsync(address, cancelId));
             Assert.Equal(new ushort[] { 0x1234, 0x5678 }, (await modbus.ReadValuesAsyncKeepingConnection(address, 1, 0, 2, cancelId)).Option);
+            modbus.Disconnect(address, cancelId);
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+
+    /// <summary>
+    /// After a read on a kept connection times out, the device's late answer is not taken for the next request's:
+    /// the next read gets the register it asks for.
+    /// </summary>
+    [Fact]
+    public async Task ReadAfterATimeoutOnAKeptConnectionGetsItsOwnAnswer()
+    {
+        var answered = 0;
+        var (listener, address) = StartDevice(async (stream, request) =>
+        {
+            if (Interlocked.Increment(ref answered) == 1)
+            {
+                await Task.Delay(TimeSpan.FromSeconds(11));  // past the communication timeout of 10 seconds
+            }
+            await stream.WriteAsync(new byte[] { request[0], request[1], 0, 0, 0, 5, request[6], 0x03, 2, request[8], request[9] });
+        });
+
+        try
+        {
+            var cancelId = Guid.NewGuid();
+            Assert.True(await modbus.ConnectAsync(address, cancelId));
+            Assert.True((await modbus.ReadValuesAsyncKeepingConnection(address, 1, 10, 1, cancelId)).IsTimeout);
+            Assert.Equal(new ushort[] { 20 }, (await modbus.ReadValuesAsyncKeepingConnection(address, 1, 20, 1, cancelId)).Option);
             modbus.Disconnect(address, cancelId);
         }
         finally
